@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResetRotatio : MonoBehaviour
+{
+    private void Update()
+    {
+        transform.eulerAngles = Vector3.zero;
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+using QPathways;
+
+public static class TransformExtensions
+{
+    public static void SetParent(this Transform t, Transform parent, bool world)
+    {
+        t.transform.parent = parent;
+        UnityEngine.Object.Destroy(t.gameObject);
+    }
+}

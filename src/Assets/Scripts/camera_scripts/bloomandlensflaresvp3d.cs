@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SoundFile
+{
+	public AudioClip CLIP;
+
+	public float Volume = 1f;
+}

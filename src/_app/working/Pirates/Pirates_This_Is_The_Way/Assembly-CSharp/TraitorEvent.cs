@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class TraitorEvent
+{
+	private float delay;
+
+	internal void Update(Pirate pi)
+	{
+		if (pi.STATS.ABILITY2 == "Traitor" && pi.STATS.LIFE_MAX * 0.5f > pi.STATS.LIFE && pi.STATS.TARGET != null && this.delay < Time.time)
+		{
+			STATE.instance.story.A = pi;
+			this.delay = Time.time + 600f;
+			STATE.instance.PirateStory(11);
+		}
+	}
+}
