@@ -100,7 +100,7 @@ public class ShipData : MonoBehaviour {
 	public Pirate Captain {
 		get {
 			foreach(Pirate pi in Crew){
-				if(pi.Team==Pirate.Teams.Own){
+				if(pi.Team==Pirate.Teams.Captain){
 					return pi;
 				}
 			}
@@ -176,7 +176,7 @@ public class ShipData : MonoBehaviour {
 
 	public bool IsTargetedByAnybody(Pirate tar, Pirate we){
 		for(int i = 0;i<Crew.size;i++){
-			if(Crew[i].STATS.TARGET==tar && we != tar){
+			if(Crew[i].STATS.TARGET==tar && Crew[i] != we){
 				return true;
 			}
 		}
@@ -2036,7 +2036,7 @@ public class ShipData : MonoBehaviour {
 			float nx = attacker.STATS.CalcuateBaseRangedAttackDelay();
 			float ALT_DELAY = Time.time + nx;
 			int dmg=0;
-			if(Engine.CurrentRuleset==Engine.Rulesets.VideoGame){ // Videogame
+			if(Engine.CurrentRuleset==Engine.Rulesets.Classic){ // Videogame
 				dmg = (int)(Engine.instance.Equips.ITEMS[attacker.STATS.EQUIP2].DAMAGE + attacker.STATS.DEX);
 			}
 			if(Engine.CurrentRuleset==Engine.Rulesets.Balanced){ // Balanced
@@ -2124,7 +2124,7 @@ public class ShipData : MonoBehaviour {
 				float rng = 8f;
 				foreach(Pirate pi in Crew){
 					if(pi.STATS.LIFE<pi.STATS.LIFE_MAX){
-						if(pi.Team==Pirate.Teams.Own || pi.Team==Pirate.Teams.Crew){
+						if(pi.Team==Pirate.Teams.Captain || pi.Team==Pirate.Teams.Crew){
 							float dist = Vector2.Distance( new Vector2(pi.prefab.transform.position.x, pi.prefab.transform.position.y), new Vector2(attacker.prefab.transform.position.x, attacker.prefab.transform.position.y));
 							if(dist <= rng){
 								if(most_hurt == null){
@@ -2348,7 +2348,7 @@ public class ShipData : MonoBehaviour {
 			if(!attacker.STATS.Ranged){	
 				dmg2 += attacker.STATS.GetSkillLV("BASIC ATTACK");
 			}
-			if(Engine.CurrentRuleset==Engine.Rulesets.VideoGame){ // Videogame
+			if(Engine.CurrentRuleset==Engine.Rulesets.Classic){ // Videogame
 				knok2 = (int)(Random.Range(Engine.instance.Equips.ITEMS[attacker.STATS.EQUIP1].KNOK/1.2f, Engine.instance.Equips.ITEMS[attacker.STATS.EQUIP1].KNOK)/1.0f) / 1.4f;
 			}
 			if(Engine.CurrentRuleset==Engine.Rulesets.Balanced){ // Balanced
@@ -2533,7 +2533,7 @@ public class ShipData : MonoBehaviour {
 			attacker.ultimate+=1;
 			dmg2*=4;
 		}
-		if(Engine.CurrentRuleset == Engine.Rulesets.VideoGame){ // Videogame
+		if(Engine.CurrentRuleset == Engine.Rulesets.Classic){ // Videogame
 			int dmg6 = (int)(victim.STATS.VIT/10); // Videogame system
 			dmg2-=dmg6;
 		}
@@ -2632,7 +2632,7 @@ public class ShipData : MonoBehaviour {
 				ss2= Random.Range(1,3) * 300 + Random.Range(50,150);
 				ss2*= 0.7f;
 			}			
-			if(attacker.Team==Pirate.Teams.Own || attacker.Team==Pirate.Teams.Crew){
+			if(attacker.Team==Pirate.Teams.Captain || attacker.Team==Pirate.Teams.Crew){
 				GainSharedExp(ss2, attacker);
 				AchievementTracker.instance.OnEnemyKilled();
 			}
@@ -2680,7 +2680,7 @@ public class ShipData : MonoBehaviour {
 	public void GainSharedExp(float expAmount, Pirate sharer) {
 		List<Pirate> otherCrew = new List<Pirate>();
 		foreach(Pirate pi in Crew){
-			if(pi.Team==Pirate.Teams.Own || pi.Team==Pirate.Teams.Crew){
+			if(pi.Team==Pirate.Teams.Captain || pi.Team==Pirate.Teams.Crew){
 				if(pi != sharer){ otherCrew.Add(pi); }
 			}
 		}
@@ -2853,7 +2853,7 @@ public class ShipData : MonoBehaviour {
 	
 	public void KillPirate(Pirate victim, Pirate attacker, int parts){
 		
-		if(victim.Team==Pirate.Teams.Own || victim.Team==Pirate.Teams.Crew){
+		if(victim.Team==Pirate.Teams.Captain || victim.Team==Pirate.Teams.Crew){
 			Simulation.instance.AddAccuire(string.Format(Language.GetTranslation("[ff6666]{0} HAS DIED![-]"), victim.name));
 		}
 	
@@ -3307,7 +3307,7 @@ public class ShipData : MonoBehaviour {
 		
 		Debug.Log("KillPirate");
 		
-		if(victim.Team==Pirate.Teams.Own || victim.Team==Pirate.Teams.Crew){
+		if(victim.Team==Pirate.Teams.Captain || victim.Team==Pirate.Teams.Crew){
 			Simulation.instance.AddAccuire(string.Format(Language.GetTranslation("[ff6666]{0} HAS DIED![-]"), victim.name));
 		}
 		

@@ -275,7 +275,7 @@ public class ShopSystem : MonoBehaviour
             }
         }
 
-        SFX.instance.PlaySound("click");
+        SFX.instance.PlaySound("click", false, Vector3.zero);
         OWN_GOLD.GetComponent<TweenScale>().Reset();
         OWN_GOLD.GetComponent<TweenScale>().Play(true);
         OpenShopSell();
@@ -289,7 +289,7 @@ public class ShopSystem : MonoBehaviour
         Engine.instance.OurShipDATA.Crew[index].emblemtile.ApplyOffset();
         Engine.instance.OurShipDATA.ourmaxhp = 0.1f;
 
-        SFX.instance.PlaySound("click");
+        SFX.instance.PlaySound("click", false, Vector3.zero);
         OWN_GOLD.GetComponent<TweenScale>().Reset();
         OWN_GOLD.GetComponent<TweenScale>().Play(true);
         OpenShopSell();
@@ -320,7 +320,7 @@ public class ShopSystem : MonoBehaviour
                         ShopItems[shop_item_slot].BUY.transform.parent.gameObject.GetComponentInChildren<TweenColor>().Play(true);
                         ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Reset();
                         ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Play(true);
-                        SFX.instance.PlaySound("click");
+                        SFX.instance.PlaySound("click", false, Vector3.zero);
                     }
                 }
             }
@@ -346,7 +346,7 @@ public class ShopSystem : MonoBehaviour
                         ShopItems[shop_item_slot].BUY.transform.parent.gameObject.GetComponentInChildren<TweenColor>().Play(true);
                         ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Reset();
                         ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Play(true);
-                        SFX.instance.PlaySound("click");
+                        SFX.instance.PlaySound("click", false, Vector3.zero);
                     }
                 }
             }
@@ -388,7 +388,7 @@ public class ShopSystem : MonoBehaviour
                         ShopItems[shop_item_slot].BUY.transform.parent.gameObject.GetComponentInChildren<TweenColor>().Play(true);
                         ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Reset();
                         ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Play(true);
-                        SFX.instance.PlaySound("click");
+                        SFX.instance.PlaySound("click", false, Vector3.zero);
                     }
                     break;
                 }
@@ -433,7 +433,7 @@ public class ShopSystem : MonoBehaviour
                     ShopItems[shop_item_slot].BUY.transform.parent.gameObject.GetComponentInChildren<TweenColor>().Play(true);
                     ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Reset();
                     ShopItems[shop_item_slot].BUY.GetComponent<TweenScale>().Play(true);
-                    SFX.instance.PlaySound("click");
+                    SFX.instance.PlaySound("click", false, Vector3.zero);
                     OpenShop("tavern_shop<");
                 }
             }

@@ -44,7 +44,7 @@ public class FriendSystem : object
 			{
 				if (crew.STATS.TEAM == 0)
 				{
-					Engine.instance.OurShipDATA.TakeDamage(crew, target2);
+					Engine.instance.OurShipDATA.TakeDamage(target2, crew);
 				}
 			}
 		}
@@ -632,7 +632,7 @@ public class FriendSystem : object
 			{
 				for (int q = 0; q < Engine.instance.OurShipDATA.Crew.size; q++)
 				{
-					if (Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY1 == "Merchant" && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2 == "Weapon")
+					if (Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY1 == "Merchant" && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2.StartsWith("Weapon"))
 					{
 						if (Mathf.Abs(Engine.instance.OurShipDATA.Crew[q].prefab.transform.position.x - crew.prefab.transform.position.x) < 3.0f)
 						{

@@ -28,7 +28,7 @@ public class IfAboveThenSlow : MonoBehaviour {
 				
 		if(rigidbody != null && delay < Time.time) { //wait till falls
 				//if object had parent delete parent
-				if(transform.parent != null && Engine.GetLocationAt(transform.position) != Engine.LOCATION.NONE) {
+				if(transform.parent != null && Engine.GetLocationAt(transform.position) != Engine.Locations.Other) {
 						transform.parent = null;
 				}
 

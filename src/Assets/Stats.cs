@@ -344,7 +344,7 @@ internal List<string>	ABILITIES = new List<string>();
 	internal float BOUNDTO_RANGE;
 	internal Vector3 BOUNDTO = Vector3.zero;
 
-	internal int ANIMAL = -1; //LESS THAN 0 IF IS NOT AN ANIMAL, MORE THAN 0 IF IS
+	internal int ANIMAL = 0; //LESS THAN 0 IF IS NOT AN ANIMAL, MORE THAN 0 IF IS
 	internal string voice = "none";
 	internal float voice_pitch = 1f;
 
@@ -529,7 +529,7 @@ internal List<string>	ABILITIES = new List<string>();
 		if(ANIMAL>=0 && Simulation.instance.pause)
 		{
 			PauseMenu.instance.ShowParrots();
-			UICommands.instance.HideInfo();
+			UICommands.instance.HideInfo(null);
 			PauseMenu.instance.ShowAnimalCard(PauseMenu.instance.lastindex);
 		}
 	}

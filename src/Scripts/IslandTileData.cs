@@ -307,7 +307,7 @@ public class IslandTileData {
 
                 SFX.instance.PlaySound2("fantasy", false, Vector3.zero, Random.Range(1.4f, 1.7f));
                 foreach(var pirate in Engine.instance.OurShipDATA.Crew) {
-                    if(pirate.Team == Pirate.Teams.Hero || pirate.Team == Pirate.Teams.Crew) {
+                    if(pirate.Team == Pirate.Teams.Captain || pirate.Team == Pirate.Teams.Crew) {
                         pirate.STATS.MORALE += pirate.STATS.MORALE_MAX * 0.1f;
                     }
                 }

@@ -231,7 +231,7 @@ public class PirateData
         if (pirateTemplate.animal == false)
         {
 
-            EQUIP1 = Engine.instance.Equips.GenerateWeapon(true, DangerLevel, PrefabIndex);
+            EQUIP1 = Engine.instance.Equips.GenerateWeapon(true, DangerLevel, PrefabIndex, -1);
 
             if (TEAM == 3 || Engine.instance.Pirates[PrefabIndex].animal)
             {
@@ -239,7 +239,7 @@ public class PirateData
             }
             else
             {
-                EQUIP2 = Engine.instance.Equips.GenerateWeapon(false, DangerLevel, PrefabIndex);
+                EQUIP2 = Engine.instance.Equips.GenerateWeapon(false, DangerLevel, PrefabIndex, -1);
             }
 
             EQUIP3 = -1;

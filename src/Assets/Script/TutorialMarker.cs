@@ -453,7 +453,7 @@ public class TutorialMarker : MonoBehaviour {
 				if( Engine.instance.OurShipDATA.Crew[i].STATS.TEAM != 0 ){
 					continue;
 				}
-				if( Engine.instance.OurShipDATA.Crew[i].CurrentLocation != Pirate.pirateLocation.CargoHold ){
+				if( Engine.instance.OurShipDATA.Crew[i].CurrentLocation != Engine.Locations.PlayerShip ){
 					boooool = false ;
 					break;
 				}

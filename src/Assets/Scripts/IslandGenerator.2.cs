@@ -111,7 +111,7 @@ public partial class IslandGenerator : MonoBehaviour {
  
         }
 
-        if (island.IslandType == IslandData.IslandTypes.Town || island.IslandType == IslandData.IslandTypes.Fortress)
+        if (island.IslandType == IslandData.IslandTypes.Town || island.IslandType == IslandData.IslandTypes.StartingTown)
         {
             GenerateIslandPirates(island);
             if (Engine.instance.CoinFlip(0.33f))

@@ -430,7 +430,7 @@ public partial class IslandGenerator : MonoBehaviour
 	void GenerateIslandChests(IslandData island)
 	{
 		int w = island.Width;
-		if(island.IslandType != IslandData.IslandTypes.Town && island.IslandType != IslandData.IslandTypes.Volcanic)
+		if(island.IslandType != IslandData.IslandTypes.Town && island.IslandType != IslandData.IslandTypes.VolcanoIsland)
 		{
 			int count = (1);
 			for(int i=0;i<count;i++)

@@ -1182,7 +1182,7 @@ public class Pirate {
 		path = null;
 		ResetHook();
 
-		if (CurrentLocation == Engine.Locations.Ship) { // Ship
+		if (CurrentLocation == Engine.Locations.PlayerShip) { // Ship
 			prefab.transform.parent = Engine.instance.OurShipDATA.transform;
 		}
   	}
@@ -1224,7 +1224,7 @@ public class Pirate {
 		STATE = "IDLE";
 		
 		if (STATS.OnHook != null && STATS.OnHook.rope != null) {
-			STATS.OnHook.KillOf(true);
+			Engine.instance.StartCoroutine(STATS.OnHook.KillOf(true));
 			Object.Destroy(STATS.OnHook.rope.gameObject);
 			Object.Destroy(STATS.OnHook.gameObject);
 			STATS.OnHook = null;
@@ -1443,7 +1443,7 @@ public class Pirate {
 		
 		float pers = 0.05f * Engine.instance.Pirates[prefab_index].base_speed;
 
-		if (Engine.CurrentRuleset == Engine.Rulesets.Default) {
+		if (Engine.CurrentRuleset == Engine.Rulesets.Classic) {
 			pers  += ((float)STATS.AGI - STATS.VIT) / 10f / 200f;
 		}
 		if (Engine.CurrentRuleset == Engine.Rulesets.Balanced) {

@@ -3,6 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public class PirateTemplate {
 	public enum StatClasses{STR,VIT,INT,AGI,DEX,LUCK, AllEqual}
+	//indices into Engine.Pirates (PirateTemplates.xml) of the units that carry storyline weapons (Equips.GenerateWeapon)
+	public enum Units{Parrot = 2, MonkeyKing = 5, Spider = 6, Crab = 9, Tortoise = 18, Wildman = 19, Wizard = 35, Lavafiend = 36, Rampart = 37, Wildwoman = 38, Khan = 39}
 	
 	[SaveAsString]
 	public Texture2D _TEXTURE;

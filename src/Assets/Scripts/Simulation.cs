@@ -116,7 +116,7 @@ public class Simulation : MonoBehaviour {
 		int alltileshp = 0;
 		int currenttileshp = 0;
 		foreach (ShipItemData si in Engine.instance.OurShipDATA.ShipItems){
-			if(si.TYPE == ShipItem.ShipItemType.tile){
+			if(si.TYPE == Tile.TileTypes.Block){
 				alltileshp += Engine.instance.Tiles[si.TILE_INDEX].DATA1;
 				currenttileshp += si.DATA1;
 			}
@@ -139,7 +139,7 @@ public class Simulation : MonoBehaviour {
 		int alltileshp = 0;
 		int currenttileshp = 0;
 		foreach (ShipItemData si in ShipLibrary.instance.ITEMS_ARRAY){
-			if(si.TYPE == ShipItem.ShipItemType.tile){
+			if(si.TYPE == Tile.TileTypes.Block){
 				alltileshp += Engine.instance.Tiles[si.TILE_INDEX].DATA1;
 				currenttileshp += si.DATA1;
 			}
@@ -559,7 +559,7 @@ public class Simulation : MonoBehaviour {
 		}
 	}
 
-	private void UpdateTime(){
+	internal void UpdateTime(){
 		if(TIME_LABEL != null){
 			TIME_LABEL.text = string.Format("{0:D2}:{1:D2}",hour,minute);
 			DATE_LABEL.text = string.Format("{0:D2}.{1:D2}.{2:D4}",day,month,year);
@@ -838,7 +838,7 @@ public class Simulation : MonoBehaviour {
 			return;
 		}
 
-		if (shopBuilding.BuildingType == BuildingData.BuildingTypes.TavernShop)
+		if (shopBuilding.BuildingType == BuildingData.BuildingTypes.Tavern)
 		{
 			GameObject.Find("SHOP.BUY").GetComponentInChildren<UILabel>().text = "HIRE";
 			GameObject.Find("SHOP.SELL").GetComponentInChildren<UILabel>().text = "KICK";
@@ -864,7 +864,7 @@ public class Simulation : MonoBehaviour {
 		int nextposY = 0;
 
 		// Tavern shop
-		if (shopBuilding.BuildingType == BuildingData.BuildingTypes.TavernShop)
+		if (shopBuilding.BuildingType == BuildingData.BuildingTypes.Tavern)
 		{
 			for (int i = 0; i < Engine.instance.OurShipDATA.Crew.size; i++)
 			{
@@ -982,7 +982,7 @@ public class Simulation : MonoBehaviour {
                 ui_element.transform.FindChild("BUY").FindChild("buy").GetComponent<UIButtonMessage>().target = Engine.instance.gameObject;
                 ui_element.transform.FindChild("BUY").FindChild("buy").name = "buy_rwep_" + itemTemplateIndex + "_" + cost;
             }
-            else if (item.ItemType == ShopItemData.ItemTypes.Weapon)
+            else if (item.ItemType == ShopItemData.ItemTypes.MeleeWeapon)
             {
                 int cost = Engine.instance.OurShipDATA.SIM_LOGIC.GetFinalShopPrice(Engine.instance.Equips.Weapons[itemTemplateIndex].COST);
                 ui_element.transform.FindChild("value").GetComponent<UILabel>().text = cost.ToString();
@@ -1307,7 +1307,7 @@ public class Simulation : MonoBehaviour {
 					for (int i = 0; i < shopBuilding.ShopItems.Count; i++)
 					{
 						ShopItemData item = shopBuilding.ShopItems[i];
-						if (item.ItemType == ShopItemData.ItemTypes.Weapon 
+						if (item.ItemType == ShopItemData.ItemTypes.MeleeWeapon 
 						    && item.GetShopItemTemplateIndex() == inde)
 						{
 							if (item.Stock > 0)
@@ -1503,7 +1503,7 @@ public class Simulation : MonoBehaviour {
 		string ret = shop_data;
 		
 		Debug.Log(ret+" "+selected_shop);
-		if (shopBuilding.BuildingType == BuildingData.BuildingTypes.TavernShop)
+		if (shopBuilding.BuildingType == BuildingData.BuildingTypes.Tavern)
 		{
 			GameObject.Find("SHOP.BUY").GetComponentInChildren<UILabel>().text = "HIRE";
 			GameObject.Find("SHOP.SELL").GetComponentInChildren<UILabel>().text = "KICK";
@@ -1706,7 +1706,7 @@ public class Simulation : MonoBehaviour {
 				}
 			}
 		}
-		else if (shopBuilding.BuildingType == BuildingData.BuildingTypes.TavernShop)
+		else if (shopBuilding.BuildingType == BuildingData.BuildingTypes.Tavern)
 		{
 			for (int i = beginsell; i < Engine.instance.OurShipDATA.Crew.size; i++)
 			{

@@ -7,6 +7,5 @@ public static class TransformExtensions
     public static void SetParent(this Transform t, Transform parent, bool world)
     {
         t.transform.parent = parent;
-        UnityEngine.Object.Destroy(t.gameObject);
     }
 }

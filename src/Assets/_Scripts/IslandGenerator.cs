@@ -120,7 +120,7 @@ public partial class IslandGenerator : MonoBehaviour
 	private void ChestReward(Vector3 conv, LootTypes lootType)
 	{
 		if (lootType == LootTypes.BuriedEpic) ChestRewardBuriedEpic(conv);
-		else if (lootType == LootTypes.Standard) ChestRewardStandard(conv);
+		else if (lootType == LootTypes.Regular) ChestRewardStandard(conv);
 		else if (lootType == LootTypes.TreasureMapLoot) ChestRewardTreasureMap(conv);
 		else if (lootType == LootTypes.ChristmasGift) ChestRewardChristmasGift(conv);
 		return;
@@ -327,7 +327,7 @@ public partial class IslandGenerator : MonoBehaviour
 		for(int i = 0; i < Engine.instance.OurShipDATA.Crew.size; i++)
 		{
 			Pirate crew = Engine.instance.OurShipDATA.Crew[i];
-			if(crew.STATS.TEAM != 0 && crew.STATS.shacklepos == Vector3.zero && (crew.prefab.transform.parent != Engine.instance.OurShipDATA))
+			if(crew.STATS.TEAM != 0 && crew.STATS.shacklepos == Vector3.zero && (crew.prefab.transform.parent != Engine.instance.OurShipDATA.transform))
 			{				
 				crew._remove = true;
 			}
@@ -365,7 +365,7 @@ public partial class IslandGenerator : MonoBehaviour
 		for(int i = 0; i < Engine.instance.OurShipDATA.Crew.size; i++)
 		{
 			Pirate crew = Engine.instance.OurShipDATA.Crew[i];
-			if(crew.STATS.shacklepos == Vector3.zero && (crew.prefab.transform.parent != Engine.instance.OurShipDATA))
+			if(crew.STATS.shacklepos == Vector3.zero && (crew.prefab.transform.parent != Engine.instance.OurShipDATA.transform))
 			{
 				crew._remove = true;
 			}

@@ -222,7 +222,7 @@ public class STATE : MonoBehaviour {
 		player.SetAttribute("SAIL_x", Simulation.instance.SAIL_x.ToString());
 		player.SetAttribute("SAIL_y", Simulation.instance.SAIL_y.ToString());
 		player.SetAttribute("SAILING", Simulation.instance.SAILING.ToString());
-		player.SetAttribute("MINUTES_SAIL_CURRENT", Simulation.instance.MINUTES_SAIL_CURRENT.ToString());
+		player.SetAttribute("MINUTES_SAIL_CURRENT", Simulation.instance.MINUTES_SAIL.ToString());
 		player.SetAttribute("GOLD", Engine.instance.OurShipDATA.GOLD.ToString());
 		
 		player.SetAttribute("X", Simulation.instance.X.ToString());
@@ -441,7 +441,7 @@ public class STATE : MonoBehaviour {
 		if (playerDataElement.HasAttribute("SAILING"))
 			Simulation.instance.SAILING = int.Parse(playerDataElement.GetAttribute("SAILING"));
 		if (playerDataElement.HasAttribute("MINUTES_SAIL_CURRENT"))
-			Simulation.instance.MINUTES_SAIL_CURRENT = int.Parse(playerDataElement.GetAttribute("MINUTES_SAIL_CURRENT"));
+			Simulation.instance.MINUTES_SAIL = int.Parse(playerDataElement.GetAttribute("MINUTES_SAIL_CURRENT"));
 
 		if (playerDataElement.HasAttribute("GOLD"))
 			Engine.instance.OurShipDATA.GOLD = int.Parse(playerDataElement.GetAttribute("GOLD"));
@@ -743,7 +743,7 @@ public class STATE : MonoBehaviour {
 			if (playerDataElement.HasAttribute("SAILING"))
 				Simulation.instance.SAILING = int.Parse(playerDataElement.GetAttribute("SAILING"));
 			if (playerDataElement.HasAttribute("MINUTES_SAIL_CURRENT"))
-				Simulation.instance.MINUTES_SAIL_CURRENT = int.Parse(playerDataElement.GetAttribute("MINUTES_SAIL_CURRENT"));
+				Simulation.instance.MINUTES_SAIL = int.Parse(playerDataElement.GetAttribute("MINUTES_SAIL_CURRENT"));
 
 		if (playerDataElement.HasAttribute("GOLD"))
 			Engine.instance.OurShipDATA.GOLD = int.Parse(playerDataElement.GetAttribute("GOLD"));
@@ -1230,7 +1230,7 @@ public class STATE : MonoBehaviour {
 			Simulation.instance.SAIL_x = int.Parse(initial_values[4]);
 			Simulation.instance.SAIL_y = int.Parse(initial_values[5]);
 			Simulation.instance.SAILING = int.Parse(initial_values[6]);
-			Simulation.instance.MINUTES_SAIL_CURRENT = int.Parse(initial_values[7]);
+			Simulation.instance.MINUTES_SAIL = int.Parse(initial_values[7]);
 			
 			Engine.instance.OurShipDATA.GOLD = int.Parse(initial_values[8]);
 			
@@ -2163,7 +2163,7 @@ public class STATE : MonoBehaviour {
 		blueprint = blueprint + string.Empty + Simulation.instance.SAIL_x + "\n";
 		blueprint = blueprint + string.Empty + Simulation.instance.SAIL_y + "\n";
 		blueprint = blueprint + string.Empty + Simulation.instance.SAILING + "\n";
-		blueprint = blueprint + string.Empty + Simulation.instance.MINUTES_SAIL_CURRENT + "\n";
+		blueprint = blueprint + string.Empty + Simulation.instance.MINUTES_SAIL + "\n";
 		
 		blueprint = blueprint + string.Empty + Engine.instance.OurShipDATA.GOLD + "\n";
 		

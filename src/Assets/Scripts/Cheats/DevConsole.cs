@@ -4,6 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
 using Pathfinding;
+using Path = System.IO.Path;
 using UnityEngine;
 
 //Simple command processing class, primarily for cheats and testing stuff
@@ -266,7 +267,7 @@ public class DevConsole : MonoBehaviour
                             string displayText = string.Format("Crew stats: {0}{0}", newLine);
                             foreach (Pirate pir in Engine.instance.OurShipDATA.Crew)
                             {
-                                if ((pir.Team == Pirate.Teams.None) || (pir.Team == Pirate.Teams.Crew))
+                                if ((pir.Team == Pirate.Teams.Captain) || (pir.Team == Pirate.Teams.Crew))
                                 {
                                     string health, hunger, morale;
                                     
@@ -513,7 +514,7 @@ public class DevConsole : MonoBehaviour
                             float newMorale = float.Parse(input[1]);
                             foreach (Pirate pir in Engine.instance.OurShipDATA.Crew)
                             {
-                                if ((pir.Team == Pirate.Teams.None) || (pir.Team == Pirate.Teams.Crew))
+                                if ((pir.Team == Pirate.Teams.Captain) || (pir.Team == Pirate.Teams.Crew))
                                 {
                                     float clampMor = Mathf.Clamp(pir.STATS.MORALE_MAX * newMorale, 0f, pir.STATS.MORALE_MAX );
                                     pir.STATS.MORALE = clampMor;
@@ -525,7 +526,7 @@ public class DevConsole : MonoBehaviour
                             float newHunger = float.Parse(input[1]);
                             foreach (Pirate pir in Engine.instance.OurShipDATA.Crew)
                             {
-                                if ((pir.Team == Pirate.Teams.None) || (pir.Team == Pirate.Teams.Crew))
+                                if ((pir.Team == Pirate.Teams.Captain) || (pir.Team == Pirate.Teams.Crew))
                                 {
                                     float clampHunger = Mathf.Clamp(pir.STATS.HUNGER_MAX * newHunger, 0f, pir.STATS.HUNGER_MAX);
                                     pir.STATS.HUNGER = clampHunger;
@@ -555,7 +556,7 @@ public class DevConsole : MonoBehaviour
                 Debug.Log("testets2");
                 foreach (Pirate pir in Engine.instance.OurShipDATA.Crew)
                 {
-                    if ((pir.Team == Pirate.Teams.Crew) || (pir.Team == Pirate.Teams.None))
+                    if ((pir.Team == Pirate.Teams.Crew) || (pir.Team == Pirate.Teams.Captain))
                     {
                         pir.AddStatusEffect(new SE_Bleed(1f));
                         AddLogEntry(string.Format("Set bleed to all crew!"));
@@ -683,7 +684,7 @@ public class DevConsole : MonoBehaviour
                 {
                     if (Mathf.Abs(STATE.instance.SHIPS[i].location.x - Simulation.instance.X) < 0.4f && Mathf.Abs(STATE.instance.SHIPS[i].location.y - Simulation.instance.Y) < 0.4f)
                     {
-                        ShipLibrary.instance.temp_ship_encounter_id = SHIP_ID;
+                        ShipLibrary.instance.temp_ship_encounter_id = SHIP_ID = i;
                         Debug.Log("Sailing ship encounter");
                         STATE.instance.PirateStory(1000);
 
@@ -1175,6 +1176,15 @@ public class DevConsole : MonoBehaviour
                 }
             }
 
+            if ((mainCommand == "set") && (comTokens[1].ToLower() == "epicloot"))
+            {
+
+                CheatsHandler.instance.FindEpicLootWhenDigging = !CheatsHandler.instance.FindEpicLootWhenDigging;
+
+                AddLogEntry(string.Format("Toggled 100% find epic loot when digging {0}", CheatsHandler.instance.FindEpicLootWhenDigging ? "ON" : "OFF"));
+                return;
+            }
+
             foreach (ConsoleCommand com in AvailableCommands)
             {
                 if (com.Matches(mainCommand))
@@ -1194,15 +1204,6 @@ public class DevConsole : MonoBehaviour
             }
 
 
-
-            if ((mainCommand == "set") && (comTokens[1].ToLower() == "epicloot"))
-            {
-
-                CheatsHandler.instance.FindEpicLootWhenDigging = !CheatsHandler.instance.FindEpicLootWhenDigging;
-
-                AddLogEntry(string.Format("Toggled 100% find epic loot when digging {0}", CheatsHandler.instance.FindEpicLootWhenDigging ? "ON" : "OFF"));
-                return;
-            }
 
             if ((mainCommand == "ss") || (mainCommand == "screenshot"))
             {

@@ -303,6 +303,11 @@ public class Engine : MonoBehaviour
         return 1;
     }
 
+    void Awake()
+    {
+        if (Language.AllLanguages.Count == 0) { Language.LoadStringFiles(); Language.LoadExternalStringFiles(); }
+    }
+
     void Start()
     {
 
@@ -528,7 +533,7 @@ public class Engine : MonoBehaviour
                 continue;
             }
             
-            if(cr.Team == Pirate.Teams.Crew || cr.Team == Pirate.Teams.Civilian)
+            if(cr.Team == Pirate.Teams.Crew || cr.Team == Pirate.Teams.Captain)
             {
                 var lowerName = cr.name.Replace("\r", string.Empty).ToLower();
                 if(lowerName == "sample sailor")
@@ -550,7 +555,7 @@ public class Engine : MonoBehaviour
                    cr.STATS.PassiveID() == 132 &&
                    instance.Equips.ITEMS[cr.STATS.EQUIP1].WEAPON_NAME.Equals("Candy Cane") &&
                    instance.Equips.ITEMS[cr.STATS.EQUIP2].WEAPON_NAME.Equals("Christmas Tart") &&
-                   cr.Team == Pirate.Teams.Civilian)
+                   cr.Team == Pirate.Teams.Captain)
                 {
                     ChristmasSetWorn = true;
                 }
@@ -1323,7 +1328,7 @@ public class Engine : MonoBehaviour
     {
         foreach (Pirate p in OurShipDATA.Crew)
         {
-            if (p.Team == Pirate.Teams.Civilian)
+            if (p.Team == Pirate.Teams.Captain)
             {
                 Vector3 pos = p.prefab.transform.position;
                 Vector3 _pos = CAMERA_HOLDER.transform.position;
@@ -1367,7 +1372,7 @@ public class Engine : MonoBehaviour
         {
             var pi = OurShipDATA.Crew[i];
 
-            if (pi.Team == Pirate.Teams.Crew || pi.Team == Pirate.Teams.Civilian)
+            if (pi.Team == Pirate.Teams.Crew || pi.Team == Pirate.Teams.Captain)
             {
                 if (PauseMenu.instance.menu == "PARROTS")
                 {
@@ -2404,6 +2409,13 @@ public class Engine : MonoBehaviour
         }
     }
 
+    public enum EffectType { Splash = 6, DustAura = 21, FishBite = 71, OrangeAura = 78, OrangeShatter = 79 }
+
+    internal GameObject OtherEffect(Vector3 pos, EffectType type)
+    {
+        return OtherEffect(pos, (int)type);
+    }
+
     internal GameObject OtherEffect(Vector3 pos, int index)
     {
         if (instance.OtherEffects.Count > 0)
@@ -2646,7 +2658,7 @@ public class Engine : MonoBehaviour
 
         foreach(Pirate pirate in OurShipDATA.Crew)
         {
-            if(pirate.Team == Pirate.Teams.Crew || pirate.Team == Pirate.Teams.Civilian)
+            if(pirate.Team == Pirate.Teams.Crew || pirate.Team == Pirate.Teams.Captain)
             {
                 pirate.STATS.MORALE += (pirate.STATS.MORALE_MAX * 0.2f);
                 var effectobj = instance.OtherEffect(pirate.prefab.transform.position + new Vector3(0f, 0f, 0.5f), 62);
@@ -2709,7 +2721,7 @@ public class Engine : MonoBehaviour
     {
         foreach (Pirate p in OurShipDATA.Crew)
         {
-            if (p.Team == Pirate.Teams.Crew || p.Team == Pirate.Teams.Pet || p.Team == Pirate.Teams.Civilian)
+            if (p.Team == Pirate.Teams.Crew || p.Team == Pirate.Teams.Pet || p.Team == Pirate.Teams.Captain)
             {
                 if (p.CurrentLocation != Locations.PlayerShip || force)
                 {
@@ -2738,7 +2750,7 @@ public class Engine : MonoBehaviour
             if (UseXmlSaves)
             {
                 if (IslandGenerator.instance.CurrentIsland.IslandType != IslandData.IslandTypes.Town &&
-                    IslandGenerator.instance.CurrentIsland.IslandType != IslandData.IslandTypes.PirateDock)
+                    IslandGenerator.instance.CurrentIsland.IslandType != IslandData.IslandTypes.StartingTown)
                 {
                     AchievementTracker.instance.OnArrivedToWildIsland();
                 }
@@ -2857,13 +2869,13 @@ public class Engine : MonoBehaviour
 
         if (!instance.Equips.ITEMS[instance.OurShipDATA.Captain.STATS.EQUIP1].WEAPON_NAME.Equals("Shovel"))
         {
-            pi.Talk("Can't dig with me bare hands matey!");
+            pi.Talk("Can't dig with me bare hands matey!", 15f, 30f);
             return;
         }
 
         if (pi.CurrentLocation != Locations.Island)
         {
-            pi.Talk("Arr, cannot dig here!");
+            pi.Talk("Arr, cannot dig here!", 15f, 30f);
             return;
         }
 
@@ -2885,7 +2897,7 @@ public class Engine : MonoBehaviour
                 texts.Add("Need ta rest before diggin' again!");
 
                 var text = texts[UnityEngine.Random.Range(0, texts.Count)];
-                pi.Talk(text);
+                pi.Talk(text, 15f, 30f);
             }
         }
     }
@@ -2966,7 +2978,7 @@ public class Engine : MonoBehaviour
         switch (loot)
         {
             case LootTypes.BuriedTreasure:
-                pi.Talk("Ho, forgotten buried [21A823]BOOTY! ");	
+                pi.Talk("Ho, forgotten buried [21A823]BOOTY! ", 15f, 30f);	
 
                 Vector3 captpos2 = instance.OurShipDATA.Captain.prefab.transform.position;
                 var scale = 2.5f;
@@ -2984,7 +2996,7 @@ public class Engine : MonoBehaviour
                 IslandGenerator.instance.treasure_found = true;
                 break;
             case LootTypes.Coconut:
-                pi.Talk("Dug me up a coconut.");	
+                pi.Talk("Dug me up a coconut.", 15f, 30f);	
 
                 Vector3 captpos3 = instance.OurShipDATA.Captain.prefab.transform.position;
 
@@ -2993,7 +3005,7 @@ public class Engine : MonoBehaviour
                 IslandGenerator.instance.treasure_found = true;
                 break;
             case LootTypes.LittleGold:
-                pi.Talk("Aye, wee bit of gold I dug up.");
+                pi.Talk("Aye, wee bit of gold I dug up.", 15f, 30f);
 
                 Vector3 captpos4 = instance.OurShipDATA.Captain.prefab.transform.position;
 
@@ -3006,7 +3018,7 @@ public class Engine : MonoBehaviour
                 IslandGenerator.instance.treasure_found = true;
                 break;
             case LootTypes.Rum:
-                pi.Talk("Rum be mine now!");
+                pi.Talk("Rum be mine now!", 15f, 30f);
                 Vector3 captpos5 = instance.OurShipDATA.Captain.prefab.transform.position;
 
                 IslandGenerator.instance.SpawnItem(13, captpos5, true, "[66FF66]"); //rum!
@@ -3014,7 +3026,7 @@ public class Engine : MonoBehaviour
                 IslandGenerator.instance.treasure_found = true;
                 break;
             case LootTypes.Nada:
-                pi.Talk("Arr, there be [4A6AD3]NO TREASURE HERE...");
+                pi.Talk("Arr, there be [4A6AD3]NO TREASURE HERE...", 15f, 30f);
 
                 pi.STATS.MORALE -= (pi.STATS.MORALE_MAX * 0.1f);
                 break;

@@ -195,7 +195,7 @@ public partial class IslandGenerator : MonoBehaviour {
 				if(CurrentIsland != null)
 				{
 					if(CurrentIsland.IslandType == IslandData.IslandTypes.Town ||
-						CurrentIsland.IslandType == IslandData.IslandTypes.HiddenIsland) {
+						CurrentIsland.IslandType == IslandData.IslandTypes.StartingTown) {
 						return true;
 					}
 				}
@@ -441,7 +441,7 @@ public partial class IslandGenerator : MonoBehaviour {
                         SFX.instance.PlaySound2("fantasy", false, Vector3.zero, Random.Range(1.4f, 1.7f));
                         foreach (Pirate p in Engine.instance.OurShipDATA.Crew)
                         {
-                            if (p.Team == Pirate.Teams.Hero || p.Team == Pirate.Teams.Crew)
+                            if (p.Team == Pirate.Teams.Captain || p.Team == Pirate.Teams.Crew)
                             {
                                 p.STATS.MORALE = p.STATS.MORALE_MAX;
                             }

@@ -47,7 +47,7 @@ public partial class IslandGenerator : MonoBehaviour
 				islandTileData2.Ground = true;
 				island.IslandTiles.Add(islandTileData2);
 			}
-			else if ((island.IslandType == IslandData.IslandTypes.Town || island.IslandType == IslandData.IslandTypes.Island) && Mathf.Abs((float)width / 2f - (float)i) < (float)width / 5f)
+			else if ((island.IslandType == IslandData.IslandTypes.Town || island.IslandType == IslandData.IslandTypes.StartingTown) && Mathf.Abs((float)width / 2f - (float)i) < (float)width / 5f)
 			{
 				variationIndex = UnityEngine.Random.Range(3, 4);
 				tileIndex = GetIslandTileIndex("sand");

@@ -1933,7 +1933,7 @@ public class PauseMenu : MonoBehaviour
 
                             if (pi.CurrentLocation != pi.STATS.TARGET.CurrentLocation && pi.CurrentLocation != Engine.Locations.Other)
                             {
-                                if (pi.CurrentLocation == Engine.Locations.Ship)
+                                if (pi.CurrentLocation == Engine.Locations.PlayerShip)
                                 {
                                     Engine.instance.OurShipDATA.GrappleToLand(Engine.instance.selected_pirate);
                                 }
@@ -2016,13 +2016,13 @@ public class PauseMenu : MonoBehaviour
         if (startLocation == targetLocation)
             return false;
 
-        Vector3 startEdge = Engine.instance.GetLocationEdgePosition(startLocation);
+        Vector3 startEdge = Engine.instance.GetLocationEdgePosition(startLocation, false);
         Vector3 startOutsideEdge = Engine.instance.GetLocationEdgePosition(startLocation, true);
 
-        Vector3 targetEdge = Engine.instance.GetLocationEdgePosition(targetLocation);
+        Vector3 targetEdge = Engine.instance.GetLocationEdgePosition(targetLocation, false);
         Vector3 targetOutsideEdge = Engine.instance.GetLocationEdgePosition(targetLocation, true);
 
-        if(startLocation == Engine.Locations.Ship && targetLocation == Engine.Locations.EnemyShip)
+        if(startLocation == Engine.Locations.PlayerShip && targetLocation == Engine.Locations.EnemyShip)
         {
             if (ShipLibrary.instance.GrappleHookBlockTimeEnd > Time.time)
             {

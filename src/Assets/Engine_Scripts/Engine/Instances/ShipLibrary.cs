@@ -85,7 +85,7 @@ public class ShipLibrary : MonoBehaviour {
 		{
 			if (ShipLibrary.instance.ITEMS_ARRAY[i] != null)
 			{
-				Destroy(ShipLibrary.instance.ITEMS_ARRAY[i]);
+				Destroy(ShipLibrary.instance.ITEMS_ARRAY[i].gameObject);
 			}
 		}
 		ShipLibrary.instance.ITEMS_ARRAY = new ShipItemData[0];

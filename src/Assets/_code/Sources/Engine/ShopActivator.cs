@@ -104,7 +104,7 @@ public class ShopActivator : MonoBehaviour {
 							Engine.instance.InnerShopActons[_off].GetComponent<TweenScale>().Toggle();
 							Engine.instance.InnerShopActons[_off].transform.position = hit.collider.gameObject.transform.position + new Vector3(-2f, 0f, 0f);
 							
-							SFX.instance.PlaySound("open_shop");
+							SFX.instance.PlaySound("open_shop", false, Vector3.zero);
 							
 							((Component)Engine.instance.ShopOverlay).transform.position = 
 								hit.collider.gameObject.transform.position + new Vector3(-0.65f, 5.25f, 10f);

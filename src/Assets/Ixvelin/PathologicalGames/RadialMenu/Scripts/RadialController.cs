@@ -174,7 +174,7 @@ public class RadialController : MonoBehaviour
             YesNoMessage.YesButtonDelegate del =() => {
                 Debug.Log("Capturing enemy ship");
                 Pirate pirate = Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate];
-                pirate.Talk(Language.GetTranslation(Engine.instance.LIBRARY.CaptureMessages[Random.Range(0, Engine.instance.LIBRARY.CaptureMessages.Count)]));
+                pirate.Talk(Language.GetTranslation(Engine.instance.LIBRARY.CaptureMessages[Random.Range(0, Engine.instance.LIBRARY.CaptureMessages.Count)]), 15f, 30f);
                 STATE.instance.CaptureShip();
             };
 			string title = Language.GetTranslation("Confirm Action");
@@ -198,7 +198,7 @@ public class RadialController : MonoBehaviour
                 {
 					if (Engine.instance.XYDistance(Captain.prefab.transform.position, pirate.prefab.transform.position) <= 1.5f)
 					{
-						Captain.Talk(Language.GetTranslation(Engine.instance.LIBRARY.MountMessages[Random.Range(0, Engine.instance.LIBRARY.MountMessages.Count)]));
+						Captain.Talk(Language.GetTranslation(Engine.instance.LIBRARY.MountMessages[Random.Range(0, Engine.instance.LIBRARY.MountMessages.Count)]), 15f, 30f);
 						pirate.StickTo = Captain;
 						pirate.Talk("[FFFF55]Carry me![-]", 5f, 10f);
 						break;
@@ -246,7 +246,7 @@ public class RadialController : MonoBehaviour
                 {
                     LayerMask.NameToLayer("Block"),
                     LayerMask.NameToLayer("VillageBlock"),
-                    LayerMask.NameToLayer("Destroyed")
+                    LayerMask.NameToLayer("destroyed")
                 });
 		RaycastHit raycastHit = default(RaycastHit);
 		if (!Physics.Raycast(new Vector3(PauseMenu.instance.initial_radial.x, PauseMenu.instance.initial_radial.y + 100f, 0f), -Vector3.up, out raycastHit, float.PositiveInfinity, mask))
@@ -274,7 +274,7 @@ public class RadialController : MonoBehaviour
 				{
 					if (p.STATS.AI_GRAPPLE == 0 && indexer == -1 && Engine.instance.OurShipDATA.enemies > 0 || ShipLibrary.instance.EnemyShipPlunderedOrSunk)
 					{
-						Engine.instance.OurShipDATA.Crew[i].Talk("Why would i grapple?");
+						Engine.instance.OurShipDATA.Crew[i].Talk("Why would i grapple?", 15f, 30f);
 						Debug.Log(ShipLibrary.instance.EnemyShipPlunderedOrSunk);
 					}
 					else
@@ -302,7 +302,7 @@ public class RadialController : MonoBehaviour
                 {
                     LayerMask.NameToLayer("Block"),
                     LayerMask.NameToLayer("VillageBlock"),
-                    LayerMask.NameToLayer("Destroyed")
+                    LayerMask.NameToLayer("destroyed")
                 });
 		RaycastHit raycastHit = default(RaycastHit);
 		if (!Physics.Raycast(new Vector3(PauseMenu.instance.initial_radial.x, PauseMenu.instance.initial_radial.y + 100f, 0f), -Vector3.up, out raycastHit, float.PositiveInfinity, mask))
@@ -329,7 +329,7 @@ public class RadialController : MonoBehaviour
 				{
 					if (p.STATS.AI_GRAPPLE == 0 && indexer == -1 && Engine.instance.OurShipDATA.enemies > 0 || ShipLibrary.instance.EnemyShipPlunderedOrSunk)
 					{
-						Engine.instance.OurShipDATA.Crew[i].Talk("Why would i grapple?");
+						Engine.instance.OurShipDATA.Crew[i].Talk("Why would i grapple?", 15f, 30f);
 						Debug.Log(ShipLibrary.instance.EnemyShipPlunderedOrSunk);
 					}
 					else
@@ -348,7 +348,7 @@ public class RadialController : MonoBehaviour
 		Debug.Log("command attack");
 		PauseMenu.instance.initial_radial = Engine.instance.mouseposition;
 		Pirate p = Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate];
-		p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.CombatMessages[Random.Range(0, Engine.instance.LIBRARY.CombatMessages.Count)]));
+		p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.CombatMessages[Random.Range(0, Engine.instance.LIBRARY.CombatMessages.Count)]), 15f, 30f);
 		Engine.instance.OtherEffect(PauseMenu.instance.initial_radial + new Vector3(0f, 0f, -3f), 18);
 		PauseMenu.instance.pressed = 0f;
 		Engine.instance.RadialOverlay.transform.position = new Vector3(10000f, 10000f, 10000f);
@@ -406,7 +406,7 @@ public class RadialController : MonoBehaviour
 	public void COMMAND_REPRIMAND()
 	{
 		Pirate p = Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate];
-		p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.ReprimandMessages[Random.Range(0, Engine.instance.LIBRARY.ReprimandMessages.Count)]));
+		p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.ReprimandMessages[Random.Range(0, Engine.instance.LIBRARY.ReprimandMessages.Count)]), 15f, 30f);
 		Engine.instance.OtherEffect(PauseMenu.instance.initial_radial + new Vector3(0f, 0f, -3f), 18);
 		PauseMenu.instance.pressed = 0f;
 		Engine.instance.RadialOverlay.transform.position = new Vector3(10000f, 10000f, 10000f);
@@ -417,7 +417,7 @@ public class RadialController : MonoBehaviour
 		Pirate p = Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate];
 		if (Engine.instance.CoinFlip())
 		{
-			p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.OrderMessages[Random.Range(0, Engine.instance.LIBRARY.OrderMessages.Count)]));
+			p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.OrderMessages[Random.Range(0, Engine.instance.LIBRARY.OrderMessages.Count)]), 15f, 30f);
 		}
 		Vector3 v = new Vector3(pos.x, pos.y, 0f);
 		RaycastHit raycastHit;
@@ -454,7 +454,7 @@ public class RadialController : MonoBehaviour
 
 				if (Engine.instance.OurShipDATA.Crew[j].STATS.AI_MOVE == 0)
 				{
-					Engine.instance.OurShipDATA.Crew[j].Talk("[FF5555]TACTIC[-] NO MOVE");
+					Engine.instance.OurShipDATA.Crew[j].Talk("[FF5555]TACTIC[-] NO MOVE", 15f, 30f);
 				}
 				else
 				{
@@ -475,7 +475,7 @@ public class RadialController : MonoBehaviour
 		Pirate p = Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate];
 		if (Engine.instance.CoinFlip())
 		{
-			p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.OrderMessages[Random.Range(0, Engine.instance.LIBRARY.OrderMessages.Count)]));
+			p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.OrderMessages[Random.Range(0, Engine.instance.LIBRARY.OrderMessages.Count)]), 15f, 30f);
 		}
 		Vector3 v = new Vector3(pos.x, pos.y, 0f);
 		RaycastHit raycastHit;
@@ -509,7 +509,7 @@ public class RadialController : MonoBehaviour
 				}
 				if (Engine.instance.OurShipDATA.Crew[j].STATS.AI_MOVE == 0)
 				{
-					Engine.instance.OurShipDATA.Crew[j].Talk("[FF5555]TACTIC[-] NO MOVE");
+					Engine.instance.OurShipDATA.Crew[j].Talk("[FF5555]TACTIC[-] NO MOVE", 15f, 30f);
 				}
 				else
 				{
@@ -553,13 +553,13 @@ public class RadialController : MonoBehaviour
 							Engine.instance.OurShipDATA.Crew[i].SPRITE_SLICE.gameObject.GetComponent<TweenScale>().Play(true);
 							if (pi.CurrentLocation != pi.STATS.TARGET.CurrentLocation && pi.CurrentLocation != Engine.Locations.Other)
 							{
-								if (pi.CurrentLocation == Engine.Locations.Ship)
+								if (pi.CurrentLocation == Engine.Locations.PlayerShip)
 								{
-									Engine.instance.OurShipDATA.GrappleToLand(i);
+									Engine.instance.OurShipDATA.GrappleToLand(index);
 								}
 								else if (pi.CurrentLocation == Engine.Locations.Island || pi.CurrentLocation == Engine.Locations.EnemyShip)
 								{
-									Engine.instance.OurShipDATA.GrappleToPlayerShip(i);
+									Engine.instance.OurShipDATA.GrappleToPlayerShip(index);
 								}
 							}
 						}
@@ -609,7 +609,7 @@ public class RadialController : MonoBehaviour
 			}
 			STATE.instance.Renown += Random.Range(4, 6) * 10;
 			Pirate p = Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate];
-			p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.PlunderMessages[Random.Range(0, Engine.instance.LIBRARY.PlunderMessages.Count)]));
+			p.Talk(Language.GetTranslation(Engine.instance.LIBRARY.PlunderMessages[Random.Range(0, Engine.instance.LIBRARY.PlunderMessages.Count)]), 15f, 30f);
 			List<int> list = new List<int>();
 			List<Vector3> list2 = new List<Vector3>();
 			for (int k = 0; k < ShipLibrary.instance.ITEMS.Count; k++)
@@ -754,11 +754,11 @@ public class RadialController : MonoBehaviour
 				{
 					this.sail_delay = Time.time + 10f;
 					STATE.instance.StartSailBegin();
-					Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate].Talk(Language.GetTranslation(Engine.instance.LIBRARY.SailMessages[Random.Range(0, Engine.instance.LIBRARY.SailMessages.Count)]));
+					Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate].Talk(Language.GetTranslation(Engine.instance.LIBRARY.SailMessages[Random.Range(0, Engine.instance.LIBRARY.SailMessages.Count)]), 15f, 30f);
 				}
 				else
 				{
-					Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate].Talk(Language.GetTranslation(Engine.instance.LIBRARY.ActionInfos[0]));
+					Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate].Talk(Language.GetTranslation(Engine.instance.LIBRARY.ActionInfos[0]), 15f, 30f);
 				}
 			}
 		}
@@ -770,7 +770,7 @@ public class RadialController : MonoBehaviour
 		Engine.instance.OurShipDATA.Crew[sel].STATS.talk_target = -1;
 		Engine.instance.OtherEffect(Engine.instance.OurShipDATA.Crew[sel].prefab.transform.position + new Vector3(0f, 2f, 0f), 45);
 		flag = false;
-		Engine.instance.OurShipDATA.Crew[sel].Talk(Language.GetTranslation(Engine.instance.LIBRARY.AgreeMessages[Random.Range(0, Engine.instance.LIBRARY.AgreeMessages.Count)]));
+		Engine.instance.OurShipDATA.Crew[sel].Talk(Language.GetTranslation(Engine.instance.LIBRARY.AgreeMessages[Random.Range(0, Engine.instance.LIBRARY.AgreeMessages.Count)]), 15f, 30f);
 		if (!flag)
 		{
 			Engine.instance.OurShipDATA.Crew[sel].graceperiod = Time.time + 1f;

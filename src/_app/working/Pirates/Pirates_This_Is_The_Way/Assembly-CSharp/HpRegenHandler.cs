@@ -10,7 +10,7 @@ public class HpRegenHandler
 			this.tick_delay = Time.time + this.speed * (float)num;
 			if (!pi.STATS.CONDITION.Contains("bleed") && pi.STATS.TARGET == null)
 			{
-				if (Engine.CurrentRuleset == Engine.Rulesets.Basic)
+				if (Engine.CurrentRuleset == Engine.Rulesets.Classic)
 				{
 					pi.STATS.LIFE += pi.STATS.VIT;
 				}

@@ -6,7 +6,7 @@ public class HungerHandler
 	{
 		if (!Engine.instance.Pirates[pi.prefab_index].animal && !pi.STATS.SLEEPING)
 		{
-			if (pi.CurrentLocation == Engine.Locations.Island && pi.Team != Engine.Teams.Player)
+			if (pi.CurrentLocation == Engine.Locations.Island && pi.Team != Pirate.Teams.Crew)
 			{
 				return;
 			}

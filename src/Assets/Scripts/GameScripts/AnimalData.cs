@@ -1,0 +1,4 @@
+//Engine.ANIMNAL_DATA: nothing is kept in it.
+public class AnimalData
+{
+}
