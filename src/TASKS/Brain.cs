@@ -111,8 +111,7 @@ public class Brain : MonoBehaviour {
 		Fight();
 		if (shutdown) return;
 		
-		// one instance of each task, handler and event, made with the Brain
-	// tasks on ship items
+		// tasks on ship items
 		canonShootTask.Update(this);
 		canonArmTask.Update(this);
 		hullRepairTask.Update(this);

@@ -37,7 +37,7 @@ public abstract class UITweener : MonoBehaviour
 		if (style == Style.Loop && (mFactor > 1f || mFactor < 0f)) mFactor -= Mathf.Floor(mFactor);
 		else if (style == Style.PingPong && mFactor > 1f) { mFactor = 2f - mFactor; mSign = -mSign; }
 		else if (style == Style.PingPong && mFactor < 0f) { mFactor = -mFactor; mSign = -mSign; }
-		if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f))
+		if (style == Style.Once && (mSign > 0f ? mFactor >= 1f : mFactor <= 0f))
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
