@@ -89,7 +89,7 @@ namespace Example
 				switch (w[0].ToLowerInvariant())
 				{
 					case "wait": Wait(w.Length > 1 ? F(w[1]) : 1f); break;
-					case "click": Click(w.Skip(1).ToArray()); Frame(); break;
+					case "click": Click(Scene.Find(rest) != null ? new[] { rest } : w.Skip(1).ToArray()); Frame(); break;
 					case "key": Input.HostKeyPress(Key(w[1])); Frame(); break;
 					case "keydown": Input.HostKeyDown(Key(w[1])); Frame(); break;
 					case "keyup": Input.HostKeyUp(Key(w[1])); Frame(); break;
@@ -166,7 +166,7 @@ namespace Example
 		public void Flush()
 		{
 			foreach (UILabel l in changedOrder)
-				if (l != null && l.gameObject.activeInHierarchy && changed[l].Trim().Length > 0) Print("[" + l.name + "] " + changed[l]);
+				if (l != null && l.gameObject.activeInHierarchy && changed[l].Trim().Length > 0) Print("[" + (l.transform.parent != null ? l.transform.parent.name + "/" : "") + l.name + "] " + changed[l]);
 			changed.Clear(); changedOrder.Clear();
 		}
 

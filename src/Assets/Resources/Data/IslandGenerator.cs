@@ -475,6 +475,7 @@ public partial class IslandGenerator : UnityEngine.MonoBehaviour {
 					}
 				} else if (island.IslandType == IslandData.IslandTypes.Tribal) {
 					
+					if (building == null) building = new BuildingData();
 					building.BuildingType = BuildingData.BuildingTypes.TribalHut;
 					
 					if ((((k == 0) && (j != 0)) && ((j + 1) != w)) || (((j != 0) && ((j + 1) != w)) && ((k + 1) != h))) {
