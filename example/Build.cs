@@ -79,6 +79,8 @@ namespace Example
 					{
 						if (v as Object == null) { object blank = Blank(ft, f.Name, go); if (blank != null) f.SetValue(owner, blank); }
 					}
+					else if (ft.IsArray) { if (v == null) f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0)); }
+					else if (ft == typeof(string)) { if (v == null) f.SetValue(owner, ""); }
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 					{
 						Type et = ft.GetGenericArguments()[0];
@@ -101,7 +103,7 @@ namespace Example
 		/// <summary>A blank stand-in of the field's type, or null when the scene must provide it.</summary>
 		public static object Blank(Type type, string name, GameObject owner)
 		{
-			if (type == typeof(GameObject)) return Obj(name, owner.transform);
+			if (type == typeof(GameObject)) return Obj(name, owner.transform, typeof(MeshRenderer));
 			if (type == typeof(Transform)) return Obj(name, owner.transform).transform;
 			if (typeof(Component).IsAssignableFrom(type))
 			{

@@ -23,7 +23,7 @@ namespace Example
 		public TextWriter Echo;
 		public bool Quit { get; private set; }
 
-		readonly Dictionary<UILabel, string> changed = new Dictionary<UILabel, string>();
+		readonly Dictionary<UILabel, string> changed = new Dictionary<UILabel, string>(), shown = new Dictionary<UILabel, string>();
 		readonly List<UILabel> changedOrder = new List<UILabel>();
 		static TextWriter stdout;
 
@@ -67,6 +67,7 @@ namespace Example
 			EngineHost.BeginLevel(name, 0);
 			Scene.Build();
 			EngineHost.EndLevel();
+			Scene.FillBlanks();
 		}
 
 		/// <summary>Runs frames for this many seconds of game time.</summary>
@@ -166,7 +167,9 @@ namespace Example
 		public void Flush()
 		{
 			foreach (UILabel l in changedOrder)
-				if (l != null && l.gameObject.activeInHierarchy && changed[l].Trim().Length > 0) Print("[" + (l.transform.parent != null ? l.transform.parent.name + "/" : "") + l.name + "] " + changed[l]);
+				if (l != null && l.gameObject.activeInHierarchy && changed[l].Trim().Length > 0 && (!shown.TryGetValue(l, out string was) || was != changed[l]))
+					Print("[" + (l.transform.parent != null ? l.transform.parent.name + "/" : "") + l.name + "] " + changed[l]);
+			foreach (UILabel l in changedOrder) shown[l] = changed[l];
 			changed.Clear(); changedOrder.Clear();
 		}
 

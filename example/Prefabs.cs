@@ -51,7 +51,7 @@ namespace Example
 		public static List<Effects> EffectList(string name, int count)
 		{
 			var list = new List<Effects>();
-			for (int i = 0; i < count; i++) list.Add(new Effects { Effect = Effect(name + i) });
+			for (int i = 0; i < count; i++) list.Add(new Effects { Effect = Effect(name + i, i == 57 || i == 74 ? 1000f : 2f) });
 			return list;
 		}
 
@@ -62,6 +62,7 @@ namespace Example
 			e.BloodEffects = EffectList("BloodEffect", 8);
 			e.Guts = EffectList("Guts", 8);
 			e.OtherEffects = EffectList("OtherEffect", 90);
+			e.OtherEffects[75].Effect = Prefab("ShopSign", Part("Label", typeof(UILabel)));
 			e.OtherEffects[41].Effect = Prefab("TacticalOverlay", typeof(Overlay), Part("StatusEffectIconRoot"),
 				Part("command_attack", typeof(UIButtonMessage), typeof(BoxCollider)), Part("command_move", typeof(UIButtonMessage), typeof(BoxCollider)));
 		}
@@ -69,7 +70,9 @@ namespace Example
 		/// <summary>A ship tile (Engine.TilePrefab): its frame of the tile sheet, its ShipItemData and a collider.</summary>
 		public static GameObject Tile()
 		{
-			return Prefab("Tile", typeof(MeshRenderer), typeof(BoxCollider), typeof(AnimateTiledTexture), typeof(ShipItemData));
+			GameObject t = Prefab("Tile", typeof(MeshRenderer), typeof(BoxCollider), typeof(AnimateTiledTexture), typeof(ShipItemData));
+			t.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 10f);   // deep enough for the rays cast down at z = 0
+			return t;
 		}
 
 		/// <summary>IslandGenerator.IslandTile: the groups of island pieces by tag, at the places the code indexes by number.</summary>
@@ -84,8 +87,9 @@ namespace Example
 				var tile = new IslandTile { TAG = tag, Prefab = new List<GameObject>() };
 				for (int i = 0; i < 16; i++)
 				{
-					GameObject p = Prefab(tag + i, typeof(MeshRenderer), typeof(BoxCollider));
-					if (tag == "actions") { p.AddComponent<ShopActivator>(); p.tag = "shop_action"; }
+					GameObject p = Prefab(tag + i, typeof(MeshRenderer));
+					if (tag == "actions") { p.AddComponent<ShopActivator>(); p.AddComponent<AnimateTiledTexture>(); p.AddComponent<TweenScale>().enabled = false; p.tag = "shop_action"; }
+					if (tag == "walkable") { p.layer = 15; p.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 10f); }   // the ground that pirates walk on
 					if (tag == "chest") p.tag = "chest";
 					if (tag == "buriedChest") p.tag = "buriedChest";
 					if (tag == "gift") p.tag = "christmasGift";

@@ -34,21 +34,32 @@ namespace Example
 			return p;
 		}
 
+		/// <summary>Builds the scene's objects (their Awake comes after, at EngineHost.EndLevel).</summary>
 		public static void Build()
 		{
-			var roots = new List<GameObject>();
-			GameObject R(GameObject g) { roots.Add(g); return g; }
+			GameObject R(GameObject g) { return g; }
 
 			// cameras: the NGUI camera holds the UI; the main camera sits in its holder (Engine.CAMERA_HOLDER)
 			GameObject uiRoot = R(Obj("UI Root", null));
 			GameObject uiCam = Obj("Camera", uiRoot.transform, typeof(Camera), typeof(UICamera));
 			Obj("CenterAnochor", uiCam.transform, Part("GameObject"));
-			GameObject holder = R(Obj("CAMERA_HOLDER", null, typeof(TweenPosition)));
+			// the holder moves in units of 1/1700 world unit (x 800452.4 = world 0: STATE.PanCamera, Engine's camera panning)
+			GameObject camRoot = R(Obj("CAMERA_ROOT", null));
+			camRoot.transform.localScale = Vector3.one / 1700f;
+			camRoot.transform.position = new Vector3(-800452.4f / 1700f, 0f, 0f);
+			GameObject holder = Obj("CAMERA_HOLDER", camRoot.transform, typeof(TweenPosition));
 			holder.GetComponent<TweenPosition>().enabled = false;
+			holder.transform.localPosition = new Vector3(800452.4f, 0f, 477.494f);
+			holder.transform.localScale = Vector3.one * 1700f;
 			GameObject mainCam = Obj("Main Camera", holder.transform, "tag:MainCamera", typeof(Camera), typeof(AudioListener), typeof(Bloom), typeof(DepthOfField34),
 				typeof(Vignetting), typeof(MotionBlur), typeof(CC_PhotoFilter), typeof(CC_Grayscale), typeof(PlayerCamera));
 			mainCam.GetComponent<Camera>().orthographic = true;
-			mainCam.transform.localPosition = new Vector3(0f, 0f, -20f);
+			mainCam.GetComponent<Camera>().farClipPlane = 2000f;
+			mainCam.transform.localPosition = new Vector3(0f, 0f, -100f);
+			// what the mouse hits where there is nothing else: the sea and sky far behind everything
+			GameObject bg = R(Obj("BACKGROUND", null, typeof(BoxCollider)));
+			bg.GetComponent<BoxCollider>().size = new Vector3(100000f, 100000f, 1f);
+			bg.transform.position = new Vector3(0f, 0f, 500f);
 			GameObject sailCam = R(Obj("MainCameraSail", null, typeof(Camera)));
 			GameObject pauseCam = R(Obj("PauseCamera", null, typeof(Camera)));
 
@@ -100,6 +111,9 @@ namespace Example
 			R(Obj("WILD", null, typeof(Wild)));
 			R(Obj("ACHIEVEMENTS", null, typeof(AchievementTracker)));
 
+			R(Obj("PARROTS", null));
+			R(Obj("WORLD MAP", null));
+
 			// the named UI objects that the code finds by name
 			Obj("SHOP.POINT", uiCam.transform, Part("POINT"));
 			Obj("INTRO", uiCam.transform);
@@ -116,6 +130,7 @@ namespace Example
 			Prefabs.Texts(engine);
 			Prefabs.Effects(engine);
 			engine.TilePrefab = Prefabs.Tile();
+			engine.AllowArea = Prefab("AllowArea", "tag:mask", typeof(BoxCollider), typeof(MeshRenderer));
 			engine.blocklayermask = 1 << 11;
 			engine.villagelayermask = 1 << 15;
 			engine.blockandvillagemask = (1 << 11) | (1 << 15);
@@ -131,9 +146,19 @@ namespace Example
 			engine.CharSheet = W<UIPanel>(uiCam, "CHARSHEET", typeof(CharSheet), typeof(TweenPosition));
 			engine.RadialOverlay = W<UIPanel>(uiCam, "RADIAL", typeof(RadialController));
 			engine.Tutorial = W<TutorialWindow>(uiCam, "TUTORIAL").gameObject;
-
-			Fill(roots);
+			engine.BarrelOverlay = Overlay(uiCam, "BarrelOverlay"); engine.CannonGunOverlay = Overlay(uiCam, "CannonGunOverlay");
+			engine.CharOverlay = Overlay(uiCam, "CharOverlay"); engine.CharOverlay2 = Overlay(uiCam, "CharOverlay2");
+			engine.HullOverlay = Overlay(uiCam, "HullOverlay"); engine.FoodOverlay = Overlay(uiCam, "FoodOverlay");
+			engine.CannonOverlay = Overlay(uiCam, "CannonOverlay"); engine.MapOverlay = Overlay(uiCam, "MapOverlay");
+			engine.ShopOverlay = Overlay(uiCam, "ShopOverlay");
+			engine.ShipBuildTooltipOverlay = W<UIPanel>(uiCam, "ShipBuildTooltipOverlay", Part("Label", typeof(UILabel)));
+			GameObject commands = Obj("COMMANDS", uiCam.transform);
+			engineObj.GetComponent<UICommands>().Commands = Enumerable.Range(1, 4)
+				.Select(i => Obj("command" + i, commands.transform, typeof(BoxCollider), Part("Label", typeof(UILabel))).GetComponentInChildren<UILabel>()).ToList();
 		}
+
+		/// <summary>After Awake (where the game's own UI classes build their parts): blank stand-ins for what is still empty.</summary>
+		public static void FillBlanks() { Fill(EngineHost.RootObjects()); }
 
 		// Inspector lists of the engine: class names by group number, the classes a tavern offers, abilities and skills.
 		static void Data(Engine e)
@@ -150,6 +175,14 @@ namespace Example
 			e.Equips.WeaponSkins = Enumerable.Range(0, 200).Select(i => new Texture2D(32, 32) { name = "weapon" + i }).ToList();
 			e.Equips.PassiveItemSkins = Enumerable.Range(0, 200).Select(i => new Texture2D(32, 32) { name = "passive" + i }).ToList();
 			e.SKILLS = skills.Select(n => new TemplateSkills { Name = n, Info = n, tech = n }).ToList();
+		}
+
+		/// <summary>An info overlay of the engine (a panel with an Overlay: name, life, hunger, morale) that also tweens.</summary>
+		static UIPanel Overlay(GameObject parent, string name)
+		{
+			UIPanel p = W<UIPanel>(parent, name, typeof(Overlay), typeof(TweenScale), typeof(TweenRotation));
+			foreach (UITweener t in p.GetComponents<UITweener>()) t.enabled = false;
+			return p;
 		}
 
 		/// <summary>A UI object under parent with component T and the other parts.</summary>

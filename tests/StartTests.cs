@@ -30,3 +30,18 @@ public class StartTests : GameTest
 		Assert.Equal(before, Language.GetTranslation("New Game"));
 	}
 }
+
+public class NewGameTests : GameTest
+{
+	[Fact]
+	public void NewGameBuildsWorldShipAndCrewAndSaves()
+	{
+		NewGame();
+		Assert.True(Printed("New game started!"));
+		ShipData ship = Engine.instance.OurShipDATA;
+		Assert.True(ship.Crew.size >= 2);
+		Assert.Equal("Captain Blackbeard", ship.Captain.name);
+		Assert.True(ship.ShipItems.Length > 0);
+		Assert.True(STATE.instance.SHIPS.size > 0 || IslandGenerator.instance.CurrentIsland != null);
+	}
+}

@@ -17,7 +17,13 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
-		public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).OrderBy(c => c.depth).ToArray();
+		// every camera made: allCameras walks these instead of all the scene's objects
+		static readonly System.Collections.Generic.List<Camera> made = new System.Collections.Generic.List<Camera>();
+		public Camera() { made.Add(this); }
+		public static Camera[] allCameras
+		{
+			get { made.RemoveAll(c => c.destroyed); return made.Where(c => c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy).OrderBy(c => c.depth).ToArray(); }
+		}
 		public static Camera main => allCameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera");
 		public static Camera mainCamera => main;
 		public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);

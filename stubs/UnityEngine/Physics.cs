@@ -17,6 +17,9 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
+		// every collider made (scene, clones, prefabs): Raycast walks these instead of all the scene's objects
+		internal static readonly List<Collider> made = new List<Collider>();
+		public Collider() { made.Add(this); }
 		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
 		// world axis-aligned box of the collider's local box
 		protected Bounds WorldBox(Vector3 center, Vector3 size)
@@ -27,10 +30,22 @@ namespace UnityEngine
 			return b;
 		}
 		public virtual Bounds bounds => WorldBox(Vector3.zero, Vector3.one);
+		// the world box, kept for the frame while the collider's own transform stays put (raycasts are many)
+		int boxFrame = -1; Bounds box; Vector3 boxPos, boxScale; Quaternion boxRot; Transform boxParent;
+		Bounds RayBox()
+		{
+			Transform t = transform;
+			if (boxFrame != Time.frameCount || t.localPosition != boxPos || t.localScale != boxScale || t.localRotation != boxRot || t.parent != boxParent)
+			{
+				box = bounds; boxFrame = Time.frameCount;
+				boxPos = t.localPosition; boxScale = t.localScale; boxRot = t.localRotation; boxParent = t.parent;
+			}
+			return box;
+		}
 		// entry distance and surface normal; a ray starting inside does not hit (as in Unity)
 		internal virtual bool Hit(Ray ray, out float distance, out Vector3 normal)
 		{
-			Bounds b = bounds;
+			Bounds b = RayBox();
 			normal = Vector3.zero;
 			if (b.Contains(ray.origin) || !b.IntersectRay(ray, out distance)) { distance = 0; return false; }
 			Vector3 p = ray.GetPoint(distance), lo = b.min, hi = b.max;
@@ -176,9 +191,10 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			var hits = new List<RaycastHit>();
-			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+			Collider.made.RemoveAll(c => c.destroyed);
+			foreach (Collider c in Collider.made)
 			{
-				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (!c.enabled || c.gameObject == null || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.gameObject.activeInHierarchy) continue;
 				if (c.Hit(ray, out float d, out Vector3 n) && d <= distance)
 					hits.Add(new RaycastHit { collider = c, distance = d, normal = n, point = ray.GetPoint(d) });
 			}
