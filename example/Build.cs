@@ -20,7 +20,7 @@ namespace Example
 			if (parent != null) go.transform.parent = parent;
 			foreach (object p in parts)
 			{
-				if (p is Type t) go.AddComponent(t);
+				if (p is Type t) AddC(go, t);
 				else if (p is GameObject c) c.transform.parent = go.transform;
 				else if (p is string s && s.StartsWith("tag:")) go.tag = s.Substring(4);
 				else if (p is string s2 && s2 == "off") go.SetActive(false);
@@ -40,7 +40,53 @@ namespace Example
 		/// <summary>A child object for use as a part of Obj/Prefab.</summary>
 		public static GameObject Part(string name, params object[] parts) { return Obj(name, null, parts); }
 
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static Type TypeNamed(string name)
+		{
+			if (!types.TryGetValue(name, out Type t))
+				types[name] = t = new[] { typeof(GameObject), typeof(UILabel), typeof(Engine) }.Select(a => a.Assembly)
+					.SelectMany(a => a.GetTypes()).First(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+			return t;
+		}
+
+		/// <summary>Adds a component; a renderer gets a blank material of its own, as one made in the editor has.</summary>
+		public static Component AddC(GameObject go, Type t)
+		{
+			Component c = go.AddComponent(t);
+			if (c is Renderer r && r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = go.name };
+			return c;
+		}
+
 		public static T Add<T>(GameObject go) where T : Component { T c = go.GetComponent<T>(); return c != null ? c : go.AddComponent<T>(); }
+
+		/// <summary>Adds children by path with components, e.g. "stat_XP/txt_value:UILabel item:MeshRenderer,TweenScale" ("." is
+		/// the root itself); tweens made here start disabled. Returns the root.</summary>
+		public static GameObject Tree(GameObject root, string spec)
+		{
+			foreach (string item in spec.Split(new[] { ' ', '\n', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] pc = item.Split(':');
+				Transform t = root.transform;
+				if (pc[0] != ".")
+					foreach (string n in pc[0].Split('/')) { Transform c = t.FindChild(n); t = c != null ? c : Obj(n, t).transform; }
+				if (pc.Length > 1)
+					foreach (string tn in pc[1].Split(','))
+						if (t.gameObject.GetComponent(tn) == null) { Component c = AddC(t.gameObject, TypeNamed(tn)); if (c is UITweener tw) tw.enabled = false; }
+			}
+			return root;
+		}
+
+		/// <summary>Gives an Overlay (a pirate's or item's info box) its parts: name labels, life bar, hunger and morale.</summary>
+		public static GameObject OverlayParts(GameObject go)
+		{
+			Overlay o = go.GetComponent<Overlay>() ?? go.AddComponent<Overlay>();
+			Tree(go, "Hunger:UILabel,UISprite Morale:UILabel,UISprite Life:UISprite Nimi:UILabel Nimi2:UILabel");
+			o.Hunger = go.transform.FindChild("Hunger").gameObject; o.Morale = go.transform.FindChild("Morale").gameObject;
+			o.Life = go.transform.FindChild("Life").gameObject;
+			o.Nimi = go.transform.FindChild("Nimi").GetComponent<UILabel>(); o.Nimi2 = go.transform.FindChild("Nimi2").GetComponent<UILabel>();
+			o.Icons = new List<UISprite>();
+			return go;
+		}
 
 		/// <summary>A blank art prefab that goes away by itself after a while (effects, particles).</summary>
 		public static GameObject Effect(string name, float life = 2f)
@@ -109,8 +155,8 @@ namespace Example
 			{
 				if (type.Assembly.GetName().Name == "Assembly-CSharp" || type.IsAbstract) return type == typeof(UITweener) ? Obj(name, owner.transform, typeof(TweenAlpha)).GetComponent<TweenAlpha>() : null;
 				GameObject child = Obj(name, owner.transform);
-				if (typeof(MonoBehaviour).IsAssignableFrom(type) && !typeof(UIWidget).IsAssignableFrom(type) && type != typeof(UIPanel)) child.AddComponent<MeshRenderer>();
-				return child.AddComponent(type);
+				if (typeof(MonoBehaviour).IsAssignableFrom(type) && !typeof(UIWidget).IsAssignableFrom(type) && type != typeof(UIPanel)) AddC(child, typeof(MeshRenderer));
+				return AddC(child, type);
 			}
 			if (type == typeof(Material)) return new Material((Shader)null) { name = name };
 			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(32, 32) { name = name };

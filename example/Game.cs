@@ -38,8 +38,8 @@ namespace Example
 			Application.dataPath = Path.Combine(userData, "Game_Data");
 			Application.persistentDataPath = null;
 			PlayerPrefs.FilePath = Path.Combine(userData, "Persistent", "PlayerPrefs.txt");
-			// the XML saves live in ApplicationData/PixelPiracy: keep them under UserData too
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(userData, "Config"));
+			// the XML saves live in ApplicationData/PixelPiracy: keep them under UserData too (.NET takes XDG_CONFIG_HOME when it exists)
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(userData, "Config")).FullName);
 			Console.SetOut(new LineWriter(game));
 			UILabel.TextChanged -= OnLabel;
 			UILabel.TextChanged += OnLabel;
@@ -68,6 +68,8 @@ namespace Example
 			Scene.Build();
 			EngineHost.EndLevel();
 			Scene.FillBlanks();
+			changed.Clear(); changedOrder.Clear(); shown.Clear();   // the captions the scene was built with
+			Print("[host] main menu: " + string.Join(" | ", Buttons("main_menu")));
 		}
 
 		/// <summary>Runs frames for this many seconds of game time.</summary>
@@ -78,6 +80,35 @@ namespace Example
 		}
 
 		public void Frame() { EngineHost.Tick(FrameTime); }
+
+		/// <summary>Runs frames until the condition holds (true) or maxSeconds of game time pass (false).</summary>
+		public bool WaitFor(Func<bool> condition, float maxSeconds)
+		{
+			for (float t = 0f; t < maxSeconds && !Quit; t += FrameTime)
+			{
+				if (condition()) return true;
+				Frame();
+			}
+			Flush();
+			return condition();
+		}
+
+		/// <summary>The typed session of README "The start": from the main menu, a new game in the slot, the story's
+		/// answers given by number (default: 1 1 1, male, confirm the look, begin), until the captain stands on the ship.</summary>
+		public bool NewGame(int slot = 1, params int[] answers)
+		{
+			Run("click New Game"); Run("click customgame_slots/" + slot); Run("click Start Game");
+			foreach (int n in answers.Length > 0 ? answers : new[] { 1, 1, 1, 1, 1, 2 })
+			{
+				UILabel answer = n == 1 ? STATE.instance.story.answer1 : n == 2 ? STATE.instance.story.answer2 : STATE.instance.story.answer3;
+				if (!WaitFor(() => answer.text.Length > 0, 30f)) return false;
+				Wait(0.5f);
+				Run("click STORY/" + n);
+			}
+			bool ok = WaitFor(() => !Simulation.instance.menu && Engine.instance.OurShipDATA.Captain != null && STATE.instance.FaderTweener.alpha == 0f, 120f);
+			Flush();
+			return ok;
+		}
 
 		/// <summary>Runs one typed line (see README); then one frame, so that the game sees it.</summary>
 		public void Run(string line)
@@ -91,18 +122,34 @@ namespace Example
 				{
 					case "wait": Wait(w.Length > 1 ? F(w[1]) : 1f); break;
 					case "click": Click(Scene.Find(rest) != null ? new[] { rest } : w.Skip(1).ToArray()); Frame(); break;
-					case "key": Input.HostKeyPress(Key(w[1])); Frame(); break;
-					case "keydown": Input.HostKeyDown(Key(w[1])); Frame(); break;
-					case "keyup": Input.HostKeyUp(Key(w[1])); Frame(); break;
+					case "key": Press(Key(w[1]), Input.HostKeyPress, Input.HostButtonPress); Frame(); break;
+					case "keydown": Press(Key(w[1]), Input.HostKeyDown, Input.HostButtonDown); Frame(); break;
+					case "keyup": Press(Key(w[1]), Input.HostKeyUp, Input.HostButtonUp); Frame(); break;
 					case "mouse": Mouse(w.Skip(1).ToArray()); break;
 					case "type": Type(rest); Frame(); break;
 					case "show": Show(rest); break;
+					case "buttons": Print("[host] buttons: " + string.Join(" | ", Buttons(rest))); break;
 					case "quit": Quit = true; break;
 					default: Print("[host] unknown input: " + line); break;
 				}
 			}
 			catch (Exception e) { Print("[host] " + w[0] + ": " + e.Message); }
 			Flush();
+		}
+
+		/// <summary>The project's input settings: the named buttons that keys also press.</summary>
+		public static readonly Dictionary<KeyCode, string> KeyButtons = new Dictionary<KeyCode, string>
+		{
+			{ KeyCode.Space, "MenuButton" }, { KeyCode.E, "Interact" }, { KeyCode.A, "PanCameraLeft" }, { KeyCode.LeftArrow, "PanCameraLeft" },
+			{ KeyCode.D, "PanCameraRight" }, { KeyCode.RightArrow, "PanCameraRight" }, { KeyCode.W, "PanCameraUp" }, { KeyCode.UpArrow, "PanCameraUp" },
+			{ KeyCode.S, "PanCameraDown" }, { KeyCode.DownArrow, "PanCameraDown" }, { KeyCode.Equals, "ZoomIn" }, { KeyCode.KeypadPlus, "ZoomIn" },
+			{ KeyCode.Minus, "ZoomOut" }, { KeyCode.KeypadMinus, "ZoomOut" },
+		};
+
+		static void Press(KeyCode k, Action<KeyCode> key, Action<string> button)
+		{
+			key(k);
+			if (KeyButtons.TryGetValue(k, out string b)) button(b);
 		}
 
 		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -156,6 +203,14 @@ namespace Example
 			UIInput.HostType(text + "\n");
 		}
 
+		/// <summary>The names of the active buttons (objects with a UIButtonMessage) on and under the named object, or in the scene.</summary>
+		public static List<string> Buttons(string under)
+		{
+			IEnumerable<UIButtonMessage> all = string.IsNullOrEmpty(under) ? Object.FindObjectsOfType<UIButtonMessage>()
+				: (Scene.Find(under)?.GetComponentsInChildren<UIButtonMessage>() ?? new UIButtonMessage[0]);
+			return all.Where(b => b.gameObject.activeInHierarchy).Select(b => b.name).Distinct().ToList();
+		}
+
 		/// <summary>show NAME: the texts of the labels on and under that object.</summary>
 		void Show(string name)
 		{
@@ -170,6 +225,7 @@ namespace Example
 				if (l != null && l.gameObject.activeInHierarchy && changed[l].Trim().Length > 0 && (!shown.TryGetValue(l, out string was) || was != changed[l]))
 					Print("[" + (l.transform.parent != null ? l.transform.parent.name + "/" : "") + l.name + "] " + changed[l]);
 			foreach (UILabel l in changedOrder) shown[l] = changed[l];
+			if (shown.Count > 2000) foreach (UILabel l in shown.Keys.Where(k => k == null).ToList()) shown.Remove(l);
 			changed.Clear(); changedOrder.Clear();
 		}
 

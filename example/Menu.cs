@@ -56,6 +56,13 @@ namespace Example
 			Obj("Divider", main.transform);
 			Label(main.transform, "PirateMessage", "");
 			engine.GetComponent<ResourceManager>().ModsActiveLabel = Label(main.transform, "ModsActiveLabel");
+			// the menu's background: a wall of buttons (MenuMetro) and cannon balls falling now and then (MenuCannonSpawner)
+			MenuMetro metro = Obj("MenuMetro", main.transform, typeof(MenuMetro)).GetComponent<MenuMetro>();
+			metro.button_prefab = Prefab("MetroButton", typeof(MeshRenderer));
+			metro.pointer = Obj("pointer", metro.transform);
+			GameObject ball = Prefab("MenuCannonBall", typeof(MeshRenderer), typeof(Rigidbody), typeof(DestroyAfterSome));
+			ball.GetComponent<DestroyAfterSome>()._time = 19f;
+			Obj("MenuCannons", main.transform, typeof(MenuCannonSpawner)).GetComponent<MenuCannonSpawner>().body = new List<GameObject> { ball };
 			GameObject notes = Obj("PatchNotes", main.transform, typeof(PatchNotesWindow));
 			notes.GetComponent<PatchNotesWindow>().PatchNotesTextLabel = Label(notes.transform, "PatchNotesText");
 

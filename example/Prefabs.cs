@@ -15,12 +15,13 @@ namespace Example
 		{
 			GameObject p = Resources.Load<GameObject>("PiratePrefabs/Pirate");
 			if (p.GetComponent<Seeker>() != null) return;
-			foreach (Type t in new[] { typeof(Rigidbody), typeof(CapsuleCollider), typeof(TweenRotation), typeof(PirateLadderLogic), typeof(Seeker) }) p.AddComponent(t);
+			foreach (Type t in new[] { typeof(Rigidbody), typeof(CapsuleCollider), typeof(TweenRotation), typeof(PirateLadderLogic), typeof(Seeker) }) AddC(p, t);
 			p.GetComponent<Rigidbody>().useGravity = false;
 			TweenRotation wobble = p.GetComponent<TweenRotation>();
 			wobble.style = UITweener.Style.PingPong; wobble.duration = 0.3f; wobble.enabled = false;
 			p.layer = LayerMask.NameToLayer("Pirate") >= 0 ? LayerMask.NameToLayer("Pirate") : 8;
-			Part("Sprite", typeof(MeshRenderer), typeof(Sliceable)).transform.parent = p.transform;
+			Part("Sprite", typeof(MeshRenderer), typeof(Sliceable), typeof(TweenScale)).transform.parent = p.transform;
+			p.transform.FindChild("Sprite").GetComponent<TweenScale>().enabled = false;   // the pause menu pulses our crew
 			GameObject weapon = Part("Weapon", typeof(MeshRenderer), typeof(TweenRotation), typeof(TweenPosition));
 			weapon.transform.parent = p.transform;
 			weapon.GetComponent<TweenRotation>().enabled = weapon.GetComponent<TweenPosition>().enabled = false;
@@ -63,8 +64,43 @@ namespace Example
 			e.Guts = EffectList("Guts", 8);
 			e.OtherEffects = EffectList("OtherEffect", 90);
 			e.OtherEffects[75].Effect = Prefab("ShopSign", Part("Label", typeof(UILabel)));
-			e.OtherEffects[41].Effect = Prefab("TacticalOverlay", typeof(Overlay), Part("StatusEffectIconRoot"),
-				Part("command_attack", typeof(UIButtonMessage), typeof(BoxCollider)), Part("command_move", typeof(UIButtonMessage), typeof(BoxCollider)));
+			e.OtherEffects[41].Effect = OverlayParts(Prefab("TacticalOverlay", typeof(Overlay), Part("StatusEffectIconRoot"),
+				Part("command_attack", typeof(UIButtonMessage), typeof(BoxCollider)), Part("command_move", typeof(UIButtonMessage), typeof(BoxCollider))));
+			Overlay tac = Tree(e.OtherEffects[41].Effect, "Life:UISprite Hunger:UILabel").GetComponent<Overlay>();   // life bar, name (CreateTacticalHP)
+			tac.Life = tac.transform.FindChild("Life").gameObject; tac.Hunger = tac.transform.FindChild("Hunger").gameObject;
+			Fill(new[] { tac.gameObject });
+		}
+
+		static GameObject P(string name, string spec) { GameObject p = Tree(Prefab(name), spec); Fill(new[] { p }); return p; }
+
+		/// <summary>The rest of the engine's prefabs and scene objects: coins, hooks, cannon balls, bullets, the ship's sail
+		/// and flag, the tile painter, the tactical overlay, the world map's renderers and the shop's inner actions.</summary>
+		public static void Engine(Engine e, GameObject ui)
+		{
+			e.Coin = P("Coin", ".:Rigidbody,SphereCollider,MeshRenderer");
+			e.Coin.GetComponent<Rigidbody>().useGravity = false;
+			e.Graple = P("Grapple", ".:Grapple,Rigidbody,MeshRenderer tile:MeshRenderer,AnimateTiledTexture");
+			e.Graple.GetComponent<Rigidbody>().useGravity = false;
+			e.Cannons = Enumerable.Range(0, 6).Select(i => P("Cannon" + i, ".:Rigidbody,SphereCollider,MeshRenderer,DestroyAfterSome" + (i == 2 ? ",ProjectileCollider" : ""))).ToList();
+			e.RangedBullets = Enumerable.Range(0, 6).Select(i => P("Bullet" + i, ".:Rigidbody,SphereCollider,MeshRenderer,ProjectileCollider,DestroyAfterSome")).ToList();
+			foreach (GameObject b in e.Cannons.Concat(e.RangedBullets)) { b.GetComponent<DestroyAfterSome>()._time = 6f; b.GetComponent<Rigidbody>().useGravity = false; }
+			e.BloodCube = P("BloodCube", ".:Rigidbody,BoxCollider,MeshRenderer,DestroyAfterSome");
+			e.BloodCube.GetComponent<DestroyAfterSome>()._time = 5f;
+			e.SAILPREFAB = P("Sail", ".:MeshRenderer");
+			e.PirateFlagPrefab = P("PirateFlag", ".:MeshRenderer");
+			e.prefab_WalkableTop = P("WalkableTop", ".");
+			e.BuriedTreasureIndicatorPrefab = P("BuriedTreasureIndicator", ".:MeshRenderer");
+			e.PaintTile = Tree(Obj("PaintTile", null), ".:MeshRenderer,AnimateTiledTexture");
+			e.PaintTile.transform.position = new Vector3(10000f, 10000f, 10000f);
+			e.HITZONE = OverlayParts(Obj("HITZONE", ui.transform));
+			Tree(e.HITZONE, ".:Overlay StatusEffectIconRoot command_attack:UIButtonMessage,BoxCollider,TweenScale command_move:UIButtonMessage,BoxCollider,TweenScale");
+			e.MAP = Tree(Obj("MAP", null), ".:MeshRenderer");
+			e.MAP_LINUX = Tree(Obj("MAP_LINUX", null), ".:MeshRenderer");
+			e.MAP_LINUX_TEX = new Texture2D(128, 128) { name = "MAP_LINUX_TEX" };
+			e.water2d = Tree(Obj("WATER", null), ".:Water2D,MeshRenderer").GetComponent<Water2D>();
+			e.InnerShopActons = Enumerable.Range(0, 2).Select(i => Tree(Obj("InnerShopAction" + i, ui.transform), ".:ShopActivator,TweenScale,BoxCollider,MeshRenderer tile:MeshRenderer,AnimateTiledTexture")).ToList();
+			e.boarding_sprite = Tree(Obj("boarding_sprite", ui.transform), ".:UISprite").GetComponent<UISprite>();
+			e.boarding_text = Tree(Obj("boarding_text", ui.transform), ".:UILabel").GetComponent<UILabel>();
 		}
 
 		/// <summary>A ship tile (Engine.TilePrefab): its frame of the tile sheet, its ShipItemData and a collider.</summary>
@@ -88,7 +124,7 @@ namespace Example
 				for (int i = 0; i < 16; i++)
 				{
 					GameObject p = Prefab(tag + i, typeof(MeshRenderer));
-					if (tag == "actions") { p.AddComponent<ShopActivator>(); p.AddComponent<AnimateTiledTexture>(); p.AddComponent<TweenScale>().enabled = false; p.tag = "shop_action"; }
+					if (tag == "actions") { p.AddComponent<ShopActivator>().tile = Part("tile", typeof(MeshRenderer)); p.GetComponent<ShopActivator>().tile.transform.parent = p.transform; p.AddComponent<AnimateTiledTexture>(); p.AddComponent<TweenScale>().enabled = false; p.tag = "shop_action"; }
 					if (tag == "walkable") { p.layer = 15; p.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 10f); }   // the ground that pirates walk on
 					if (tag == "chest") p.tag = "chest";
 					if (tag == "buriedChest") p.tag = "buriedChest";

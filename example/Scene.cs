@@ -86,8 +86,8 @@ namespace Example
 			engine.Equips = new Equips();
 			engineObj.GetComponent<Simulation>().menu = true;
 
-			// the player ship: SHIP SYSTEM > ship parent (rocking tweens, ShipData.parent) > the ship (ShipData, Engine.OurShip)
-			GameObject shipSystem = R(Obj("SHIP SYSTEM", null));
+			// the player ship: PLAYER SHIP > ship parent (rocking tweens, ShipData.parent) > the ship (ShipData, Engine.OurShip)
+			GameObject shipSystem = R(Obj("PLAYER SHIP", null));
 			GameObject shipParent = Obj("SHIP", shipSystem.transform, typeof(TweenRotation), typeof(TweenPosition));
 			shipParent.GetComponent<TweenRotation>().enabled = shipParent.GetComponent<TweenPosition>().enabled = false;
 			GameObject ship = Obj("OurShip", shipParent.transform, typeof(ShipData));
@@ -104,6 +104,7 @@ namespace Example
 			R(Obj("TUTORIALMARKER", null, typeof(TutorialMarker)));
 			R(Obj("GRIDGRAPH", null, typeof(AstarPath), typeof(GridGraphManager)));
 			R(Obj("NOTIFICATIONS", uiCam.transform, typeof(NotificationSystem)));
+			Tree(Obj("SHOPNOTIFICATION", uiCam.transform), ".:ShopNotification,TweenColor,TweenScale");   // the merchant prompt (pause opens his shop)
 			R(Obj("FLAGEDITOR", uiCam.transform, typeof(FlagEditor)));
 			R(Obj("ENDCREDITS", uiCam.transform, typeof(EndCredits)));
 			R(Obj("TRANSITION", uiCam.transform, typeof(TransitionManager)));
@@ -111,8 +112,6 @@ namespace Example
 			R(Obj("WILD", null, typeof(Wild)));
 			R(Obj("ACHIEVEMENTS", null, typeof(AchievementTracker)));
 
-			R(Obj("PARROTS", null));
-			R(Obj("WORLD MAP", null));
 
 			// the named UI objects that the code finds by name
 			Obj("SHOP.POINT", uiCam.transform, Part("POINT"));
@@ -131,6 +130,8 @@ namespace Example
 			Prefabs.Effects(engine);
 			engine.TilePrefab = Prefabs.Tile();
 			engine.AllowArea = Prefab("AllowArea", "tag:mask", typeof(BoxCollider), typeof(MeshRenderer));
+			// a build spot of the ship builder (z 11): its box reaches in front of the tiles and crew there, as the builder's mouse ray must hit it first
+			engine.AllowArea.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 50f);
 			engine.blocklayermask = 1 << 11;
 			engine.villagelayermask = 1 << 15;
 			engine.blockandvillagemask = (1 << 11) | (1 << 15);
@@ -138,6 +139,9 @@ namespace Example
 			engine.piratelayermask = 1 << 8;
 			engine.saillayermask = 1 << 16;
 			Data(engine);
+			Prefabs.Engine(engine, uiCam);
+			engine.RandomPrefabs = Ui.RandomPrefabs();
+			engine.CheatsEnabled = true;   // a development scene: BackQuote opens the dev console
 
 			// the in-game UI that the managers read
 			Menu.Build(uiCam, state, engineObj);
@@ -146,8 +150,10 @@ namespace Example
 			engine.CharSheet = W<UIPanel>(uiCam, "CHARSHEET", typeof(CharSheet), typeof(TweenPosition));
 			engine.RadialOverlay = W<UIPanel>(uiCam, "RADIAL", typeof(RadialController));
 			engine.Tutorial = W<TutorialWindow>(uiCam, "TUTORIAL").gameObject;
+			Ui.Build(uiCam, engineObj, state);
 			engine.BarrelOverlay = Overlay(uiCam, "BarrelOverlay"); engine.CannonGunOverlay = Overlay(uiCam, "CannonGunOverlay");
 			engine.CharOverlay = Overlay(uiCam, "CharOverlay"); engine.CharOverlay2 = Overlay(uiCam, "CharOverlay2");
+			foreach (UIPanel ov in new[] { engine.CharOverlay, engine.CharOverlay2 }) ov.GetComponent<Overlay>().Morale = Obj("Morale", ov.transform, typeof(UILabel));   // the pointed pirate's overlay shows its life there
 			engine.HullOverlay = Overlay(uiCam, "HullOverlay"); engine.FoodOverlay = Overlay(uiCam, "FoodOverlay");
 			engine.CannonOverlay = Overlay(uiCam, "CannonOverlay"); engine.MapOverlay = Overlay(uiCam, "MapOverlay");
 			engine.ShopOverlay = Overlay(uiCam, "ShopOverlay");
@@ -181,6 +187,7 @@ namespace Example
 		static UIPanel Overlay(GameObject parent, string name)
 		{
 			UIPanel p = W<UIPanel>(parent, name, typeof(Overlay), typeof(TweenScale), typeof(TweenRotation));
+			OverlayParts(p.gameObject);
 			foreach (UITweener t in p.GetComponents<UITweener>()) t.enabled = false;
 			return p;
 		}
@@ -210,7 +217,7 @@ namespace Example
 			music.BattleMusic = new List<SoundFile> { Sound("battle_1", 120f), Sound("battle_2", 120f) };
 			music.NightAmbience = new List<SoundFile> { Sound("night_1", 120f) };
 			music.ShipSailMusic = new List<SoundFile> { Sound("sail_1", 150f), Sound("sail_2", 150f) };
-			music.Ambients = new List<SoundFile> { Sound("ambient_1", 120f) };
+			music.Ambients = new List<SoundFile> { Sound("rain", 120f), Sound("wind", 120f), Sound("storm", 120f), Sound("thunder", 5f) };   // WeatherController: rain, wind, storm, thunder
 			music.OceanSounds = new List<SoundFile> { Sound("ocean_1", 60f) };
 			music.SoundSourceFileTemplate = Prefab("SoundSource");
 			sfx.SoundSourceFileTemplate = Prefab("SoundSource");
