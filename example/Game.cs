@@ -100,9 +100,11 @@ namespace Example
 			Run("click New Game"); Run("click customgame_slots/" + slot); Run("click Start Game");
 			foreach (int n in answers.Length > 0 ? answers : new[] { 1, 1, 1, 1, 1, 2 })
 			{
-				UILabel answer = n == 1 ? STATE.instance.story.answer1 : n == 2 ? STATE.instance.story.answer2 : STATE.instance.story.answer3;
-				if (!WaitFor(() => answer.text.Length > 0, 30f)) return false;
-				Wait(0.5f);
+				StoryWriter s = STATE.instance.story;
+				UILabel answer = n == 1 ? s.answer1 : n == 2 ? s.answer2 : s.answer3;
+				// the answers are typed letter by letter: click once they stand still
+				string last = null; int still = 0;
+				if (!WaitFor(() => { string now = s.answer1.text + s.answer2.text + s.answer3.text; still = now == last ? still + 1 : 0; last = now; return answer.text.Length > 0 && still > 10; }, 30f)) return false;
 				Run("click STORY/" + n);
 			}
 			bool ok = WaitFor(() => !Simulation.instance.menu && Engine.instance.OurShipDATA.Captain != null && STATE.instance.FaderTweener.alpha == 0f, 120f);

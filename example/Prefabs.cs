@@ -96,11 +96,41 @@ namespace Example
 			Tree(e.HITZONE, ".:Overlay StatusEffectIconRoot command_attack:UIButtonMessage,BoxCollider,TweenScale command_move:UIButtonMessage,BoxCollider,TweenScale");
 			e.MAP = Tree(Obj("MAP", null), ".:MeshRenderer");
 			e.MAP_LINUX = Tree(Obj("MAP_LINUX", null), ".:MeshRenderer");
-			e.MAP_LINUX_TEX = new Texture2D(128, 128) { name = "MAP_LINUX_TEX" };
+			e.MAP_LINUX_TEX = new Texture2D(512, 512) { name = "MAP_LINUX_TEX" };   // 32 x 32 cells of 16: the new game starts at the middle cell (16, 16)
 			e.water2d = Tree(Obj("WATER", null), ".:Water2D,MeshRenderer").GetComponent<Water2D>();
 			e.InnerShopActons = Enumerable.Range(0, 2).Select(i => Tree(Obj("InnerShopAction" + i, ui.transform), ".:ShopActivator,TweenScale,BoxCollider,MeshRenderer tile:MeshRenderer,AnimateTiledTexture")).ToList();
 			e.boarding_sprite = Tree(Obj("boarding_sprite", ui.transform), ".:UISprite").GetComponent<UISprite>();
 			e.boarding_text = Tree(Obj("boarding_text", ui.transform), ".:UILabel").GetComponent<UILabel>();
+		}
+
+		// the colours ShipLibrary.PixelLogic reads from a layout (first pass: hull; second pass: what stands on it)
+		static readonly Color Floor = Color.black, DeckWall = new Color(0.66f, 0.33f, 0f, 1f), Cannon = new Color(0.129f, 0.129f, 0.129f, 1f),
+			Mast = new Color(0.33f, 0.33f, 1f, 1f), Spawn = new Color(1f, 0f, 0f, 1f), Chest = new Color(1f, 1f, 0f, 1f), Lamp = Color.white;
+		static readonly Color[] Bosses = { new Color(235 / 255f, 182 / 255f, 1f, 1f), new Color(1f, 199 / 255f, 182 / 255f, 1f), new Color(199 / 255f, 1f, 182 / 255f, 1f), new Color(182 / 255f, 235 / 255f, 1f, 1f) };
+
+		/// <summary>A 64x32 enemy ship layout, in its plainest form: a deck of blocks with its deck walls, a mast with a sail,
+		/// cannons at the ends, a lamp, a chest, and a spawn point per crewman (the first is its captain).</summary>
+		static Texture2D Layout(int length, int crew, Color? boss)
+		{
+			var t = new Texture2D(64, 32) { name = "ship" + length + "_" + crew };
+			for (int x = 4; x < 4 + length; x++) { t.SetPixel(x, 0, Floor); t.SetPixel(x, 1, DeckWall); }
+			t.SetPixel(3, 1, Cannon); t.SetPixel(4 + length, 1, Cannon);
+			t.SetPixel(4, 0, Floor); t.SetPixel(3, 0, Floor); t.SetPixel(4 + length, 0, Floor);
+			int mast = 4 + length / 2;
+			for (int y = 2; y < 6; y++) t.SetPixel(mast, y, Mast);
+			t.SetPixel(6, 1, Lamp); t.SetPixel(mast - 1, 1, Chest);
+			for (int i = 0; i < crew; i++) t.SetPixel(8 + (i * 2) % (length - 6), 1, Spawn);
+			if (boss != null) t.SetPixel(4 + length - 2, 1, boss.Value);
+			return t;
+		}
+
+		/// <summary>ShipLibrary: the encounter ship (ShipCore) and the layouts of each difficulty tier and of the four legendary ships.</summary>
+		public static void Ships(ShipLibrary lib)
+		{
+			lib.ShipPrefabs = new List<ShipLibraryItem> { new ShipLibraryItem { TAG = "ship", Prefab = Prefab("ShipCore"), rank = 1 } };
+			lib.ShipTemplates = Enumerable.Range(1, 8).Select(tier => new TierShipData { Tex = new List<Texture2D> { Layout(8 + tier * 2, 1 + tier, null), Layout(10 + tier * 2, 2 + tier, null) } }).ToList();
+			lib.BossShipTemplates = new List<TierShipData> { new TierShipData { Tex = Bosses.Select(b => Layout(24, 6, b)).ToList() } };
+			lib.ITEMS_ARRAY = new ShipItemData[0];
 		}
 
 		/// <summary>A ship tile (Engine.TilePrefab): its frame of the tile sheet, its ShipItemData and a collider.</summary>
@@ -125,7 +155,8 @@ namespace Example
 				{
 					GameObject p = Prefab(tag + i, typeof(MeshRenderer));
 					if (tag == "actions") { p.AddComponent<ShopActivator>().tile = Part("tile", typeof(MeshRenderer)); p.GetComponent<ShopActivator>().tile.transform.parent = p.transform; p.AddComponent<AnimateTiledTexture>(); p.AddComponent<TweenScale>().enabled = false; p.tag = "shop_action"; }
-					if (tag == "walkable") { p.layer = 15; p.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 10f); }   // the ground that pirates walk on
+					if (tag == "walkable")   // the ground that pirates walk on: its top 0.5 below where they stand (IslandCenter, the NPCs' places)
+					{ p.layer = 15; BoxCollider g = p.AddComponent<BoxCollider>(); g.size = new Vector3(1f, 1f, 10f); g.center = new Vector3(0f, -1.3f, 0f); }
 					if (tag == "chest") p.tag = "chest";
 					if (tag == "buriedChest") p.tag = "buriedChest";
 					if (tag == "gift") p.tag = "christmasGift";

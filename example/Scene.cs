@@ -42,6 +42,8 @@ namespace Example
 			// cameras: the NGUI camera holds the UI; the main camera sits in its holder (Engine.CAMERA_HOLDER)
 			GameObject uiRoot = R(Obj("UI Root", null));
 			GameObject uiCam = Obj("Camera", uiRoot.transform, typeof(Camera), typeof(UICamera));
+			Camera ngui = uiCam.GetComponent<Camera>();   // NGUI's camera: orthographic over the UI on both sides of it (the world map lies at z -2)
+			ngui.orthographic = true; ngui.orthographicSize = 1f; ngui.nearClipPlane = -10f; ngui.farClipPlane = 10f;
 			Obj("CenterAnochor", uiCam.transform, Part("GameObject"));
 			// the holder moves in units of 1/1700 world unit (x 800452.4 = world 0: STATE.PanCamera, Engine's camera panning)
 			GameObject camRoot = R(Obj("CAMERA_ROOT", null));
@@ -95,6 +97,7 @@ namespace Example
 			engine.OurShip = ship;
 
 			GameObject lib = R(Obj("SHIPLIBRARY", null, typeof(ShipLibrary)));
+			Prefabs.Ships(lib.GetComponent<ShipLibrary>());
 			GameObject state = R(Obj("STATE", null, typeof(STATE), typeof(StoryWriter)));
 			state.GetComponent<STATE>().story = state.GetComponent<StoryWriter>();
 			R(Obj("XMLSAVE", null, typeof(XmlSaveManager)));

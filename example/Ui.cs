@@ -52,8 +52,9 @@ namespace Example
 
 			// crew roster and cards
 			string stats = string.Join(" ", new[] { "XP", "HP", "LV", "TP", "STR", "VIT", "INT", "AGI", "DEX", "LUCK", "MORALE", "HUNG" }.Select(s => "stat_" + s + "/txt_value:UILabel stat_" + s + "/value:UISprite"));
-			var fns = new Dictionary<string, string> { { "boost_agi", "TpIncrease" }, { "boost_dex", "TpIncrease" }, { "boost_int", "TpIncrease" }, { "boost_luck", "TpIncrease" },
-				{ "boost_str", "TpIncrease" }, { "boost_vit", "TpIncrease" }, { "browse_left", "ShowPreviousPirateCard" }, { "browse_right", "ShowNextPirateCard" }, { "exit", "ShowCrew" },
+			// a boost button is named after its stat (TpIncrease reads the name)
+			var fns = new Dictionary<string, string> { { "boost_agi/agi", "TpIncrease" }, { "boost_dex/dex", "TpIncrease" }, { "boost_int/int", "TpIncrease" }, { "boost_luck/luck", "TpIncrease" },
+				{ "boost_str/str", "TpIncrease" }, { "boost_vit/vit", "TpIncrease" }, { "browse_left", "ShowPreviousPirateCard" }, { "browse_right", "ShowNextPirateCard" }, { "exit", "ShowCrew" },
 				{ "pay", "PaySalary" }, { "pay_all", "PaySalaryAll" }, { "ai.cannon/button", "SetAI" }, { "ai.grapple/button", "SetAI" }, { "ai.group/button", "SetAI" },
 				{ "ai.retreat/button", "SetAI" }, { "eq1", "EnableEquipMelee" }, { "eq2", "EnableEquipRanged" }, { "eq3", "EnableEquipPassive" } };
 			string buttons = string.Join(" ", fns.Keys.Select(b => b + ":UIButtonMessage,BoxCollider"));
@@ -80,7 +81,8 @@ namespace Example
 			pm.ActionTrailEnd = trailEnd;
 
 			// named objects of the world map and the shop window
-			Tree(Obj("MAP.SAIL", g.transform), ".:TweenPosition DISTANCE:UILabel SideMenu/SAIL:UIButtonMessage,BoxCollider");
+			UIButtonMessage sail = Tree(Obj("MAP.SAIL", g.transform), ".:TweenPosition DISTANCE:UILabel SideMenu/SAIL:UIButtonMessage,BoxCollider").GetComponentInChildren<UIButtonMessage>();
+			sail.target = engine.RadialOverlay.gameObject; sail.functionName = "OPEN";   // the world map's sail button opens the radial's SAIL command
 			Tree(Obj("WORLDMAP_STATS", g.transform), ".:TweenPosition RENOWN:UILabel");
 			Tree(Obj("RADIUS", g.transform), ".:MeshRenderer,TweenScale glow:MeshRenderer ring:MeshRenderer");
 			Tree(Obj("TopLeftAnchorShop", g.transform), "POINT:UIPanel,UIDraggablePanel dragPanelContents:BoxCollider scroll:UIScrollBar");
@@ -184,7 +186,7 @@ namespace Example
 				if (i == 4) { p.AddComponent<CrewSlot>(); p.GetComponent<UIButtonMessage>().functionName = "OpenPirateCard"; }
 				if (i == 14) p.GetComponent<UIButtonMessage>().functionName = "OpenAnimalCard";
 				if (i == 9 || i == 16) p.GetComponent<UIButtonMessage>().functionName = i == 9 ? "ShowInfo" : "LearnAbility";
-				if (i == 0 || i == 1 || i == 18) p.AddComponent<DestroyAfterSome>()._time = i == 18 ? 6f : 30f;
+				if (i == 0 || i == 1) p.AddComponent<DestroyAfterSome>()._time = 30f;   // 18, the fishing line: FishingTask removes it itself
 				// shop buttons: buy/sell (ShopTransaction), next and previous page of the sell list
 				foreach (UIButtonMessage m in p.GetComponentsInChildren<UIButtonMessage>(true))
 					if (m.name == "buy" || m.name == "sellAll") m.functionName = i == 11 ? "SellPage" : i == 12 ? "PrewPage" : "ShopTransaction";

@@ -8,6 +8,7 @@ using Xunit;
 public class WorldTests : GameTest
 {
 	Simulation Sim { get { return Simulation.instance; } }
+	static GameObject Scene(string name) { return Example.Scene.Find(name); }
 
 	/// <summary>An empty sea cell of the world map (no island, no ship), in map cells (the console's unit).</summary>
 	static (int x, int y) EmptySea()
@@ -29,7 +30,7 @@ public class WorldTests : GameTest
 		Run("wait 3");
 		int now = Sim.hour * 60 + Sim.minute;
 		Assert.InRange((now - before + 1440) % 1440, 4, 8);   // 2 game minutes a second
-		Assert.True(Printed("] " + string.Format("{0:D2}:{1:D2}", Sim.hour, Sim.minute)));   // the TIME label follows
+		Assert.Equal(string.Format("{0:D2}:{1:D2}", Sim.hour, Sim.minute), Sim.TIME_LABEL.text);
 
 		// evening into night: the moon rises, the island plays its night sounds
 		Sim.hour = 20; Sim.minute = 58;
@@ -121,8 +122,6 @@ public class WorldTests : GameTest
 		}
 		finally { Language.SetLanguage("English"); }
 	}
-
-	static GameObject Scene(string name) { return Example.Scene.Find(name); }
 
 	[Fact]
 	public void DevConsoleOpensByItsKeyAndRunsTheCheats()

@@ -70,7 +70,7 @@ public class Brain : MonoBehaviour {
 	}
 	
 	void Update() {
-		if (shutdown || pirate == null || pirate.prefab == null || pirate.STATS.LIFE <= 0) return;
+		if (shutdown || pirate == null || pirate._remove || pirate.prefab == null || pirate.STATS.LIFE <= 0) return;
 		
 		// the item the pirate was busy with is free again once its lock has passed
 		if (current_interactable != null && current_interactable_lock < Time.time) current_interactable = null;

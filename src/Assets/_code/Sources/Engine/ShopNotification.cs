@@ -23,6 +23,8 @@ public class ShopNotification : MonoBehaviour
 
 	void Update () 
 	{
+		Pirate board = IslandGenerator.instance.HasIsland && Engine.instance.OurShipDATA.Captain != null ? GetClosestMerchant(true) : null;
+		Simulation.instance.CloseToBountyBoard = board != null && board.STATS.ABILITY2 == "MissionWanted";
 		if(shopNotificationRefresh.Tick(Time.deltaTime)
 		   && IslandGenerator.instance.HasIsland
 		   && !Simulation.instance.pause
