@@ -22,8 +22,9 @@ namespace Example
 			p.layer = LayerMask.NameToLayer("Pirate") >= 0 ? LayerMask.NameToLayer("Pirate") : 8;
 			Part("Sprite", typeof(MeshRenderer), typeof(Sliceable), typeof(TweenScale)).transform.parent = p.transform;
 			p.transform.FindChild("Sprite").GetComponent<TweenScale>().enabled = false;   // the pause menu pulses our crew
-			GameObject weapon = Part("Weapon", typeof(MeshRenderer), typeof(TweenRotation), typeof(TweenPosition));
+			GameObject weapon = Part("Weapon", typeof(MeshRenderer), typeof(TweenRotation), typeof(TweenPosition), typeof(Rigidbody));
 			weapon.transform.parent = p.transform;
+			weapon.GetComponent<Rigidbody>().isKinematic = true;   // held; dropped on death (ShipData.KillPirate)
 			weapon.GetComponent<TweenRotation>().enabled = weapon.GetComponent<TweenPosition>().enabled = false;
 		}
 

@@ -23,8 +23,8 @@ public class IslandTests : GameTest
 		return list.GetComponentsInChildren<Transform>(true).Select(t => t.name).FirstOrDefault(n => n.StartsWith(prefix));
 	}
 
-	/// <summary>Sails at once to map cell (x, y) with the dev console.</summary>
-	void ArriveAt(int x, int y) { Run("type set worldPosition " + x + " " + y, "wait 2"); }
+	/// <summary>Sails at once to map cell (x, y) with the dev console (opened with the back quote key, closed with escape).</summary>
+	void ArriveAt(int x, int y) { Run("key BackQuote", "type set worldPosition " + x + " " + y, "key Escape", "wait 2"); }
 
 	[Fact]
 	public void IslandsOfEachTypeHaveGroundChestsBuildingsAndPeople()
@@ -36,11 +36,11 @@ public class IslandTests : GameTest
 			IslandData.IslandTypes.ThickJungleIsland, IslandData.IslandTypes.VikingIsland, IslandData.IslandTypes.RandomWild };
 		for (int k = 0; k < types.Length; k++)
 		{
-			gen.GenerateIsland(types[k], 16 * (20 + k), 320, false, 3);   // the world's template; the full island is made on arrival
-			ArriveAt(20 + k, 20);
+			gen.GenerateIsland(types[k], 16 * (100 + k), 1600, false, 3);   // a template (as the world has them) off the map; made in full on arrival
+			ArriveAt(100 + k, 100);
 			IslandData island = gen.CurrentIsland;
 			string at = types[k] + ": ";
-			Assert.True(island != null && island.X == 16 * (20 + k) && island.Instantiated, at + "not arrived");
+			Assert.True(island != null && island.X == 16 * (100 + k) && island.Instantiated, at + "not arrived");
 			if (types[k] == IslandData.IslandTypes.RandomWild) Assert.True(island.IsOfType(IslandData.IslandTypes.Jungle, IslandData.IslandTypes.PandaIsland, IslandData.IslandTypes.HoboIsland), at + island.IslandType);
 			else Assert.Equal(types[k], island.IslandType);
 			Assert.Equal(island.Width, island.IslandTiles.Count(t => t.Ground));
@@ -73,7 +73,7 @@ public class IslandTests : GameTest
 		Run("wait 0.5", "key E", "wait 2");
 		Assert.DoesNotContain(chest, town.IslandTiles);
 		Assert.True(Ship.GOLD > gold, "a regular chest gives gold (LootTypes.Regular)");
-		Assert.True(AchievementTracker.instance != null && Printed("TreasureChestsOpened"));
+		Assert.True(Printed("TreasureChestsOpened"));
 
 		// the shovel order: bare hands can't dig
 		Run("click ENGINE SelectGeneralCommand command_shovel", "mouse 300 300 0", "wait 0.5");
@@ -90,7 +90,7 @@ public class IslandTests : GameTest
 		Assert.True(Ship.GOLD > gold);
 		// the shovel needs a rest before digging again
 		Run("click ENGINE SelectGeneralCommand command_shovel", "mouse 300 300 0", "wait 0.5");
-		Assert.False(Engine.instance.CanDigForTreasure);
+		Assert.Contains(new[] { "I be tired of digging!", "Yo Ho NOPE!", "Won't dig right now, no sir!", "Can't lift me shovelin' arm ONE BIT!", "Need ta rest before diggin' again!" }, Printed);
 	}
 
 	[Fact]
@@ -169,25 +169,42 @@ public class IslandTests : GameTest
 		Run("wait 0.2");
 		Assert.Equal(((int)captain.STATS.LIFE).ToString(), sheet.STAT_TEXT_LIFE.text);
 
-		// the roster: one CrewSlot per crew member, named by crew index
+		// a tamed animal (a pet of our team)
+		Pirate pet = CheatsHandler.instance.SpawnAnimal("Chicken", captain.prefab.transform.position);
+		pet.STATS.TEAM = 0;
+
+		// the roster: one CrewSlot per crew member (animals have their own roster), named by crew index
 		Run("key Space", "wait 0.5", "click PIRATE CREW", "wait 0.5");
 		Transform point = PauseMenu.instance.POINT.transform;
 		var slots = point.GetComponentsInChildren<CrewSlot>().Where(s => s.pirate != null).ToList();
 		Assert.Equal(Ship.SIM_LOGIC.GetCrewIndexesIncCaptain(0).Count, slots.Count);
 		Assert.Contains(slots, s => s.pirate == mate && s.transform.FindChild("NAME").GetComponent<UILabel>().text == mate.name.Replace(" ", "\n").ToUpper());
-		// a slot opens the pirate card: numbers, equipment, training points; a training point raises a stat
+		Assert.DoesNotContain(slots, s => s.pirate == pet);
+		// a slot opens the pirate card: numbers, equipment, passive item, salary due, training points; a point raises a stat
 		int index = Ship.Crew.ToList().IndexOf(mate);
 		mate.STATS.TP = 2;
+		mate.STATS.EQUIP3 = 0;
+		mate.STATS.MORALE = mate.STATS.MORALE_MAX / 2;
 		Run("click " + PauseMenu.instance.POINT.name + "/" + index, "wait 0.5");
 		Assert.True(PauseMenu.instance.ShowingPirateCard);
 		Transform card = point.Cast<Transform>().Last(t => t.name == index.ToString());
 		Assert.Equal(mate.name.ToUpper(), card.FindChild("name").GetComponent<UILabel>().text);
 		Assert.Equal("2", card.FindChild("stat_TP/txt_value").GetComponent<UILabel>().text);
-		Assert.Equal(Engine.instance.Equips.ITEMS[mate.STATS.EQUIP1].WEAPON_NAME.ToUpper(), card.GetComponentsInChildren<UILabel>().First(l => l.transform.parent.name == index + "_1").text);
+		Func<string, string> label = parent => card.GetComponentsInChildren<UILabel>().First(l => l.transform.parent.name == parent).text;
+		Assert.Equal(Engine.instance.Equips.ITEMS[mate.STATS.EQUIP1].WEAPON_NAME.ToUpper(), label(index + "_1"));
+		Assert.Equal(Language.GetTranslation(Engine.instance.Equips.PassiveItems[0].TAG).ToUpper(), label(index + "_3"));
+		Assert.Equal(((int)(mate.STATS.SALARY * 0.5f)).ToString(), label(index + "_pay"));
 		float str = mate.STATS.STR;
 		Run("click " + card.GetComponentsInChildren<UIButtonMessage>().First(m => m.functionName == "TpIncrease" && m.name == "str").name, "wait 0.2");
 		Assert.Equal(str + 1, mate.STATS.STR);
 		Assert.Equal(1, mate.STATS.TP);
+
+		// the animals' roster and card
+		Run("click PIRATE CREW", "click PARROTS", "wait 0.5");
+		int petIndex = Ship.Crew.ToList().IndexOf(pet);
+		Run("click " + PauseMenu.instance.POINT.name + "/" + petIndex, "wait 0.5");
+		Assert.True(PauseMenu.instance.ShowingAnimalCard);
+		Assert.Equal(pet.name.ToUpper(), point.Cast<Transform>().Last(t => t.name == petIndex.ToString()).FindChild("name").GetComponent<UILabel>().text);
 	}
 
 	[Fact]

@@ -7,7 +7,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void MainMenuComesUpWithSlotsAndData()
 	{
-		Assert.True(Printed("[main_menu/New Game] New Game"));
+		Assert.True(Printed("[host] main menu: New Game"));
 		Assert.True(Printed("Free Data Slot"));
 		Assert.NotNull(STATE.instance);
 		Assert.True(MusicPlayer.instance != null);

@@ -830,7 +830,7 @@ public class STATE : MonoBehaviour {
 				IslandData island = new IslandData();
                 QDUtilities.FromXmlElement(island, childElement);
                 IslandGenerator.instance.Islands.Add(island);
-                if (Simulation.instance.X == island.X && Simulation.instance.Y == island.Y)
+                if (Simulation.instance.X == island.X && Simulation.instance.Y == island.Y && Simulation.instance.SAILING == 0)
                 {
                     Debug.Log("Instantiating island where player is");
 					yield return new WaitForSeconds(0.1f);

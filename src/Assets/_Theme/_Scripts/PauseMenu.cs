@@ -96,7 +96,7 @@ public class PauseMenu : MonoBehaviour
         delayer_ins = DateTime.Now.ToBinary();
 
         instance = this;
-        Engine.instance.RadialOverlay.transform.position = new Vector3(10000, 10000, 1000);
+        Engine.instance.RadialOverlay.transform.position = new Vector3(10000, 10000, 10000);
     }
 
     public void HideInfo(Transform caller)
