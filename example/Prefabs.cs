@@ -70,6 +70,8 @@ namespace Example
 			Overlay tac = Tree(e.OtherEffects[41].Effect, "Life:UISprite Hunger:UILabel").GetComponent<Overlay>();   // life bar, name (CreateTacticalHP)
 			tac.Life = tac.transform.FindChild("Life").gameObject; tac.Hunger = tac.transform.FindChild("Hunger").gameObject;
 			Fill(new[] { tac.gameObject });
+			// a status effect's icon on the tactical overlay (Simulation.CreateStatusEffectIcons): its stack count and time left
+			e.OtherEffects[68].Effect = P("StatusEffectIcon", ".:SpriteRenderer,UIButtonMessage,BoxCollider Stacks:UILabel Timer:UIFilledSprite");
 		}
 
 		static GameObject P(string name, string spec) { GameObject p = Tree(Prefab(name), spec); Fill(new[] { p }); return p; }

@@ -1,7 +1,6 @@
-// Jobs 7 (ship building), 8 (world map and sailing) and 10 (enemy ships).
+// Jobs 7 (ship building, and the yes/no box through the builder's "clear all"), 8 (world map and sailing) and 10 (enemy ships).
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,7 +10,26 @@ public class ShipTests : GameTest
 	static Simulation Sim { get { return Simulation.instance; } }
 	static ShipData Ship { get { return Engine.instance.OurShipDATA; } }
 
-	/// <summary>Opens the world map from the pause menu and clicks the map tile named so (as the player sees and clicks it).</summary>
+	static int Stock(int tile)
+	{
+		for (int i = 0; i < Ship.ITEMS.size; i++) if (Ship.ITEMS[i].category == "tiles" && Ship.ITEMS[i].index == tile) return Ship.ITEMS[i].amount;
+		return 0;
+	}
+
+	static Transform TileAt(string name) { return Ship.transform.FindChild(name); }
+
+	/// <summary>Map cells from the ship to a world map tile ("X_Y" an island, "X_Y_crew..." a ship); -1 for the others.</summary>
+	static int Cells(GameObject tile)
+	{
+		string[] p = tile.name.Split('_');
+		if (p.Length < 2 || !int.TryParse(p[0], out int x) || !int.TryParse(p[1], out int y) || x == 0 && y == 0) return -1;
+		return (int)(Mathf.Abs(x - Sim.X) + Mathf.Abs(y - Sim.Y)) / 16;
+	}
+
+	static bool Island(GameObject tile) { return Cells(tile) > 0 && tile.name.Split('_').Length == 2; }
+	static bool Hostile(GameObject tile) { return Cells(tile) > 0 && !Island(tile) && !tile.name.Contains("Legendary") && !tile.name.Contains("Event"); }
+
+	/// <summary>Opens the world map from the pause menu and clicks the first tile that fits, where the player sees it.</summary>
 	void PickOnWorldMap(Func<GameObject, bool> which)
 	{
 		Run("key Escape", "wait 0.5", "click WORLD MAP", "wait 0.5");
@@ -21,25 +39,101 @@ public class ShipTests : GameTest
 		Run("mouse " + at, "wait 0.2", "mouse " + at + " 0", "wait 0.2");
 	}
 
-	static bool Cell(GameObject tile, out int x, out int y)
+	void SetSail()
 	{
-		string[] p = tile.name.Split('_');
-		x = y = 0;
-		return p.Length >= 2 && int.TryParse(p[0], out x) && int.TryParse(p[1], out y) && (x != 0 || y != 0);
+		Run("click SAIL");
+		for (int i = 0; i < 10 && Sim.SAILING == 0; i++) Run("wait 0.5");
 	}
 
-	/// <summary>A map tile one cell from the ship: an island (tile named "X_Y") or a ship (named "X_Y_crew").</summary>
-	static bool Next(GameObject tile, bool ship)
+	[Fact]
+	public void ShipBuilderPlacesRotatesAndRemovesTilesAndShowsTheFlagEditor()
 	{
-		return Cell(tile, out int x, out int y) && Mathf.Abs(x - Sim.X) + Mathf.Abs(y - Sim.Y) == 16 && (tile.name.Split('_').Length > 2) == ship;
+		NewGame();
+		Engine e = Engine.instance;
+		const int melon = 23;   // the starting food: three watermelons
+		Assert.Equal(3, Stock(melon));
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5");
+		Assert.Empty(STATE.instance.ShipItemsList);   // the hull page: no hull tiles in store
+		Run("click ENGINE ShipCategorySet food", "click 23/button");
+		Assert.Equal(melon, e.tile_index);
+
+		// placed on deck (it needs a block below), taken from the store
+		Run("mouse world -18 -6 0", "mouse world -19 -6 0", "mouse world -24 -6 0");
+		Assert.Equal(melon, TileAt("-18_-6_0").GetComponent<ShipItemData>().TILE_INDEX);
+		Assert.NotNull(TileAt("-19_-6_0"));
+		Assert.Null(TileAt("-24_-6_0"));
+		Assert.True(Printed("cant float"));
+		Assert.Equal(1, Stock(melon));
+		Assert.Equal("1", Example.Scene.Find("23/Label").GetComponent<UILabel>().text);
+
+		// a click on a placed item turns it around
+		Run("mouse world -18 -6 0");
+		Assert.Equal(180f, TileAt("-18_-6_0").eulerAngles.y, 1);
+		Assert.Equal(1, Stock(melon));
+
+		// the last one placed empties the store and the brush
+		Run("mouse world -20 -6 0", "mouse world -21 -6 0");
+		Assert.NotNull(TileAt("-20_-6_0"));
+		Assert.Equal((0, 0), (Stock(melon), e.tile_index));
+		Assert.Null(TileAt("-21_-6_0"));
+		Assert.Empty(STATE.instance.ShipItemsList);
+
+		// right click takes it back into the store
+		Run("mouse world -18 -6 1", "wait 0.1");
+		Assert.Null(TileAt("-18_-6_0"));
+		Assert.Equal(1, Stock(melon));
+
+		// the flag editor opens and closes from the builder, and another page closes it
+		Run("click ENGINE ShipEditFlag");
+		Assert.Equal(FlagEditor.FlagEditorState.SHOWING, FlagEditor.instance.State);
+		Run("click ENGINE ShipEditFlag");
+		Assert.Equal(FlagEditor.FlagEditorState.HIDING, FlagEditor.instance.State);
+		Run("click ENGINE ShipEditFlag", "click ENGINE ShipCategorySet hull");
+		Assert.Equal(FlagEditor.FlagEditorState.HIDING, FlagEditor.instance.State);
+
+		// out of the builder, clicks build nothing
+		Run("key Escape", "wait 1", "click 23/button", "mouse world -18 -6 0");
+		Assert.Null(TileAt("-18_-6_0"));
+	}
+
+	[Fact]
+	public void ClearingTheShipAsksFirstAndActsOnYesOnly()
+	{
+		NewGame();
+		Assert.True(Printed("[ENGINE/ship_hp] 100%"));   // hull HP over the ship's blocks
+		int tiles = Ship.GetComponentsInChildren<ShipItemData>().Length, blocks = Ship.ShipItems.Count(t => t.TILE_INDEX == 1);
+		NotificationSystem box = NotificationSystem.instance;
+
+		// with the crew aboard the builder only explains
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipClearAllTiles");
+		Assert.True(box.IsShowingMessage && box.OK.gameObject.activeSelf);
+		Assert.Contains("Empty your ship", box.Text.text);
+		Run("click OKMessage/OK");
+		Assert.False(box.IsShowingMessage);
+		Assert.Equal(tiles, Ship.GetComponentsInChildren<ShipItemData>().Length);
+
+		// everyone ashore (the crew group and the captain grapple over): now it asks, and No keeps the ship
+		Run("key Escape", "wait 1", "key Alpha3", "mouse world 8 -5.5 1", "mouse world 6 -5.5 0");
+		for (int i = 0; i < 20 && Ship.Crew.Cast<Pirate>().Any(p => p.STATS.TEAM == 0 && p.CurrentLocation != Engine.Locations.Island); i++) Run("wait 1");
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipClearAllTiles");
+		Assert.True(box.IsShowingMessage && box.YesNo.gameObject.activeSelf);
+		Assert.Contains("clear the entire ship", box.Text.text);
+		Run("click YesNoMessage/No", "wait 0.1");
+		Assert.False(box.IsShowingMessage);
+		Assert.Equal(tiles, Ship.GetComponentsInChildren<ShipItemData>().Length);
+
+		// Yes takes every tile back into the store
+		int stock = Stock(1);
+		Run("click ENGINE ShipClearAllTiles", "click YesNoMessage/Yes", "wait 0.1");
+		Assert.False(box.IsShowingMessage);
+		Assert.Empty(Ship.GetComponentsInChildren<ShipItemData>());
+		Assert.Equal(stock + blocks, Stock(1));
+		Run("key Escape", "wait 1");
+		Assert.Equal("0%", Sim.ship_hp.text);
 	}
 
 	[Fact]
 	public void WorldMapDestinationSailsThereAndArrives()
-	{
-		try { Sail1(); } finally { File.WriteAllLines("/tmp/t_ship_scratch/explore.txt", game.Lines); }
-	}
-	void Sail1()
 	{
 		NewGame();
 		IslandData home = IslandGenerator.instance.CurrentIsland;
@@ -51,77 +145,79 @@ public class ShipTests : GameTest
 		Assert.Equal(0, Sim.SAILING);
 		Run("wait 2");   // the sail order has a cooldown
 
-		PickOnWorldMap(t => Next(t, false));
+		PickOnWorldMap(t => Island(t) && Cells(t) == 1);
 		IslandData target = IslandGenerator.instance.GetIsland((int)Sim.SAIL_x, (int)Sim.SAIL_y);
 		Assert.NotNull(target);
 		Assert.Equal(new[] { home.X + "_" + home.Y, target.X + "_" + target.Y }, Sim.SAIL_PATH);
-		Run("click SAIL");
-		for (int i = 0; i < 10 && Sim.SAILING == 0; i++) Run("wait 0.5");
+		SetSail();
 		Assert.True(Sim.SAILING > 0 && !IslandGenerator.instance.HasIsland);
 		Assert.DoesNotContain(Ship.Crew.Cast<Pirate>(), p => p.STATS.TEAM != 0);   // left behind
 		Assert.Equal(2, Ship.Crew.size);
+		Run("wait 2");
+		Assert.InRange(Sim.MINUTES_SAIL, 1, 99);
+		Assert.Equal((Sim.MINUTES_SAIL - 1) + "%", PauseMenu.instance.SAILPERCENT.text);
 
 		for (int i = 0; i < 30 && IslandGenerator.instance.CurrentIsland != target; i++) Run("wait 1");
 		Assert.Equal(target, IslandGenerator.instance.CurrentIsland);
 		Assert.True(IslandGenerator.instance.HasIsland);
 		Assert.Equal(((float)target.X, (float)target.Y, 0), (Sim.X, Sim.Y, Sim.SAILING));
-		Assert.True(Printed("[PAUSEMENU/SAILPERCENT] 5"));
 	}
 
 	[Fact]
 	public void EncounterShipIsBuiltBoardedAndPlundered()
 	{
-		try { Enc1(); } finally { File.WriteAllLines("/tmp/t_ship_scratch/explore2.txt", game.Lines); }
-	}
-	void Enc1()
-	{
 		NewGame();
-		Run("key BackQuote", "type set godlike", "key Escape");
-		// the nearest ship on the map: sail there and engage it
-		PickOnWorldMap(t => t.name.Split('_').Length > 2 && !t.name.Contains("Legendary") && !t.name.Contains("Event") && Cell(t, out int x, out int y)
-			&& Mathf.Abs(x - Sim.X) + Mathf.Abs(y - Sim.Y) == PauseMenu.instance.MapLocations.Where(m => m.name.Split('_').Length > 2 && !m.name.Contains("Legendary") && !m.name.Contains("Event"))
-				.Min(m => Cell(m, out int mx, out int my) ? Mathf.Abs(mx - Sim.X) + Mathf.Abs(my - Sim.Y) : 9999));
+		Run("key BackQuote", "type set godlike", "key Escape");   // a captain strong enough to win alone
+
+		// sail to the nearest hostile ship and engage it
+		PickOnWorldMap(t => Hostile(t) && Cells(t) == PauseMenu.instance.MapLocations.Where(Hostile).Min(Cells));
 		Run("click SAIL");
 		StoryWriter story = STATE.instance.story;
 		for (int i = 0; i < 40 && story.answer2.text != "Engage them!"; i++) Run("wait 1");
 		Assert.True(Printed("Hostile Encounter!"));
 		Run("click STORY/2", "wait 2");
 
+		// the ship from the library's layouts: deck, cannons, and its crew with a captain
 		ShipLibrary lib = ShipLibrary.instance;
-		Transform core = IslandGenerator.instance.transform.Find("ShipCore(Clone)");
-		Assert.NotNull(core);
+		Assert.NotNull(IslandGenerator.instance.transform.Find("ShipCore(Clone)"));
 		Assert.Contains(lib.ITEMS, t => t.TYPE == Tile.TileTypes.Block);
 		Assert.Contains(lib.ITEMS, t => t.TYPE == Tile.TileTypes.Cannon);
 		Pirate[] enemies = Ship.Crew.Cast<Pirate>().Where(p => p.STATS.TEAM == 2).ToArray();
 		Assert.NotEmpty(enemies);
 		Assert.All(enemies, p => Assert.Equal(Engine.Locations.EnemyShip, p.CurrentLocation));
-		Assert.StartsWith("Captain ", enemies[0].name);
-		game.Print("DBG enemies " + string.Join(",", enemies.Select(p => p.name + " " + p.prefab.transform.position)) + " tiles " + lib.ITEMS.Count + " core " + core.position);
-		float x0 = enemies[0].prefab.transform.position.x;
-		game.Print("DBG fader " + STATE.instance.FaderTweener.alpha + " ts " + Time.timeScale + " sel " + Engine.instance.selected_pirate + " input " + Engine.instance.PlayerInputEnabled + " menu " + Sim.menu + " pause " + Sim.pause + " radial " + Engine.instance.RadialOverlay.transform.position + " opens " + Engine.instance.Opens() + " col " + (Engine.instance.collidedobject == null ? "null" : Engine.instance.collidedobject.name + "/" + Engine.instance.collidedobject.layer) + " igmenu " + IslandGenerator.instance.menu + " writing " + STATE.instance.story.writing + " faderEn " + STATE.instance.FaderTweener.enabled);
+		Assert.Single(enemies, p => p.name.StartsWith("Captain "));
+		string foe = enemies[0].prefab.transform.position.x.ToString(CultureInfo.InvariantCulture) + " -5 0";
 
-		// no grappling over during the boarding phase; then the captain boards and fights
-		Run("mouse world " + x0.ToString(CultureInfo.InvariantCulture) + " -5 0", "wait 1");
+		// no grappling over during the boarding phase; after it the captain boards and wins
+		for (int i = 0; i < 10 && story.writing; i++) Run("wait 0.5");
+		Run("mouse world " + foe, "wait 1");
 		Assert.True(Printed("not in boarding range yet"));
 		Assert.Equal(Engine.Locations.PlayerShip, Ship.Captain.CurrentLocation);
 		for (int i = 0; i < 40 && lib.GrappleHookBlockTimeEnd > Time.time; i++) Run("wait 1");
-		Run("mouse world " + x0.ToString(CultureInfo.InvariantCulture) + " -5 0");
+		Run("mouse world " + foe);
 		for (int i = 0; i < 60 && Ship.Crew.Cast<Pirate>().Any(p => p.STATS.TEAM == 2); i++) Run("wait 1");
-		game.Print("DBG after fight captain at " + Ship.Captain.CurrentLocation + " life " + Ship.Captain.STATS.LIFE);
 		Assert.DoesNotContain(Ship.Crew.Cast<Pirate>(), p => p.STATS.TEAM == 2);
 		Assert.Equal(Engine.Locations.EnemyShip, Ship.Captain.CurrentLocation);
 
-		// back home, then capture? no: plunder
+		// back aboard: capture asks (No keeps things as they are), plunder takes the spoils
 		Run("mouse world -20 -6 0");
 		for (int i = 0; i < 20 && Ship.Captain.prefab.transform.parent != Ship.transform; i++) Run("wait 1");
 		int renown = STATE.instance.Renown;
 		Run("click RADIAL OPEN CAPTURE", "wait 0.5");
-		Assert.True(NotificationSystem.instance.IsShowingMessage);
+		Assert.Contains("capture enemy ship", NotificationSystem.instance.Text.text);
 		Run("click YesNoMessage/No", "wait 1");
 		Assert.NotEmpty(lib.ITEMS);
+		GameObject[] wreck = lib.ITEMS.Select(t => t.gameObject).ToArray();
 		Run("click RADIAL OPEN PLUNDER", "wait 1");
 		Assert.Empty(lib.ITEMS);
 		Assert.True(STATE.instance.Renown > renown);
-		game.Print("DBG plundered renown " + renown + " -> " + STATE.instance.Renown + " gold " + Ship.GOLD);
+
+		// sailing on leaves the plundered ship behind: it is gone from the scene
+		PickOnWorldMap(Island);
+		SetSail();
+		Assert.True(Sim.SAILING > 0);
+		Assert.Null(IslandGenerator.instance.transform.Find("ShipCore(Clone)"));
+		Assert.All(wreck, t => Assert.True(t == null));
+		Assert.Equal(-1, lib.SHIP_ENCOUNTER_ID);
 	}
 }
