@@ -15,7 +15,7 @@ public class ShipItemData : MonoBehaviour {
 	internal int CANNONS = 0;
 	internal int CANNONS_MAX = 0;
 	internal int MAINTANANCED = 100;
-	[SaveDefaultValues] public int TILE_INDEX;
+	public int TILE_INDEX;
 	internal int team;
 	internal int SHACKLED = 0;
 	internal Pirate shackledpirate;
