@@ -1176,7 +1176,7 @@ public class DevConsole : MonoBehaviour
                 }
             }
 
-            if ((mainCommand == "set") && (comTokens[1].ToLower() == "epicloot"))
+            if ((mainCommand == "set") && comTokens.Length > 1 && (comTokens[1].ToLower() == "epicloot"))
             {
 
                 CheatsHandler.instance.FindEpicLootWhenDigging = !CheatsHandler.instance.FindEpicLootWhenDigging;
