@@ -67,6 +67,7 @@ namespace Example
 			EngineHost.BeginLevel(name, 0);
 			Scene.Build();
 			EngineHost.EndLevel();
+			Scene.Find("main_menu/Language").GetComponent<UILabel>().text = Language.CurrentLanguage;   // Engine.Awake has set the saved language
 			Scene.FillBlanks();
 			changed.Clear(); changedOrder.Clear(); shown.Clear();   // the captions the scene was built with
 			Print("[host] main menu: " + string.Join(" | ", Buttons("main_menu")));
@@ -129,6 +130,7 @@ namespace Example
 					case "keyup": Press(Key(w[1]), Input.HostKeyUp, Input.HostButtonUp); Frame(); break;
 					case "mouse": Mouse(w.Skip(1).ToArray()); break;
 					case "type": Type(rest); Frame(); break;
+					case "slide": Slider(rest.Substring(0, rest.LastIndexOf(' ')).Trim()).sliderValue = F(w[w.Length - 1]); Frame(); break;
 					case "show": Show(rest); break;
 					case "buttons": Print("[host] buttons: " + string.Join(" | ", Buttons(rest))); break;
 					case "quit": Quit = true; break;
@@ -165,7 +167,7 @@ namespace Example
 			if (a.Length == 0) throw new ArgumentException("click what?");
 			if (a.Length == 1)
 			{
-				GameObject b = Scene.Find(a[0]) ?? throw new ArgumentException("no object " + a[0]);
+				GameObject b = Hittable(a[0]);
 				UICamera.selectedObject = b;
 				b.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return;
@@ -176,6 +178,18 @@ namespace Example
 			target.SendMessage(a[1], caller.transform, SendMessageOptions.RequireReceiver);
 			if (temp != null) Object.Destroy(temp);
 		}
+
+		/// <summary>The named object, unless its colliders are all off (NGUI's raycast skips it then).</summary>
+		static GameObject Hittable(string name)
+		{
+			GameObject b = Scene.Find(name) ?? throw new ArgumentException("no object " + name);
+			Collider[] cs = b.GetComponents<Collider>();
+			if (cs.Length > 0 && cs.All(c => !c.enabled)) throw new ArgumentException(name + " can't be hit: its collider is off");
+			return b;
+		}
+
+		/// <summary>slide NAME VALUE: the slider dragged to VALUE (0..1); it sends its function as it moves.</summary>
+		static UISlider Slider(string name) { return Hittable(name).GetComponent<UISlider>() ?? throw new ArgumentException("no slider " + name); }
 
 		/// <summary>mouse X Y [BUTTON]: pointer at screen pixel X,Y (and a click of BUTTON 0/1/2);
 		/// mouse world X Y [BUTTON]: pointer over world point X,Y as the main camera sees it.</summary>

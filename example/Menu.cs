@@ -51,7 +51,8 @@ namespace Example
 			Button(main.transform, "Continue", "Continue", (main, "Toggle"), (loadSlots, "Toggle"));
 			Button(main.transform, "Settings", "Settings", (main, "Toggle"), (settings, "Toggle"));
 			Button(main.transform, "Quit", "Quit", (state, "Close"));
-			Button(main.transform, "Language", Language.CurrentLanguage.ToString(), (state, "SetLanguage"));
+			Button(main.transform, "Language", Language.CurrentLanguage.ToString(), (state, "SetLanguage"));   // captioned again after Engine.Awake (Game.Load)
+			foreach (string b in new[] { "New Game", "Continue", "Settings", "Quit" }) main.transform.FindChild(b).gameObject.AddComponent<TranslateLabel>();   // the captions follow the language
 			foreach (string link in new[] { "Twitter Button", "ReportBugButton", "LiveChatButton", "Greenlight Button" }) Button(main.transform, link, link);
 			Obj("Divider", main.transform);
 			Label(main.transform, "PirateMessage", "");

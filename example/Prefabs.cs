@@ -66,7 +66,7 @@ namespace Example
 			e.OtherEffects = EffectList("OtherEffect", 90);
 			e.OtherEffects[75].Effect = Prefab("ShopSign", Part("Label", typeof(UILabel)));
 			e.OtherEffects[41].Effect = OverlayParts(Prefab("TacticalOverlay", typeof(Overlay), Part("StatusEffectIconRoot"),
-				Part("command_attack", typeof(UIButtonMessage), typeof(BoxCollider)), Part("command_move", typeof(UIButtonMessage), typeof(BoxCollider))));
+				Part("command_attack", typeof(UIButtonMessage), typeof(BoxCollider), (Action<GameObject>)(b => b.GetComponent<UIButtonMessage>().functionName = "SelectTacticalCommand")), Part("command_move", typeof(UIButtonMessage), typeof(BoxCollider))));
 			Overlay tac = Tree(e.OtherEffects[41].Effect, "Life:UISprite Hunger:UILabel").GetComponent<Overlay>();   // life bar, name (CreateTacticalHP)
 			tac.Life = tac.transform.FindChild("Life").gameObject; tac.Hunger = tac.transform.FindChild("Hunger").gameObject;
 			Fill(new[] { tac.gameObject });
@@ -96,7 +96,8 @@ namespace Example
 			e.PaintTile = Tree(Obj("PaintTile", null), ".:MeshRenderer,AnimateTiledTexture");
 			e.PaintTile.transform.position = new Vector3(10000f, 10000f, 10000f);
 			e.HITZONE = OverlayParts(Obj("HITZONE", ui.transform));
-			Tree(e.HITZONE, ".:Overlay StatusEffectIconRoot command_attack:UIButtonMessage,BoxCollider,TweenScale command_move:UIButtonMessage,BoxCollider,TweenScale");
+			Tree(e.HITZONE, ".:Overlay StatusEffectIconRoot" + string.Concat(new[] { "attack", "move", "interact", "plunder", "capture", "mount" }.Select(c => " command_" + c + ":UIButtonMessage,BoxCollider,TweenScale")));
+			foreach (UIButtonMessage m in e.HITZONE.GetComponentsInChildren<UIButtonMessage>()) { m.target = e.gameObject; m.functionName = "SelectGeneralCommand"; }   // the general commands: Engine copies the move/attack button as the marker
 			e.MAP = Tree(Obj("MAP", null), ".:MeshRenderer");
 			e.MAP_LINUX = Tree(Obj("MAP_LINUX", null), ".:MeshRenderer");
 			e.MAP_LINUX_TEX = new Texture2D(512, 512) { name = "MAP_LINUX_TEX" };   // 32 x 32 cells of 16: the new game starts at the middle cell (16, 16)

@@ -104,7 +104,8 @@ namespace Example
 			R(Obj("DEVCONSOLE", null, typeof(DevConsole)));
 			R(Obj("SHOP", null, typeof(ShopSystem)));
 			R(Obj("PAUSEMENU", null, typeof(PauseMenu), typeof(Seeker)));
-			R(Obj("TUTORIALMARKER", null, typeof(TutorialMarker)));
+			GameObject marker = R(Obj("TUTORIALMARKER", null, typeof(TutorialMarker)));
+			marker.GetComponent<TutorialMarker>().TutorialText = Menu.Button(marker.transform, "TutorialText", "", (marker, "SetTutorial")).GetComponent<UILabel>();   // "Tutorial Enabled": a click switches it
 			R(Obj("GRIDGRAPH", null, typeof(AstarPath), typeof(GridGraphManager)));
 			R(Obj("NOTIFICATIONS", uiCam.transform, typeof(NotificationSystem)));
 			Tree(Obj("SHOPNOTIFICATION", uiCam.transform), ".:ShopNotification,TweenColor,TweenScale");   // the merchant prompt (pause opens his shop)

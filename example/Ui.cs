@@ -41,8 +41,8 @@ namespace Example
 			pm.POINT = Obj("POINT", g.transform); pm.POINT2 = Obj("POINT2", g.transform);
 			pm.SHIPBUILD_INFOLABEL = C<UILabel>(Obj("SHIPBUILD_INFO", g.transform), "SHIPBUILD_INFOLABEL");
 			pm.LegendaryPiratesKilledLabel = C<UILabel>(g, "LEGENDARIES");
-			foreach (string n in new[] { "boarders", "bombardiers", "shipcrew", "training", "custom1", "custom2" })
-				typeof(PauseMenu).GetField(n).SetValue(pm, C<UILabel>(Obj(n + "_group", g.transform, Part("selected")), n));   // SelectGroup scales the "selected" beside the label
+			foreach (var (n, c) in new[] { ("boarders", "boarder"), ("bombardiers", "gunner"), ("shipcrew", "crew"), ("training", "training"), ("custom1", "custom1"), ("custom2", "custom2") })
+				typeof(PauseMenu).GetField(n).SetValue(pm, Menu.Button(Obj(n + "_group", g.transform, Part("selected")).transform, c, "", (pm.gameObject, "UISelectGroup")).GetComponent<UILabel>());   // the group's button, named as UISelectGroup reads it; SelectGroup scales the "selected" beside it
 			string info = "_name:UILabel GameObject/info:UILabel atk_text:UILabel equip_boost:UILabel equip_name:UILabel item:MeshRenderer knokback_text:UILabel range_text:UILabel rank_text:UILabel spd_text:UILabel";
 			pm.ShowEquipInfo = Tree(Obj("ShowEquipInfo", g.transform), info);
 			pm.ShowPassiveItemInfo = Tree(Obj("ShowPassiveItemInfo", g.transform), info);
@@ -52,11 +52,11 @@ namespace Example
 
 			// crew roster and cards
 			string stats = string.Join(" ", new[] { "XP", "HP", "LV", "TP", "STR", "VIT", "INT", "AGI", "DEX", "LUCK", "MORALE", "HUNG" }.Select(s => "stat_" + s + "/txt_value:UILabel stat_" + s + "/value:UISprite"));
-			// a boost button is named after its stat (TpIncrease reads the name)
+			// a boost button is named after its stat (TpIncrease reads the name), an AI toggle after its behaviour (ai_grapple)
 			var fns = new Dictionary<string, string> { { "boost_agi/agi", "TpIncrease" }, { "boost_dex/dex", "TpIncrease" }, { "boost_int/int", "TpIncrease" }, { "boost_luck/luck", "TpIncrease" },
 				{ "boost_str/str", "TpIncrease" }, { "boost_vit/vit", "TpIncrease" }, { "browse_left", "ShowPreviousPirateCard" }, { "browse_right", "ShowNextPirateCard" }, { "exit", "ShowCrew" },
-				{ "pay", "PaySalary" }, { "pay_all", "PaySalaryAll" }, { "ai.cannon/button", "SetAI" }, { "ai.grapple/button", "SetAI" }, { "ai.group/button", "SetAI" },
-				{ "ai.retreat/button", "SetAI" }, { "eq1", "EnableEquipMelee" }, { "eq2", "EnableEquipRanged" }, { "eq3", "EnableEquipPassive" } };
+				{ "pay", "PaySalary" }, { "pay_all", "PaySalaryAll" }, { "ai.cannon/CANNON", "ai_grapple" }, { "ai.grapple/GRAPPLE", "ai_grapple" }, { "ai.group/GROUP", "ai_grapple" },
+				{ "ai.retreat/retreat", "ai_grapple" }, { "eq1", "EnableEquipMelee" }, { "eq2", "EnableEquipRanged" }, { "eq3", "EnableEquipPassive" } };
 			string buttons = string.Join(" ", fns.Keys.Select(b => b + ":UIButtonMessage,BoxCollider"));
 			pm.PirateCardPrefab = P("PirateCard", stats + " " + buttons + " ABILITY.POINT BIO/past:UILabel Information:UILabel Information2:UILabel name:UILabel,UIInput " +
 				"ai.cannon/INFO:UILabel ai.grapple/INFO:UILabel ai.group/INFO:UILabel ai.retreat/INFO:UILabel eq1/NAME:UILabel eq2/NAME:UILabel eq3/NAME:UILabel " +
@@ -98,7 +98,9 @@ namespace Example
 			st.MenuAnchors = new List<GameObject> { GameObject.Find("main_menu"), GameObject.Find("customgame_slots"), GameObject.Find("loadgame_slots"), GameObject.Find("customgame"), GameObject.Find("settings") };
 			st.Seperator1 = C<TweenPosition>(g, "Seperator1"); st.Seperator2 = C<TweenPosition>(g, "Seperator2"); st.Seperator3 = C<TweenPosition>(g, "Seperator3");
 			st.ShipSystem = C<TweenPosition>(g, "ShipSystemPanel");
-			st.MeleeEquip = C<TweenPosition>(g, "MeleeEquip", "ITEM_POINTER PName:UILabel");
+			foreach (string c in new[] { "hull", "decor", "food", "special" }) Menu.Button(st.ShipSystem.transform, c, c.ToUpper(), (engineObj, "ShipCategorySet"));   // the builder's pages: ShipCategorySet reads the button's name
+			Menu.Button(st.ShipSystem.transform, "EDIT FLAG", "EDIT FLAG", (engineObj, "ShipEditFlag")); Menu.Button(st.ShipSystem.transform, "CLEAR ALL", "CLEAR ALL", (engineObj, "ShipClearAllTiles"));
+			st.MeleeEquip = C<TweenPosition>(g, "MeleeEquip", "ITEM_POINTER PName:UILabel,TweenScale");
 			st.SHIPITEMPOINTER = Obj("SHIPITEMPOINTER", g.transform);
 			// a tile of the ship builder's inventory, named by DisplayCategory after the tile index: its button picks the tile (SetPaintTile reads the button's parent)
 			st.SHIPITEM_PREFAB = P("ShipItem", ".:MeshRenderer,AnimateTiledTexture button:BoxCollider,UIButtonMessage,UIButtonSound icon:UISprite Label:UILabel");
@@ -140,7 +142,7 @@ namespace Example
 		/// <summary>The settings window of the pause menu (InGameSettingsWindow): its sliders and checkboxes report to it.</summary>
 		static GameObject SettingsWindow(GameObject engineObj)
 		{
-			GameObject w = P("SettingsWindow", ".:InGameSettingsWindow Language:UILabel,UIButtonMessage,BoxCollider Autosave:UIFilledSprite,UIButtonMessage Depth:UIFilledSprite,UIButtonMessage VSync:UIFilledSprite " +
+			GameObject w = P("SettingsWindow", ".:InGameSettingsWindow Language:UILabel,UIButtonMessage,BoxCollider Autosave:UIFilledSprite,UIButtonMessage Depth:UIFilledSprite,UIButtonMessage VSync:UIFilledSprite,UIButtonMessage " +
 				"Bloom:UISlider Music:UISlider SFX:UISlider Voice:UISlider Vignette:UICheckbox MotionBlur:UICheckbox SkipLogo:UICheckbox Title:UILabel,TranslateLabel");
 			InGameSettingsWindow s = w.GetComponent<InGameSettingsWindow>();
 			Transform t = w.transform;
@@ -150,7 +152,7 @@ namespace Example
 			s.DepthSlider = t.FindChild("Depth").GetComponent<UIFilledSprite>();
 			s.VSyncSlider = t.FindChild("VSync").GetComponent<UIFilledSprite>();
 			t.FindChild("Title").GetComponent<UILabel>().text = "Settings";   // translated as the language changes
-			foreach (var (name, fn) in new[] { ("Autosave", "OnAutosaveChanged"), ("Depth", "OnDepthChanged") })
+			foreach (var (name, fn) in new[] { ("Autosave", "OnAutosaveChanged"), ("Depth", "OnDepthChanged"), ("VSync", "OnVSyncChanged") })
 			{
 				UIButtonMessage m = t.FindChild(name).GetComponent<UIButtonMessage>(); m.target = w; m.functionName = fn;
 			}
@@ -185,6 +187,7 @@ namespace Example
 				GameObject p = P("Random" + i, spec);
 				if (i == 4) { p.AddComponent<CrewSlot>(); p.GetComponent<UIButtonMessage>().functionName = "OpenPirateCard"; }
 				if (i == 14) p.GetComponent<UIButtonMessage>().functionName = "OpenAnimalCard";
+				if (i == 2) Tree(p, "back:UIButtonMessage,BoxCollider").transform.FindChild("back").GetComponent<UIButtonMessage>().functionName = "FinalEquip";   // an item to equip: FinalEquip reads the item's index from its name
 				if (i == 9 || i == 16) p.GetComponent<UIButtonMessage>().functionName = i == 9 ? "ShowInfo" : "LearnAbility";
 				if (i == 0 || i == 1) p.AddComponent<DestroyAfterSome>()._time = 30f;   // 18, the fishing line: FishingTask removes it itself
 				// shop buttons: buy/sell (ShopTransaction), next and previous page of the sell list

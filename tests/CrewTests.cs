@@ -103,7 +103,7 @@ public class CrewTests : GameTest
 		Run("key Space");
 		Assert.True(Simulation.instance.pause);
 		int index = Array.IndexOf(Ship.Crew.ToArray(), captain);
-		Run(At(right), Invariant($"click ENGINE SelectTacticalCommand {index}_attack_tactical"), "wait 0.2", "key Space");
+		Run(At(right), Invariant($"click {index}_attack_tactical"), "wait 0.2", "key Space");
 		Assert.False(Simulation.instance.pause);
 		Assert.True(WaitFor(() => Mathf.Abs(captain.prefab.transform.position.x - right.x) < 0.6f, 8f));
 	}

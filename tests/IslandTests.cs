@@ -208,6 +208,27 @@ public class IslandTests : GameTest
 	}
 
 	[Fact]
+	public void CrewCardEquipsAWeaponAndAPassiveItemFromTheShipsItems()
+	{
+		NewGame();
+		Pirate captain = Ship.Captain;
+		int c = Ship.Crew.ToList().IndexOf(captain), passive = Ship.ITEMS.ToArray().First(i => i.category == "passive").index;
+		Run("key BackQuote", "type give shovel", "key Escape", "key Space", "wait 0.5", "click PIRATE CREW", "wait 0.5", "click PAUSE/POINT/" + c, "wait 0.5");
+		// the card's weapon slot lists the weapons in store; a click on one gives it
+		Func<string> item = () => STATE.instance.MeleeEquip.GetComponentsInChildren<UIButtonMessage>().Single(m => m.functionName == "FinalEquip").name;
+		Run("click " + c + "_1", "wait 0.2");
+		Run("click " + item(), "wait 0.2");
+		Assert.Equal("Shovel", Engine.instance.Equips.ITEMS[captain.STATS.EQUIP1].WEAPON_NAME);
+		Run("click " + c + "_3", "wait 0.2");
+		Assert.Equal("equip_" + passive, item());
+		Run("click " + item(), "wait 0.2");
+		Assert.Equal(passive, captain.STATS.EQUIP3);
+		Transform card = PauseMenu.instance.POINT.transform.Cast<Transform>().Last(t => t.name == c.ToString());
+		Assert.Equal("SHOVEL", card.FindChild(c + "_1/NAME").GetComponent<UILabel>().text);
+		Assert.Equal(Language.GetTranslation(Engine.instance.Equips.PassiveItems[passive].TAG).ToUpper(), card.FindChild(c + "_3/NAME").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
 	public void PersonalityEventAndPirateStoryAskTheCaptain()
 	{
 		NewGame();

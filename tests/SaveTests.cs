@@ -47,6 +47,7 @@ public class SaveTests : GameTest
 		Assert.Contains("Captain Blackbeard", Example.Scene.Find("loadgame_slots/2/LABEL").GetComponent<UILabel>().text);
 		Assert.Contains("Free Data Slot", Example.Scene.Find("loadgame_slots/1/LABEL").GetComponent<UILabel>().text);
 
+		Run("click Continue", "wait 1", "click loadgame_slots/1", "click loadgame_slots/Back");   // a free slot: its collider is off, the click hits nothing
 		ContinueFrom(2);
 		Run("wait 2");   // the main menu's showcase crew leaves
 		Assert.False(Sim.menu);
@@ -96,6 +97,11 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void MarkerStepsAdvanceOnlyAsThePlayerDoesWhatTheySayAndCanBeSkipped()
 	{
+		// the main menu's label switches the tutorial off and on
+		Run("click TutorialText");
+		Assert.False(TutorialMarker.instance.IsFirstTime());
+		Run("click TutorialText");
+		Assert.True(TutorialMarker.instance.IsFirstTime());
 		NewGame();
 		TutorialMarker t = TutorialMarker.instance;
 		Assert.Equal("PRESS [FFFF55]LEFT MOUSE BUTTON[-] TO MOVE YOUR CAPTAIN", t.TEXT.text);

@@ -54,7 +54,7 @@ public class ShipTests : GameTest
 		Assert.Equal(3, Stock(melon));
 		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5");
 		Assert.Empty(STATE.instance.ShipItemsList);   // the hull page: no hull tiles in store
-		Run("click ENGINE ShipCategorySet food", "click 23/button");
+		Run("click ShipSystemPanel/food", "click 23/button");
 		Assert.Equal(melon, e.tile_index);
 
 		// placed on deck (it needs a block below), taken from the store
@@ -84,11 +84,11 @@ public class ShipTests : GameTest
 		Assert.Equal(1, Stock(melon));
 
 		// the flag editor opens and closes from the builder, and another page closes it
-		Run("click ENGINE ShipEditFlag");
+		Run("click EDIT FLAG");
 		Assert.Equal(FlagEditor.FlagEditorState.SHOWING, FlagEditor.instance.State);
-		Run("click ENGINE ShipEditFlag");
+		Run("click EDIT FLAG");
 		Assert.Equal(FlagEditor.FlagEditorState.HIDING, FlagEditor.instance.State);
-		Run("click ENGINE ShipEditFlag", "click ENGINE ShipCategorySet hull");
+		Run("click EDIT FLAG", "click ShipSystemPanel/hull");
 		Assert.Equal(FlagEditor.FlagEditorState.HIDING, FlagEditor.instance.State);
 
 		// out of the builder, clicks build nothing
@@ -105,7 +105,7 @@ public class ShipTests : GameTest
 		NotificationSystem box = NotificationSystem.instance;
 
 		// with the crew aboard the builder only explains
-		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipClearAllTiles");
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click CLEAR ALL");
 		Assert.True(box.IsShowingMessage && box.OK.gameObject.activeSelf);
 		Assert.Contains("Empty your ship", box.Text.text);
 		Run("click OKMessage/OK");
@@ -115,7 +115,7 @@ public class ShipTests : GameTest
 		// everyone ashore (the crew group and the captain grapple over): now it asks, and No keeps the ship
 		Run("key Escape", "wait 1", "key Alpha3", "mouse world 8 -5.5 1", "mouse world 6 -5.5 0");
 		for (int i = 0; i < 20 && Ship.Crew.Cast<Pirate>().Any(p => p.STATS.TEAM == 0 && p.CurrentLocation != Engine.Locations.Island); i++) Run("wait 1");
-		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipClearAllTiles");
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click CLEAR ALL");
 		Assert.True(box.IsShowingMessage && box.YesNo.gameObject.activeSelf);
 		Assert.Contains("clear the entire ship", box.Text.text);
 		Run("click YesNoMessage/No", "wait 0.1");
@@ -124,7 +124,7 @@ public class ShipTests : GameTest
 
 		// Yes takes every tile back into the store
 		int stock = Stock(1);
-		Run("click ENGINE ShipClearAllTiles", "click YesNoMessage/Yes", "wait 0.1");
+		Run("click CLEAR ALL", "click YesNoMessage/Yes", "wait 0.1");
 		Assert.False(box.IsShowingMessage);
 		Assert.Empty(Ship.GetComponentsInChildren<ShipItemData>());
 		Assert.Equal(stock + blocks, Stock(1));

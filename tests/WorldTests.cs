@@ -83,9 +83,7 @@ public class WorldTests : GameTest
 	{
 		// the main menu's sliders write the prefs ...
 		Run("click Settings", "wait 1");
-		Scene("settings/music").GetComponent<UISlider>().sliderValue = 0.25f;   // dragged
-		Scene("settings/autosave").GetComponent<UISlider>().sliderValue = 0f;
-		Run("wait 0.2", "click settings/Back");
+		Run("slide settings/music 0.25", "slide settings/autosave 0", "wait 0.2", "click settings/Back");
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("options_music"));
 		Assert.False(Engine.instance.UseAutosave);
 		NewGame();
@@ -96,8 +94,7 @@ public class WorldTests : GameTest
 		Assert.Equal(0.25f, s.MusicVolumeSlider.sliderValue);
 		Assert.Equal(0f, s.AutosaveSlider.fillAmount);
 		Assert.False(Engine.instance.UseAutosave);
-		s.MusicVolumeSlider.sliderValue = 0.6f;
-		Run("click SettingsWindow(Clone)/Autosave", "click SettingsWindow(Clone)/Vignette", "wait 0.2");
+		Run("slide SettingsWindow(Clone)/Music 0.6", "click SettingsWindow(Clone)/Autosave", "click SettingsWindow(Clone)/Vignette", "wait 0.2");
 		Assert.True(Engine.instance.UseAutosave);
 		Assert.False(Engine.instance.MainCamera.GetComponent<Vignetting>().enabled);
 		string prefs = File.ReadAllText(PlayerPrefs.FilePath);
