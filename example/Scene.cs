@@ -87,6 +87,7 @@ namespace Example
 			engine.UseXmlSaves = true;
 			engine.Equips = new Equips();
 			engineObj.GetComponent<Simulation>().menu = true;
+			engineObj.GetComponent<WeatherController>().SunColor = new Color(1f, 0.9f, 0.7f);   // the clear sky's sun light (EnviromentSystem lights the day with it)
 
 			// the player ship: PLAYER SHIP > ship parent (rocking tweens, ShipData.parent) > the ship (ShipData, Engine.OurShip)
 			GameObject shipSystem = R(Obj("PLAYER SHIP", null));

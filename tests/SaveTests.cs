@@ -89,6 +89,25 @@ public class SaveTests : GameTest
 		IslandData arrived = IslandGenerator.instance.CurrentIsland;
 		Assert.Equal(target, new Vector2(arrived.X, arrived.Y));
 	}
+
+	[Fact]
+	public void PaintedFlagAndTimeOfDayComeBackFromTheSave()
+	{
+		NewGame();
+		// the ship builder's flag editor: a colour, then a cell of the flag symbol
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipEditFlag");
+		Run("click Colors/Red", "click Cells/3_5", "click Colors/Yellow", "click Cells/10_20", "key Escape", "wait 0.5");
+		Texture2D flag = Engine.instance.PirateFlagSymbolTexture;
+		Color[] painted = flag.GetPixels();
+		Assert.Equal((Color.red, new Color(1f, 1f, 0f), Color.clear), (flag.GetPixel(3, 5), flag.GetPixel(10, 20), flag.GetPixel(4, 5)));
+		int time = Sim.hour * 60 + Sim.minute;
+
+		Run("key Escape", "wait 1", "click STATE ReturnToMainMenu", "wait 2");
+		Assert.NotSame(flag, Engine.instance.PirateFlagSymbolTexture);   // a new scene
+		ContinueFrom(1);
+		Assert.Equal(painted, Engine.instance.PirateFlagSymbolTexture.GetPixels());
+		Assert.InRange((Sim.hour * 60 + Sim.minute - time + 1440) % 1440, 0, 20);   // the saved time of day, not a new one
+	}
 }
 
 public class TutorialTests : GameTest

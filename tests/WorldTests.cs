@@ -37,6 +37,7 @@ public class WorldTests : GameTest
 		Run("wait 2");
 		Assert.Equal(EnviromentSystem.CurrentTime.Night, EnviromentSystem.CURRENT);
 		Assert.True(env.Moon.activeSelf && !env.Sun.activeSelf);
+		Assert.True(Sim.Night.activeSelf && Sim.Stars.isPlaying && !Sim.SunLight.gameObject.activeSelf);   // the scene's night lights
 		Assert.True(MusicPlayer.instance.IsPlaying("night_1"));
 
 		// the last minute of the year rolls the date over
@@ -50,6 +51,8 @@ public class WorldTests : GameTest
 		Run("wait 1");
 		Assert.Equal(EnviromentSystem.CurrentTime.Morning, EnviromentSystem.CURRENT);
 		Assert.True(env.Sun.activeSelf && !env.Moon.activeSelf);
+		Assert.True(Sim.SunLight.gameObject.activeSelf && !Sim.Night.activeSelf && !Sim.Stars.isPlaying);
+		Assert.Equal(Engine.instance.WeatherSystem.CurrentSunColor, Sim.SunLight.LightColor);   // the day's light in the weather's sun colour
 		Engine.instance.WeatherSystem.SetWeather(Weather.WeatherTypes.Storm, 30f);
 		Run("wait 1");
 		Assert.True(!env.Sun.activeSelf && !env.Moon.activeSelf);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 //Day and night. The time of day is Simulation's clock (minute, hour, day, month, year): it runs here
-//while playing, and the sun and the moon follow it.
+//while playing, and the scene's lights (Simulation's) follow it.
 public class EnviromentSystem : MonoBehaviour
 {
 	public enum CurrentTime { Morning, Day, Evening, Night }
@@ -14,15 +14,19 @@ public class EnviromentSystem : MonoBehaviour
 	public float MinutesPerSecond = 2f;	//game minutes per second: a day lasts 12 minutes
 	private float minutes;
 
+	private Simulation sky;	//holds the scene's lights: Sun, SunLight, Moon, Night, Stars
+
 	void Awake()
 	{
 		instance = this;
-		if (Sun == null) { Sun = new GameObject("Sun"); Sun.transform.parent = transform; }
-		if (Moon == null) { Moon = new GameObject("Moon"); Moon.transform.parent = transform; }
 	}
 
 	void Start()
 	{
+		sky = (Simulation)FindObjectOfType(typeof(Simulation));
+		if (Sun == null) Sun = sky.Sun.gameObject;
+		if (Moon == null) Moon = sky.Moon.gameObject;
+		sky.defaultdaycolor = Engine.instance.WeatherSystem.CurrentSunColor = sky.SunLight.LightColor;	//the day's light until the weather turns it
 		UpdateSky(true);
 	}
 
@@ -40,6 +44,8 @@ public class EnviromentSystem : MonoBehaviour
 		if (sim.month > 12) { sim.month = 1; sim.year++; }
 		UpdateSky(false);
 		sim.UpdateTime();
+		Engine.instance.WeatherSystem.UpdateSunlightColor();
+		sim.SunLight.LightColor = Engine.instance.WeatherSystem.CurrentSunColor;
 	}
 
 	//a new place, a new time of day; the date stays
@@ -60,5 +66,9 @@ public class EnviromentSystem : MonoBehaviour
 		CURRENT = now;
 		Sun.SetActive(now != CurrentTime.Night);
 		Moon.SetActive(now == CurrentTime.Night);
+		//night: the moon, the night overlay and the stars; day: the sun and its light
+		sky.SunLight.gameObject.SetActive(now != CurrentTime.Night);
+		sky.Night.SetActive(now == CurrentTime.Night);
+		if (now == CurrentTime.Night) sky.Stars.Play(); else sky.Stars.Stop();
 	}
 }

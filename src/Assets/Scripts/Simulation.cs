@@ -231,6 +231,7 @@ public class Simulation : MonoBehaviour {
 	}
 
 	private void ClearPirates () {
+		Pirate selected = Engine.instance.selected_pirate >= 0 && Engine.instance.selected_pirate < Engine.instance.OurShipDATA.Crew.size ? Engine.instance.OurShipDATA.Crew[Engine.instance.selected_pirate] : null;
 		for(int i = 0; i < Engine.instance.OurShipDATA.Crew.size; i++){
 			Pirate pi = Engine.instance.OurShipDATA.Crew[i];
 			if(pi == null){
@@ -246,6 +247,7 @@ public class Simulation : MonoBehaviour {
 				Engine.instance.OurShipDATA.Crew.RemoveAt(i);
 			}
 		}
+		if(selected != null) Engine.instance.selected_pirate = Engine.instance.OurShipDATA.Crew.IndexOf(selected);
 	}
 
 	public void ClearSailingEncounter () {

@@ -32,6 +32,7 @@ public class CC_Grayscale : MonoBehaviour
 public class Light2D : MonoBehaviour
 {
 	public float LightRadius = 1f;
+	public Color LightColor = Color.white;
 }
 
 public class Water2D : MonoBehaviour { }

@@ -834,7 +834,9 @@ public class STATE : MonoBehaviour {
                 {
                     Debug.Log("Instantiating island where player is");
 					yield return new WaitForSeconds(0.1f);
+					int hour = Simulation.instance.hour, minute = Simulation.instance.minute;	//the saved time of day stays
                     island.Instantiate();
+					Simulation.instance.hour = hour; Simulation.instance.minute = minute;
 					IslandGenerator.instance.CurrentIsland = island;
                 }
 			}

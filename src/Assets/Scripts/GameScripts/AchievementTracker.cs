@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 //Counts the game's feats and marks achievements (no Steam). Kept in PlayerPrefs: counters as "stat_NAME"
-//(written by StoreStatsNow), achievements as "achievement_NAME" = 1 (written when marked).
+//(written as they change), achievements as "achievement_NAME" = 1 (written when marked).
 public class AchievementTracker : MonoBehaviour
 {
     public static AchievementTracker instance;
@@ -89,6 +89,7 @@ public class AchievementTracker : MonoBehaviour
     {
         int value = GetStat(name) + amount;
         stats[name] = value;
+        PlayerPrefs.SetInt("stat_" + name, value);
         int[] goals;
         if (GOALS.TryGetValue(name, out goals))
         {
