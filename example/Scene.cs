@@ -87,6 +87,8 @@ namespace Example
 			engine.UseXmlSaves = true;
 			engine.Equips = new Equips();
 			engineObj.GetComponent<Simulation>().menu = true;
+			// the ship's fight counts: Brains count them in LateUpdate, Simulation.Update resets them; those who read them in Update run before it
+			foreach (Type t in new[] { typeof(Brain), typeof(ShopActivator), typeof(ShopNotification) }) EngineHost.ExecutionOrder[t] = -1;
 
 			// the player ship: PLAYER SHIP > ship parent (rocking tweens, ShipData.parent) > the ship (ShipData, Engine.OurShip)
 			GameObject shipSystem = R(Obj("PLAYER SHIP", null));

@@ -177,4 +177,20 @@ public class CrewTests : GameTest
 		Assert.True(WaitFor(() => Engine.instance.GameOver, 25f), "no game over");
 		Assert.True(Printed("GAME OVER"));
 	}
+
+	[Fact]
+	public void AFoeOnDeckBeginsABattleThatIsWonWhenItDies()
+	{
+		NewGame();
+		Assert.Equal(0, Ship.enemies);   // the town's chickens are no foes
+		Pirate foe = Spawn("PirateMale", Deck(Columns - 2));
+		Run("wait 0.2");
+		Assert.True(Printed("OnBattleBegun"));
+		Assert.Equal(1, Ship.enemies);
+		Run(At(foe.prefab.transform.position, "0"));   // the captain attacks it
+		Assert.True(WaitFor(() => !Ship.Crew.Contains(foe), 30f), "the foe never died");
+		Run("wait 0.2");
+		Assert.True(Printed("OnBattleEnded"));
+		Assert.Equal((1, 1), (PlayerPrefs.GetInt("stat_CombatsBegun"), PlayerPrefs.GetInt("stat_CombatsWon")));
+	}
 }

@@ -139,6 +139,27 @@ public class Brain : MonoBehaviour {
 		IdleMoveTask.Update(this);
 	}
 	
+	// The ship's fight counts, once per living pirate each frame while the game runs (when Simulation.Update resets them);
+	// the Brains and the others that read them in Update run before Simulation, so each reads the whole count of the frame before.
+	void LateUpdate() {
+		if (shutdown || pirate == null || pirate._remove || pirate.prefab == null || pirate.STATS.LIFE <= 0) return;
+		if (Simulation.instance.menu || Simulation.instance.pause) return;
+		ShipData ship = Engine.instance.OurShipDATA;
+		bool ours = pirate.STATS.TEAM == 0;
+		if (!ours && pirate.Team != Pirate.Teams.Enemy) return;   // townsfolk, hirelings and passive animals (team 2 chickens, crabs)
+		if (ship.allies == 0 && ship.enemies == 0) ship.ourhp = 0;   // the reset's 1111 holds only until the first is counted
+		if (ours) {
+			ship.allies++;
+			ship.ourhp += pirate.STATS.LIFE;
+			Engine.Locations at = pirate.CurrentLocation;
+			if (at == Engine.Locations.Island) ship.allies_land++;
+			else if (at != Engine.Locations.Other) ship.allies_ship++;
+		}else {
+			ship.enemies++;
+			ship.enhp += pirate.STATS.LIFE;
+		}
+	}
+	
 	// Ordinary combat: shoot when the ranged weapon reaches and is reloaded, strike when the target is within the
 	// melee weapon's range and the attack delay has passed (ShipData.TakeDamage sets both delays), else walk to it.
 	private void Fight() {

@@ -16,6 +16,8 @@ namespace UnityEngine
 		public static Action QuitRequested;
 		/// <summary>Exceptions thrown by game callbacks (also logged); Unity logs them and goes on.</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
+		/// <summary>Unity's Script Execution Order (a project setting): behaviours of a type listed here run each event before (below 0) or after (above 0) the others.</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>(), toAwake = new List<MonoBehaviour>();
@@ -96,7 +98,7 @@ namespace UnityEngine
 
 		static void Each(string method)
 		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
+			foreach (MonoBehaviour b in behaviours.OrderBy(x => ExecutionOrder.TryGetValue(x.GetType(), out int o) ? o : 0).ToArray())
 				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) CallLife(b, method);
 		}
 
