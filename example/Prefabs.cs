@@ -158,8 +158,8 @@ namespace Example
 				{
 					GameObject p = Prefab(tag + i, typeof(MeshRenderer));
 					if (tag == "actions") { p.AddComponent<ShopActivator>().tile = Part("tile", typeof(MeshRenderer)); p.GetComponent<ShopActivator>().tile.transform.parent = p.transform; p.AddComponent<AnimateTiledTexture>(); p.AddComponent<TweenScale>().enabled = false; p.tag = "shop_action"; }
-					if (tag == "walkable")   // the ground that pirates walk on: its top 0.5 below where they stand (IslandCenter, the NPCs' places)
-					{ p.layer = 15; BoxCollider g = p.AddComponent<BoxCollider>(); g.size = new Vector3(1f, 1f, 10f); g.center = new Vector3(0f, -1.3f, 0f); }
+					if (tag == "walkable")   // the ground that pirates walk on, a block as a ship's tile: its top 0.5 below where they stand (IslandCenter, the grapple's landing)
+					{ p.layer = 15; BoxCollider g = p.AddComponent<BoxCollider>(); g.size = new Vector3(1f, 1f, 10f); }
 					if (tag == "chest") p.tag = "chest";
 					if (tag == "buriedChest") p.tag = "buriedChest";
 					if (tag == "gift") p.tag = "christmasGift";

@@ -1275,7 +1275,7 @@ public class ShipData : MonoBehaviour {
 						pi.prefab.rigidbody.useGravity=true;
 						pi.STATE="IDLE";
 						Vector3 edgepos = Engine.instance.GetLocationEdgePosition(pi.GrappleTargetLocation, true);
-						pi.prefab.transform.position = edgepos;
+						pi.prefab.transform.position = new Vector3(edgepos.x, edgepos.y, pi.prefab.transform.position.z);
 						if(pi.Z>=edgepos.z){
 							float grace_period = 0;
 							if(pi.GrappleTargetLocation==Engine.Locations.Island){ grace_period = 3f; }

@@ -153,6 +153,7 @@ public class CrewTests : GameTest
 		Vector3 spot = Deck(Columns - 2);
 		Pirate foe = Spawn("PirateMale", spot);
 		int gold = Ship.GOLD, items = Ship.ITEMS.size;
+		UnityEngine.Random.seed = 1234;   // the loot is by chance (ShipData.SpawnLoot): the fight's draws from a fixed seed
 
 		// captain (left click) and crew (group, right click) are ordered at the foe and fight until it dies
 		Run(At(foe.prefab.transform.position, "0"));

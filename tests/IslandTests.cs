@@ -68,7 +68,7 @@ public class IslandTests : GameTest
 		IslandData town = IslandGenerator.instance.CurrentIsland;
 		IslandTileData chest = town.IslandTiles.First(t => t.Chest);
 		Pirate captain = Ship.Captain;
-		captain.prefab.transform.position = new Vector3(chest.Position.x, captain.prefab.transform.position.y, captain.prefab.transform.position.z);
+		captain.prefab.transform.position = new Vector3(chest.Position.x, Ship.IslandCenter().y, captain.prefab.transform.position.z);
 		int gold = Ship.GOLD;
 		Run("wait 0.5", "key E", "wait 2");
 		Assert.DoesNotContain(chest, town.IslandTiles);
@@ -276,5 +276,38 @@ public class IslandTests : GameTest
 		Assert.Empty(STATE.instance.Quests);
 		Assert.True(Ship.GOLD > gold);
 		Assert.Equal(renown + 50, STATE.instance.Renown);
+	}
+
+	[Fact]
+	public void TheCaptainWalksWhereClickedOnTheIslandToTheTavernAndAChest()
+	{
+		NewGame();
+		Pirate captain = Ship.Captain;
+		Func<float> x = () => captain.prefab.transform.position.x;
+		// a click on the island grapples him over; there each click on the ground walks him on (a click takes him some 6 units)
+		Run("mouse world 8 -5.5 0", "wait 8");
+		Assert.Equal(Engine.Locations.Island, captain.CurrentLocation);
+		Action<float> walkTo = to => { for (int i = 0; i < 20 && Mathf.Abs(x() - to) > 1f; i++) Run($"mouse world {(int)Mathf.MoveTowards(x(), to, 6f)} -5.5 0", "wait 3"); };
+		float before = x();
+		walkTo(before + 12f);
+		Assert.True(x() > before + 10f, "walked from " + before + " to " + x());
+		// to the tavern keeper, near enough for the tutorial's Tavern step (in 3D), and his shop opens
+		Transform keeper = IslandGenerator.instance.TavernKeeperTransform;
+		walkTo(keeper.position.x);
+		Assert.True(Vector3.Distance(captain.prefab.transform.position, keeper.position) < 3f);
+		Run("key Space", "wait 0.5");
+		Assert.Equal("Tavern", Simulation.instance.selected_shop);
+		Run("key Space", "wait 0.5");
+		// to a chest, opened with the interact key
+		IslandTileData chest = IslandGenerator.instance.CurrentIsland.IslandTiles.First(t => t.Chest);
+		walkTo(chest.Position.x);
+		int gold = Ship.GOLD;
+		Run("key E", "wait 2");
+		Assert.True(Ship.GOLD > gold);
+		// a click where there is no ground is refused
+		before = x();
+		Run("mouse world 300 -5.5 0", "wait 2");
+		Assert.True(Printed("Captain movement - no collider under clicked position"));
+		Assert.Equal(before, x());
 	}
 }
