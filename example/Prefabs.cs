@@ -17,6 +17,7 @@ namespace Example
 			if (p.GetComponent<Seeker>() != null) return;
 			foreach (Type t in new[] { typeof(Rigidbody), typeof(CapsuleCollider), typeof(TweenRotation), typeof(PirateLadderLogic), typeof(Seeker) }) AddC(p, t);
 			p.GetComponent<Rigidbody>().useGravity = false;
+			p.GetComponent<CapsuleCollider>().radius = 0.25f; p.GetComponent<CapsuleCollider>().height = 1f;   // a pirate's size (the clone is scaled about 2)
 			TweenRotation wobble = p.GetComponent<TweenRotation>();
 			wobble.style = UITweener.Style.PingPong; wobble.duration = 0.3f; wobble.enabled = false;
 			p.layer = LayerMask.NameToLayer("Pirate") >= 0 ? LayerMask.NameToLayer("Pirate") : 8;
@@ -84,9 +85,14 @@ namespace Example
 			e.Coin.GetComponent<Rigidbody>().useGravity = false;
 			e.Graple = P("Grapple", ".:Grapple,Rigidbody,MeshRenderer tile:MeshRenderer,AnimateTiledTexture");
 			e.Graple.GetComponent<Rigidbody>().useGravity = false;
-			e.Cannons = Enumerable.Range(0, 6).Select(i => P("Cannon" + i, ".:Rigidbody,SphereCollider,MeshRenderer,DestroyAfterSome" + (i == 2 ? ",ProjectileCollider" : ""))).ToList();
-			e.RangedBullets = Enumerable.Range(0, 6).Select(i => P("Bullet" + i, ".:Rigidbody,SphereCollider,MeshRenderer,ProjectileCollider,DestroyAfterSome")).ToList();
+			// balls fly as GetTrajectoryVelocity aims them (its velocity given by one step's AddForce: mass = the step) and burst
+			// where they land; 1 is the blast that bursts in place, 4 the swivel gun's; 2 is a thrown weapon (its sprite a child)
+			// whose collider ProjectileCollider turns on; the bullets fly straight
+			e.Cannons = Enumerable.Range(0, 6).Select(i => P("Cannon" + i, ".:Rigidbody,SphereCollider,MeshRenderer,DestroyAfterSome" + (i == 2 ? ",ProjectileCollider Sprite:MeshRenderer" : i != 1 && i != 4 ? ",CannonBallLanding" : ""))).ToList();
+			e.RangedBullets = Enumerable.Range(0, 6).Select(i => P("Bullet" + i, ".:Rigidbody,SphereCollider,MeshRenderer,DestroyAfterSome")).ToList();
 			foreach (GameObject b in e.Cannons.Concat(e.RangedBullets)) { b.GetComponent<DestroyAfterSome>()._time = 6f; b.GetComponent<Rigidbody>().useGravity = false; }
+			foreach (int i in new[] { 0, 2, 3, 5 }) { e.Cannons[i].GetComponent<Rigidbody>().useGravity = true; e.Cannons[i].GetComponent<Rigidbody>().mass = Time.fixedDeltaTime; }
+			e.Cannons[2].GetComponent<SphereCollider>().enabled = false;
 			e.BloodCube = P("BloodCube", ".:Rigidbody,BoxCollider,MeshRenderer,DestroyAfterSome");
 			e.BloodCube.GetComponent<DestroyAfterSome>()._time = 5f;
 			e.SAILPREFAB = P("Sail", ".:MeshRenderer");
@@ -108,11 +114,12 @@ namespace Example
 
 		// the colours ShipLibrary.PixelLogic reads from a layout (first pass: hull; second pass: what stands on it)
 		static readonly Color Floor = Color.black, DeckWall = new Color(0.66f, 0.33f, 0f, 1f), Cannon = new Color(0.129f, 0.129f, 0.129f, 1f),
-			Mast = new Color(0.33f, 0.33f, 1f, 1f), Spawn = new Color(1f, 0f, 0f, 1f), Chest = new Color(1f, 1f, 0f, 1f), Lamp = Color.white;
+			Mast = new Color(0.33f, 0.33f, 1f, 1f), Spawn = new Color(1f, 0f, 0f, 1f), Chest = new Color(1f, 1f, 0f, 1f), Lamp = Color.white,
+			Bombs = new Color(190.5f / 255f, 0f, 1f, 1f);
 		static readonly Color[] Bosses = { new Color(235 / 255f, 182 / 255f, 1f, 1f), new Color(1f, 199 / 255f, 182 / 255f, 1f), new Color(199 / 255f, 1f, 182 / 255f, 1f), new Color(182 / 255f, 235 / 255f, 1f, 1f) };
 
 		/// <summary>A 64x32 enemy ship layout, in its plainest form: a deck of blocks with its deck walls, a mast with a sail,
-		/// cannons at the ends, a lamp, a chest, and a spawn point per crewman (the first is its captain).</summary>
+		/// cannons at the ends, their bombs, a lamp, a chest, and a spawn point per crewman (the first is its captain).</summary>
 		static Texture2D Layout(int length, int crew, Color? boss)
 		{
 			var t = new Texture2D(64, 32) { name = "ship" + length + "_" + crew };
@@ -121,7 +128,7 @@ namespace Example
 			t.SetPixel(4, 0, Floor); t.SetPixel(3, 0, Floor); t.SetPixel(4 + length, 0, Floor);
 			int mast = 4 + length / 2;
 			for (int y = 2; y < 6; y++) t.SetPixel(mast, y, Mast);
-			t.SetPixel(6, 1, Lamp); t.SetPixel(mast - 1, 1, Chest);
+			t.SetPixel(6, 1, Lamp); t.SetPixel(mast - 1, 1, Chest); t.SetPixel(5, 1, Bombs);
 			for (int i = 0; i < crew; i++) t.SetPixel(8 + (i * 2) % (length - 6), 1, Spawn);
 			if (boss != null) t.SetPixel(4 + length - 2, 1, boss.Value);
 			return t;

@@ -220,4 +220,43 @@ public class ShipTests : GameTest
 		Assert.All(wreck, t => Assert.True(t == null));
 		Assert.Equal(-1, lib.SHIP_ENCOUNTER_ID);
 	}
+
+	[Fact]
+	public void AThrownTomahawkFliesToTheFoeAndHurtsIt()
+	{
+		NewGame();
+		Pirate captain = Ship.Captain;
+		captain.STATS.EQUIP2 = Engine.instance.Equips.GenerateWeapon(false, 1, 0, Engine.instance.Equips.RangedWeapons.FindIndex(w => w.TAG == "Tomahawk"));
+		captain.STATS.AttackDelay = Time.time + 60f;   // his sword held back: only the thrown one hurts
+		float[] deck = Ship.ShipItems.Where(t => t.TYPE == Tile.TileTypes.Block).Select(t => t.transform.position.x).ToArray();
+		float x = captain.prefab.transform.position.x > (deck.Min() + deck.Max()) / 2 ? deck.Min() + 1 : deck.Max() - 1;   // across the deck
+		Run(string.Format(CultureInfo.InvariantCulture, "mouse world {0} -5.5", x), "key BackQuote", "type spawn animal PirateMale", "key Escape");
+		Pirate foe = Ship.Crew.ToArray().Last();
+		float life = foe.STATS.LIFE;
+		Run(string.Format(CultureInfo.InvariantCulture, "mouse world {0} -5.5 0", x));
+		for (int i = 0; i < 10 && foe.STATS.LIFE >= life; i++) Run("wait 0.2");
+		Assert.True(foe.STATS.LIFE < life, "the foe was not hit");
+	}
+
+	[Fact]
+	public void OurGunnerHitsTheEnemyShipAndItsGunnersFireBack()
+	{
+		NewGame();
+		Pirate gunner = Ship.Captain;   // selected, he doesn't stop to chat on his way to the cannon
+		gunner.STATS.AI_GROUP = 1;
+		gunner.STATS.AddSkill("CANNON MASTERY", 5);
+		Run("key BackQuote", "type give tile basic cannon 1", "key Escape");
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipCategorySet special", "click 5/button", "mouse world -17 -6 0", "key Escape", "wait 1");
+		TileAt("-17_-6_0").GetComponent<ShipItemData>().DATA1 = 1;   // loaded
+
+		PickOnWorldMap(t => Hostile(t) && Cells(t) == PauseMenu.instance.MapLocations.Where(Hostile).Min(Cells));
+		Run("click SAIL");
+		for (int i = 0; i < 40 && STATE.instance.story.answer2.text != "Engage them!"; i++) Run("wait 1");
+		Run("click STORY/2", "wait 2");
+		Func<ShipItemData[], int> hull = items => items.Where(t => t != null && t.TYPE == Tile.TileTypes.Block).Sum(t => t.DATA1);
+		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY), ours = hull(Ship.ShipItems);
+		for (int i = 0; i < 30 && (hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs || hull(Ship.ShipItems) == ours); i++) Run("wait 1");
+		Assert.True(hull(ShipLibrary.instance.ITEMS_ARRAY) < theirs, "our ball never hit their hull");
+		Assert.True(hull(Ship.ShipItems) < ours, "their gunners never hit ours");   // they arm from their bombs and fire
+	}
 }

@@ -1,5 +1,5 @@
 // The engine's frame loop (not a Unity type): the host builds the scene and calls Tick; it runs Awake/Start/Update,
-// coroutines, Invoke, LateUpdate and end-of-frame destroys as Unity does.
+// FixedUpdate with the physics step, coroutines, Invoke, LateUpdate and end-of-frame destroys as Unity does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,6 +77,7 @@ namespace UnityEngine
 				fixedAccumulator -= Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Each("FixedUpdate");
+				Physics.Step(Time.fixedDeltaTime);
 			}
 			Time.deltaTime = frameDelta;
 			Each("Update");

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's colliders, Rigidbody, joints, InteractiveCloth, Collision, LayerMask and Physics:
-// values are kept, nothing is simulated; Physics.Raycast tests rays against the world boxes of the enabled colliders.
+// Physics.Raycast tests rays against the world boxes of the enabled colliders; a small step (Physics.Step) moves the
+// rigidbodies and raises OnCollisionEnter; joints and cloth keep their values only.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +33,7 @@ namespace UnityEngine
 		public virtual Bounds bounds => WorldBox(Vector3.zero, Vector3.one);
 		// the world box, kept for the frame while the collider's own transform stays put (raycasts are many)
 		int boxFrame = -1; Bounds box; Vector3 boxPos, boxScale; Quaternion boxRot; Transform boxParent;
-		Bounds RayBox()
+		internal Bounds RayBox()
 		{
 			Transform t = transform;
 			if (boxFrame != Time.frameCount || t.localPosition != boxPos || t.localScale != boxScale || t.localRotation != boxRot || t.parent != boxParent)
@@ -103,7 +104,9 @@ namespace UnityEngine
 		public bool useGravity = true, isKinematic, freezeRotation;
 		public RigidbodyConstraints constraints;
 		public CollisionDetectionMode collisionDetectionMode;
-		bool sleeping;
+		bool sleeping = true;   // a body rests where it is put until a force moves it, and rests again where it stops (Physics.Step)
+		internal static readonly List<Rigidbody> made = new List<Rigidbody>();
+		public Rigidbody() { made.Add(this); }
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		static Vector3 Change(Vector3 f, ForceMode mode, float mass)
@@ -116,7 +119,7 @@ namespace UnityEngine
 				default: return f;
 			}
 		}
-		Vector3 Free(Vector3 v, int firstFlag)
+		internal Vector3 Free(Vector3 v, int firstFlag)
 		{
 			for (int i = 0; i < 3; i++) if (((int)constraints & (firstFlag << i)) != 0) v[i] = 0;
 			return v;
@@ -187,6 +190,77 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { if (ignore) ignored.Add((a, b)); else { ignored.Remove((a, b)); ignored.Remove((b, a)); } }
+
+		// the step the host runs after each FixedUpdate: forces (AddForce, which wakes a resting body), gravity, drag and
+		// constraints make the velocity of each awake, non-kinematic body, which moves by it; the first overlap of two enabled
+		// non-trigger colliders (world boxes, spheres as spheres) sends OnCollisionEnter to both objects. A body runs into a
+		// collider without a rigidbody when it moves toward it: down onto one below its centre, up into one above, else
+		// sideways (only these two if it was woken touching it); it stops there (the move is taken back) and rests.
+		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static readonly HashSet<Rigidbody> known = new HashSet<Rigidbody>();
+		internal static void Step(float dt)
+		{
+			Collider.made.RemoveAll(c => c.destroyed);
+			Rigidbody.made.RemoveAll(r => r.destroyed);
+			touching.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed);
+			known.RemoveWhere(r => r.destroyed);
+			if (Rigidbody.made.All(r => r.isKinematic || r.IsSleeping())) return;
+			var solid = Collider.made.Where(c => c.enabled && !c.isTrigger && c.gameObject.activeInHierarchy).Select(c => (c, b: c.RayBox(), r: c.attachedRigidbody)).ToList();
+			ILookup<Rigidbody, Collider> own = solid.Where(s => s.r != null).ToLookup(s => s.r, s => s.c);
+			foreach (Rigidbody body in Rigidbody.made.ToArray())
+			{
+				if (body.destroyed || body.isKinematic || body.IsSleeping() || !body.gameObject.activeInHierarchy) continue;
+				List<Collider> mine = own[body].ToList();
+				var hits = new List<(Collider, Collider)>();
+				if (known.Add(body))   // woken among these: no enter
+				{
+					touching.RemoveWhere(p => mine.Contains(p.Item1));
+					Touching(mine, solid, body, hits, Vector3.zero); touching.UnionWith(hits); hits.Clear();
+				}
+				Vector3 v = body.velocity + (body.useGravity ? gravity * dt : Vector3.zero);
+				body.velocity = v = body.Free(v * Math.Max(0f, 1f - body.drag * dt), 2);
+				if (v == Vector3.zero) continue;
+				Vector3 from = body.transform.position;
+				body.transform.position = from + v * dt;
+				bool stop = Touching(mine, solid, body, hits, v);
+				if (stop) { body.transform.position = from; body.Sleep(); known.Remove(body); }
+				else touching.RemoveWhere(p => mine.Contains(p.Item1) && !hits.Contains(p));
+				foreach ((Collider m, Collider o) in hits)
+					if (touching.Add((m, o)))
+					{
+						Send(m, o, v);
+						Send(o, m, -v);
+					}
+			}
+		}
+		// the pairs of the body's colliders with the others that touch; true when it moves (v) into one without a rigidbody
+		static bool Touching(List<Collider> mine, List<(Collider c, Bounds b, Rigidbody r)> solid, Rigidbody body, List<(Collider, Collider)> pairs, Vector3 v)
+		{
+			bool into = false;
+			foreach (Collider m in mine)
+			{
+				Bounds a = m.bounds;
+				foreach (var o in solid)
+				{
+					if (o.r == body || ignored.Contains((m, o.c)) || ignored.Contains((o.c, m)) || !a.Intersects(o.b)) continue;
+					if (m is SphereCollider ? !Near(a, o.b, o.c is SphereCollider) : o.c is SphereCollider && !Near(o.b, a, false)) continue;
+					pairs.Add((m, o.c));
+					bool below = a.center.y >= o.b.max.y;
+					if (o.r == null && (below || !touching.Contains((m, o.c)))) into |= below ? v.y < 0 : a.center.y <= o.b.min.y ? v.y > 0 : v.x * (o.b.center.x - a.center.x) > 0;
+				}
+			}
+			return into;
+		}
+		// a sphere (its box) against a sphere or a box
+		static bool Near(Bounds s, Bounds o, bool sphere)
+			=> (sphere ? (s.center - o.center).magnitude - o.extents.x : (s.center - Vector3.Max(o.min, Vector3.Min(o.max, s.center))).magnitude) <= s.extents.x;
+		static void Send(Collider to, Collider other, Vector3 velocity)
+		{
+			Rigidbody r = to.attachedRigidbody;
+			GameObject g = r != null ? r.gameObject : to.gameObject;
+			if (g.destroyed || to.destroyed || other.destroyed) return;
+			g.SendMessage("OnCollisionEnter", new Collision { collider = other, relativeVelocity = velocity }, SendMessageOptions.DontRequireReceiver);
+		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
