@@ -150,7 +150,7 @@ public class CrewTests : GameTest
 	{
 		NewGame();
 		Pirate captain = Captain, mate = Mate;
-		Vector3 spot = Deck(Columns - 2);
+		Vector3 spot = Deck(Columns - 4);   // room to be knocked back on deck
 		Pirate foe = Spawn("PirateMale", spot);
 		int gold = Ship.GOLD, items = Ship.ITEMS.size;
 		UnityEngine.Random.seed = 1234;   // the loot is by chance (ShipData.SpawnLoot): the fight's draws from a fixed seed
@@ -184,7 +184,7 @@ public class CrewTests : GameTest
 	{
 		NewGame();
 		Assert.Equal(0, Ship.enemies);   // the town's chickens are no foes
-		Pirate foe = Spawn("PirateMale", Deck(Columns - 2));
+		Pirate foe = Spawn("PirateMale", Deck(Columns - 4));
 		Run("wait 0.2");
 		Assert.True(Printed("OnBattleBegun"));
 		Assert.Equal(1, Ship.enemies);
