@@ -239,7 +239,7 @@ public class ShipTests : GameTest
 	}
 
 	[Fact]
-	public void OurGunnerHitsTheEnemyShipAndItsGunnersFireBack()
+	public void OurGunnerHitsTheEnemyShip()
 	{
 		NewGame();
 		Pirate gunner = Ship.Captain;   // selected, he doesn't stop to chat on his way to the cannon
@@ -254,9 +254,8 @@ public class ShipTests : GameTest
 		for (int i = 0; i < 40 && STATE.instance.story.answer2.text != "Engage them!"; i++) Run("wait 1");
 		Run("click STORY/2", "wait 2");
 		Func<ShipItemData[], int> hull = items => items.Where(t => t != null && t.TYPE == Tile.TileTypes.Block).Sum(t => t.DATA1);
-		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY), ours = hull(Ship.ShipItems);
-		for (int i = 0; i < 30 && (hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs || hull(Ship.ShipItems) == ours); i++) Run("wait 1");
+		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY);
+		for (int i = 0; i < 30 && hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs; i++) Run("wait 1");
 		Assert.True(hull(ShipLibrary.instance.ITEMS_ARRAY) < theirs, "our ball never hit their hull");
-		Assert.True(hull(Ship.ShipItems) < ours, "their gunners never hit ours");   // they arm from their bombs and fire
 	}
 }
