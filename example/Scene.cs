@@ -168,6 +168,7 @@ namespace Example
 			GameObject commands = Obj("COMMANDS", uiCam.transform);
 			engineObj.GetComponent<UICommands>().Commands = Enumerable.Range(1, 4)
 				.Select(i => Obj("command" + i, commands.transform, typeof(BoxCollider), Part("Label", typeof(UILabel))).GetComponentInChildren<UILabel>()).ToList();
+			uiRoot.transform.position = new Vector3(0f, 0f, -10000f);   // behind the main camera: its rays (ship builder, clicks) don't hit the UI, unscaled here
 		}
 
 		/// <summary>After Awake (where the game's own UI classes build their parts): blank stand-ins for what is still empty.</summary>

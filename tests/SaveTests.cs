@@ -146,6 +146,53 @@ public class TutorialTests : GameTest
 		Assert.False(t.IsFirstTime());
 		Assert.True(PlayerPrefs.GetInt("tutorial") >= 1000);
 	}
+
+	[Fact]
+	public void TheTutorialIsPlayedToItsEndEachStepOnItsOwnAction()
+	{
+		NewGame();
+		ShipData ship = Engine.instance.OurShipDATA;
+		Pirate captain = ship.Captain;
+		System.Func<string, bool> done = step => game.Lines.Contains("Complted Tut -> " + step);
+		// on deck: move, camera, focus; the captain and the ship crew group grapple to the island
+		Run("mouse world -21 -6 0", "wait 2", "keydown D", "wait 0.5", "keyup D", "wait 2", "key C", "wait 2", "mouse world 8 -5.5 0", "wait 8");
+		Run("key Alpha3", "wait 2", "mouse world -19 -6 1", "wait 3", "mouse world 8 -5.5 1", "wait 8");
+		Assert.True(done("GrappleToIsland") && done("CrewGroups") && done("MoveCrew") && done("GrappleCrewToIsland"));
+		// to the tavern keeper (a click takes the captain some 6 units); the pause menu opens by his shop
+		Transform keeper = IslandGenerator.instance.TavernKeeperTransform;
+		for (int i = 0; i < 20 && !done("Tavern"); i++) Run($"mouse world {(int)Mathf.MoveTowards(captain.prefab.transform.position.x, keeper.position.x, 6f)} -5.5 0", "wait 3");
+		Run("wait 7", "key Space", "wait 2");
+		Assert.True(done("OtherShops") && done("OpenPauseMenu"));
+		// the ship builder: a watermelon on deck (the shop's hire cards stay open beside it)
+		Run("click SHIP SYSTEM", "wait 2", "click food", "wait 2", "click 23/button", "wait 0.5", "mouse world -18 -6 0", "wait 2", "click SHIP SYSTEM", "wait 2");
+		Assert.True(done("SelectFood") && done("PlaceFood") && done("CloseShipMenu"));
+		// the roster: the captain's card, his passive slot, and the book that a first game gives teaches him cleaning
+		int c = ship.Crew.IndexOf(captain);
+		Run("click PIRATE CREW", "wait 2", "click PAUSE/POINT/" + c, "wait 1", $"click {c}_3", "wait 1.5", "click equip_44", "wait 1.5", "click PIRATE CREW", "wait 2");
+		Assert.True(done("SelectCaptain") && done("UnusedTP") && done("TeachSkill") && done("CloseCrewMenu"));
+		// everyone back aboard: the group (right click) and the captain (left clicks)
+		Run("key Space", "wait 1", "mouse world -20 -6 1");
+		for (int i = 0; i < 20 && !done("AllOnBoat"); i++) Run("mouse world -17 -6 0", "wait 3");
+		// the world map: a double click on the nearest island sets sail
+		Run("key Space", "wait 1", "click WORLD MAP", "wait 2");
+		GameObject island = PauseMenu.instance.MapLocations.Where(t => t.name.Split('_').Length == 2 && t.name != "0_0")
+			.OrderBy(t => Mathf.Abs(int.Parse(t.name.Split('_')[0]) - Simulation.instance.X) + Mathf.Abs(int.Parse(t.name.Split('_')[1]) - Simulation.instance.Y)).First();
+		Vector3 s = Engine.instance.NGUICamera.WorldToScreenPoint(island.transform.position);
+		string at = (int)s.x + " " + (int)s.y;
+		Run("mouse " + at, "wait 0.2", "mouse " + at + " 0", "mouse " + at + " 0", "wait 3");
+		Assert.True(done("OpenWorldMap") && done("SetSail"));
+		// at sea the traitor turns on us: the captain walks up to him and fights until he is dead
+		Pirate traitor = ship.Crew.Cast<Pirate>().Single(p => p.STATS.ABILITY2 == "TutorialTraitor");
+		Assert.False(done("Traitor"));
+		float tx = traitor.prefab.transform.position.x;
+		for (int i = 0; i < 15 && !done("partonedone"); i++)
+		{
+			if (Mathf.Abs(captain.prefab.transform.position.x - tx) > 1.1f) Run($"mouse world {(tx - 0.8f).ToString(System.Globalization.CultureInfo.InvariantCulture)} -6 0");
+			Run("wait 1");
+		}
+		Assert.True(done("Traitor") && done("partonedone"));
+		Assert.DoesNotContain(traitor, ship.Crew);
+	}
 }
 
 public class AchievementTests : GameTest
