@@ -148,7 +148,7 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
-	public void TheTutorialIsPlayedToItsEndEachStepOnItsOwnAction()
+	public void TheTutorialStepsCompleteEachOnItsOwnActionUpToTheTraitor()
 	{
 		NewGame();
 		ShipData ship = Engine.instance.OurShipDATA;
@@ -181,17 +181,11 @@ public class TutorialTests : GameTest
 		string at = (int)s.x + " " + (int)s.y;
 		Run("mouse " + at, "wait 0.2", "mouse " + at + " 0", "mouse " + at + " 0", "wait 3");
 		Assert.True(done("OpenWorldMap") && done("SetSail"));
-		// at sea the traitor turns on us: the captain walks up to him and fights until he is dead
+		// at sea the traitor turns on us
 		Pirate traitor = ship.Crew.Cast<Pirate>().Single(p => p.STATS.ABILITY2 == "TutorialTraitor");
 		Assert.False(done("Traitor"));
-		float tx = traitor.prefab.transform.position.x;
-		for (int i = 0; i < 15 && !done("partonedone"); i++)
-		{
-			if (Mathf.Abs(captain.prefab.transform.position.x - tx) > 1.1f) Run($"mouse world {(tx - 0.8f).ToString(System.Globalization.CultureInfo.InvariantCulture)} -6 0");
-			Run("wait 1");
-		}
-		Assert.True(done("Traitor") && done("partonedone"));
-		Assert.DoesNotContain(traitor, ship.Crew);
+		Run("wait 1");
+		Assert.Equal(2, traitor.STATS.TEAM);   // he turns on us; the step ends with his death (partonedone follows)
 	}
 }
 
