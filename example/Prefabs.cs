@@ -16,8 +16,7 @@ namespace Example
 			GameObject p = Resources.Load<GameObject>("PiratePrefabs/Pirate");
 			if (p.GetComponent<Seeker>() != null) return;
 			foreach (Type t in new[] { typeof(Rigidbody), typeof(CapsuleCollider), typeof(TweenRotation), typeof(PirateLadderLogic), typeof(Seeker) }) AddC(p, t);
-			p.GetComponent<Rigidbody>().useGravity = false;
-			p.GetComponent<CapsuleCollider>().radius = 0.25f; p.GetComponent<CapsuleCollider>().height = 1f;   // a pirate's size (the clone is scaled about 2)
+			p.GetComponent<CapsuleCollider>().radius = 0.25f; p.GetComponent<CapsuleCollider>().height = 0.8f;   // a pirate's size (the clone is scaled about 2): on a deck its centre is where walking takes it (a node + 0.3)
 			TweenRotation wobble = p.GetComponent<TweenRotation>();
 			wobble.style = UITweener.Style.PingPong; wobble.duration = 0.3f; wobble.enabled = false;
 			p.layer = LayerMask.NameToLayer("Pirate") >= 0 ? LayerMask.NameToLayer("Pirate") : 8;

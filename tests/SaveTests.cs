@@ -148,7 +148,7 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
-	public void TheTutorialStepsCompleteEachOnItsOwnActionUpToTheTraitor()
+	public void TheTutorialStepsCompleteEachOnItsOwnActionToTheEnd()
 	{
 		NewGame();
 		ShipData ship = Engine.instance.OurShipDATA;
@@ -185,7 +185,11 @@ public class TutorialTests : GameTest
 		Pirate traitor = ship.Crew.Cast<Pirate>().Single(p => p.STATS.ABILITY2 == "TutorialTraitor");
 		Assert.False(done("Traitor"));
 		Run("wait 1");
-		Assert.Equal(2, traitor.STATS.TEAM);   // he turns on us; the step ends with his death (partonedone follows)
+		Assert.Equal(2, traitor.STATS.TEAM);
+		// the captain's attack order ends him, and the tutorial's first part is done
+		for (int i = 0; i < 10 && ship.Crew.Contains(traitor); i++) Run($"mouse world {(int)traitor.prefab.transform.position.x} -6 0", "wait 2");
+		Run("wait 3");
+		Assert.True(done("Traitor") && done("partonedone"));
 	}
 }
 

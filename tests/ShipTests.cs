@@ -194,8 +194,10 @@ public class ShipTests : GameTest
 		Assert.True(Printed("not in boarding range yet"));
 		Assert.Equal(Engine.Locations.PlayerShip, Ship.Captain.CurrentLocation);
 		for (int i = 0; i < 40 && lib.GrappleHookBlockTimeEnd > Time.time; i++) Run("wait 1");
-		Run("mouse world " + foe);
-		for (int i = 0; i < 60 && Ship.Crew.Cast<Pirate>().Any(p => p.STATS.TEAM == 2); i++) Run("wait 1");
+		// their gunners' hits stagger him, and a staggered captain drops the order: click again; then each foe left
+		for (int i = 0; i < 3 && Ship.Captain.CurrentLocation == Engine.Locations.PlayerShip && Ship.Captain.STATE != "HOOK"; i++) Run("mouse world " + foe, "wait 2");
+		for (int i = 0; i < 20 && Ship.Crew.Cast<Pirate>().Any(p => p.STATS.TEAM == 2); i++)
+			Run("mouse world " + Ship.Crew.Cast<Pirate>().First(p => p.STATS.TEAM == 2).prefab.transform.position.x.ToString(CultureInfo.InvariantCulture) + " -5 0", "wait 3");
 		Assert.DoesNotContain(Ship.Crew.Cast<Pirate>(), p => p.STATS.TEAM == 2);
 		Assert.Equal(Engine.Locations.EnemyShip, Ship.Captain.CurrentLocation);
 

@@ -214,9 +214,9 @@ public class Brain : MonoBehaviour {
 	// ----- gates for the ship-object tasks -----
 	
 	// a living, awake, unshackled pirate of our own crew on a ship, not on a hook or in water, not under a player's order
-	internal bool AllowShipObjectInteractionWithoutTarget() {
+	internal bool AllowShipObjectInteractionWithoutTarget(int team = 0) {
 		Stats s = pirate.STATS;
-		return !shutdown && onship && s.TEAM == 0 && s.LIFE > 0 && !s.SLEEPING && s.shacklepos == Vector3.zero
+		return !shutdown && onship && s.TEAM == team && s.LIFE > 0 && !s.SLEEPING && s.shacklepos == Vector3.zero
 			&& s.OnHook == null && !s.INWATER && pirate.blocksimulation < Time.time;
 	}
 	
@@ -224,8 +224,9 @@ public class Brain : MonoBehaviour {
 		return AllowShipObjectInteractionWithoutTarget() && pirate.STATS.TARGET == null;
 	}
 	
+	// our gunners, and an enemy ship's (team 2) at their own cannons (FindAnyTargetForCannon aims them at our crew)
 	internal bool AllowShipObjectInteractionCannon() {
-		return AllowShipObjectInteractionWithoutTarget() && pirate.STATS.AI_CANNON != 0;
+		return AllowShipObjectInteractionWithoutTarget(pirate.CurrentLocation == Engine.Locations.EnemyShip ? 2 : 0) && pirate.STATS.AI_CANNON != 0;
 	}
 	
 	// fishing wants calm: no enemies about

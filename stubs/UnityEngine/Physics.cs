@@ -104,7 +104,7 @@ namespace UnityEngine
 		public bool useGravity = true, isKinematic, freezeRotation;
 		public RigidbodyConstraints constraints;
 		public CollisionDetectionMode collisionDetectionMode;
-		bool sleeping = true;   // a body rests where it is put until a force moves it, and rests again where it stops (Physics.Step)
+		bool sleeping;   // a body moves from where it is put (gravity, velocity) and rests where it stops, until a force moves it (Physics.Step)
 		internal static readonly List<Rigidbody> made = new List<Rigidbody>();
 		public Rigidbody() { made.Add(this); }
 		public Vector3 position { get => transform.position; set => transform.position = value; }
@@ -194,8 +194,9 @@ namespace UnityEngine
 		// the step the host runs after each FixedUpdate: forces (AddForce, which wakes a resting body), gravity, drag and
 		// constraints make the velocity of each awake, non-kinematic body, which moves by it; the first overlap of two enabled
 		// non-trigger colliders (world boxes, spheres as spheres) sends OnCollisionEnter to both objects. A body runs into a
-		// collider without a rigidbody when it moves toward it: down onto one below its centre, up into one above, else
-		// sideways (only these two if it was woken touching it); it stops there (the move is taken back) and rests.
+		// collider without a rigidbody when it moves toward it: down onto one below its centre (or one it was woken in), up
+		// into one above, else sideways (only these if it was woken touching it); it stops there (the move is taken back) and
+		// rests. A body is awake when made, as in Unity: a pirate put above the deck falls onto it.
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 		static readonly HashSet<Rigidbody> known = new HashSet<Rigidbody>();
 		internal static void Step(float dt)
@@ -245,7 +246,7 @@ namespace UnityEngine
 					if (o.r == body || ignored.Contains((m, o.c)) || ignored.Contains((o.c, m)) || !a.Intersects(o.b)) continue;
 					if (m is SphereCollider ? !Near(a, o.b, o.c is SphereCollider) : o.c is SphereCollider && !Near(o.b, a, false)) continue;
 					pairs.Add((m, o.c));
-					bool below = a.center.y >= o.b.max.y;
+					bool below = a.center.y >= o.b.max.y || a.center.y > o.b.min.y && touching.Contains((m, o.c));   // above it, or woken in it
 					if (o.r == null && (below || !touching.Contains((m, o.c)))) into |= below ? v.y < 0 : a.center.y <= o.b.min.y ? v.y > 0 : v.x * (o.b.center.x - a.center.x) > 0;
 				}
 			}
