@@ -213,7 +213,7 @@ public class Brain : MonoBehaviour {
 	
 	// ----- gates for the ship-object tasks -----
 	
-	// a living, awake, unshackled pirate of our own crew on a ship, not on a hook or in water, not under a player's order
+	// a living, awake, unshackled pirate of our own crew (or of the given team) on a ship, not on a hook or in water, not under a player's order
 	internal bool AllowShipObjectInteractionWithoutTarget(int team = 0) {
 		Stats s = pirate.STATS;
 		return !shutdown && onship && s.TEAM == team && s.LIFE > 0 && !s.SLEEPING && s.shacklepos == Vector3.zero

@@ -21,6 +21,7 @@ namespace UnityEngine
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>(), toAwake = new List<MonoBehaviour>();
+		static MonoBehaviour[] byOrder;   // the behaviours in ExecutionOrder, sorted again only after the list changes
 		static readonly List<Object> toDestroy = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Timer> timers = new List<Timer>();
@@ -55,7 +56,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-			objects.Clear(); behaviours.Clear(); toAwake.Clear(); toDestroy.Clear(); coroutines.Clear(); timers.Clear(); Errors.Clear();
+			objects.Clear(); behaviours.Clear(); byOrder = null; toAwake.Clear(); toDestroy.Clear(); coroutines.Clear(); timers.Clear(); Errors.Clear();
 			loading = false; fixedAccumulator = 0f; pendingLevel = null;
 			Time.Reset(); Input.Reset();
 		}
@@ -99,7 +100,7 @@ namespace UnityEngine
 
 		static void Each(string method)
 		{
-			foreach (MonoBehaviour b in behaviours.OrderBy(x => ExecutionOrder.TryGetValue(x.GetType(), out int o) ? o : 0).ToArray())
+			foreach (MonoBehaviour b in byOrder ?? (byOrder = behaviours.OrderBy(x => ExecutionOrder.TryGetValue(x.GetType(), out int o) ? o : 0).ToArray()))
 				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) CallLife(b, method);
 		}
 
@@ -131,7 +132,7 @@ namespace UnityEngine
 			if (!(c is MonoBehaviour b) || b.awoken) return;
 			if (loading) { if (!toAwake.Contains(b)) toAwake.Add(b); return; }
 			b.awoken = true;
-			behaviours.Add(b);
+			behaviours.Add(b); byOrder = null;
 			CallLife(b, "Awake");
 			if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) CallLife(b, "OnEnable");
 		}
@@ -201,7 +202,7 @@ namespace UnityEngine
 			}
 			foreach (Coroutine co in coroutines.Where(x => x.owner == b).ToArray()) co.Finish();
 			timers.RemoveAll(t => t.owner == b);
-			behaviours.Remove(b);
+			behaviours.Remove(b); byOrder = null;
 			toAwake.Remove(b);
 		}
 

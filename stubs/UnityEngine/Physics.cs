@@ -246,8 +246,8 @@ namespace UnityEngine
 					if (o.r == body || ignored.Contains((m, o.c)) || ignored.Contains((o.c, m)) || !a.Intersects(o.b)) continue;
 					if (m is SphereCollider ? !Near(a, o.b, o.c is SphereCollider) : o.c is SphereCollider && !Near(o.b, a, false)) continue;
 					pairs.Add((m, o.c));
-					bool below = a.center.y >= o.b.max.y || a.center.y > o.b.min.y && touching.Contains((m, o.c));   // above it, or woken in it
-					if (o.r == null && (below || !touching.Contains((m, o.c)))) into |= below ? v.y < 0 : a.center.y <= o.b.min.y ? v.y > 0 : v.x * (o.b.center.x - a.center.x) > 0;
+					bool was = touching.Contains((m, o.c)), below = a.center.y >= o.b.max.y || was && a.center.y > o.b.min.y;   // above it, or woken in it
+					if (o.r == null && (below || !was)) into |= below ? v.y < 0 : a.center.y <= o.b.min.y ? v.y > 0 : v.x * (o.b.center.x - a.center.x) > 0;
 				}
 			}
 			return into;
