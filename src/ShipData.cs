@@ -1626,7 +1626,7 @@ public class ShipData : MonoBehaviour {
 		var blockmask = LayerMaskHelper.OnlyIncluding(LayerMask.NameToLayer("Block"), LayerMask.NameToLayer("destroyed"));
 		for (int i = -100; i < 100; i++)
 		{
-			if (Physics.Raycast(base.transform.position + new Vector3(-i, 70, 0), -Vector3.up, out hit, Mathf.Infinity, blockmask))
+			if (Physics.Raycast(base.transform.position + new Vector3(-i, 70, 0), -Vector3.up, out hit, Mathf.Infinity, blockmask) && hit.transform.parent == transform)
 			{
 				left = hit.point;
 			}
@@ -1635,7 +1635,7 @@ public class ShipData : MonoBehaviour {
 
 		for (int i = -100; i < 100; i++)
 		{
-			if (Physics.Raycast(base.transform.position + new Vector3(i, 70, 0), -Vector3.up, out hit, Mathf.Infinity, blockmask))
+			if (Physics.Raycast(base.transform.position + new Vector3(i, 70, 0), -Vector3.up, out hit, Mathf.Infinity, blockmask) && hit.transform.parent == transform)
 			{
 				right = hit.point;
 			}

@@ -247,8 +247,9 @@ public class ShipTests : GameTest
 		Pirate gunner = Ship.Captain;   // selected, he doesn't stop to chat on his way to the cannon
 		gunner.STATS.AI_GROUP = 1;
 		gunner.STATS.AddSkill("CANNON MASTERY", 5);
-		Run("key BackQuote", "type give tile basic cannon 1", "key Escape");
-		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipCategorySet special", "click 5/button", "mouse world -17 -6 0", "key Escape", "wait 1");
+		Run("key BackQuote", "type give tile basic cannon 1", "type give tile bombs 1", "key Escape");
+		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipCategorySet special", "click 5/button", "mouse world -17 -6 0",
+			"click 15/button", "mouse world -19 -6 0", "key Escape", "wait 1");
 		TileAt("-17_-6_0").GetComponent<ShipItemData>().DATA1 = 1;   // loaded
 
 		PickOnWorldMap(t => Hostile(t) && Cells(t) == PauseMenu.instance.MapLocations.Where(Hostile).Min(Cells));
@@ -259,5 +260,12 @@ public class ShipTests : GameTest
 		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY);
 		for (int i = 0; i < 30 && hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs; i++) Run("wait 1");
 		Assert.True(hull(ShipLibrary.instance.ITEMS_ARRAY) < theirs, "our ball never hit their hull");
+
+		// a block of theirs broken (on the "destroyed" layer) is not taken for our ship's edge: he loads from the bombs and fires on
+		for (int i = 0; i < 60 && !ShipLibrary.instance.ITEMS_ARRAY.Any(t => t != null && t.TILE_INDEX == 48); i++) Run("wait 1");
+		Run("wait 6");
+		theirs = hull(ShipLibrary.instance.ITEMS_ARRAY);
+		for (int i = 0; i < 30 && hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs; i++) Run("wait 1");
+		Assert.True(hull(ShipLibrary.instance.ITEMS_ARRAY) < theirs, "our gunner stopped once a block of theirs broke");
 	}
 }
