@@ -241,7 +241,7 @@ public class ShipTests : GameTest
 	}
 
 	[Fact]
-	public void OurGunnerHitsTheEnemyShip()
+	public void OurGunnerHitsTheEnemyShipAndItsGunnersFireBack()
 	{
 		NewGame();
 		Pirate gunner = Ship.Captain;   // selected, he doesn't stop to chat on his way to the cannon
@@ -257,9 +257,10 @@ public class ShipTests : GameTest
 		for (int i = 0; i < 40 && STATE.instance.story.answer2.text != "Engage them!"; i++) Run("wait 1");
 		Run("click STORY/2", "wait 2");
 		Func<ShipItemData[], int> hull = items => items.Where(t => t != null && t.TYPE == Tile.TileTypes.Block).Sum(t => t.DATA1);
-		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY);
-		for (int i = 0; i < 30 && hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs; i++) Run("wait 1");
+		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY), ours = hull(Ship.ShipItems);
+		for (int i = 0; i < 30 && (hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs || hull(Ship.ShipItems) == ours); i++) Run("wait 1");
 		Assert.True(hull(ShipLibrary.instance.ITEMS_ARRAY) < theirs, "our ball never hit their hull");
+		Assert.True(hull(Ship.ShipItems) < ours, "their gunners never hit ours");   // they arm from their bombs and fire
 
 		// a block of theirs broken (on the "destroyed" layer) is not taken for our ship's edge: he loads from the bombs and fires on
 		for (int i = 0; i < 60 && !ShipLibrary.instance.ITEMS_ARRAY.Any(t => t != null && t.TILE_INDEX == 48); i++) Run("wait 1");
