@@ -101,7 +101,7 @@ namespace Example
 			e.PaintTile = Tree(Obj("PaintTile", null), ".:MeshRenderer,AnimateTiledTexture");
 			e.PaintTile.transform.position = new Vector3(10000f, 10000f, 10000f);
 			e.HITZONE = OverlayParts(Obj("HITZONE", ui.transform));
-			Tree(e.HITZONE, ".:Overlay StatusEffectIconRoot" + string.Concat(new[] { "attack", "move", "interact", "plunder", "capture", "mount" }.Select(c => " command_" + c + ":UIButtonMessage,BoxCollider,TweenScale")));
+			Tree(e.HITZONE, ".:Overlay StatusEffectIconRoot" + string.Concat(new[] { "attack", "move", "interact", "plunder", "capture", "mount", "shovel", "tutorial" }.Select(c => " command_" + c + ":UIButtonMessage,BoxCollider,TweenScale")));
 			foreach (UIButtonMessage m in e.HITZONE.GetComponentsInChildren<UIButtonMessage>()) { m.target = e.gameObject; m.functionName = "SelectGeneralCommand"; }   // the general commands: Engine copies the move/attack button as the marker
 			e.MAP = Tree(Obj("MAP", null), ".:MeshRenderer");
 			e.MAP_LINUX = Tree(Obj("MAP_LINUX", null), ".:MeshRenderer");

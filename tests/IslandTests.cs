@@ -78,20 +78,20 @@ public class IslandTests : GameTest
 		Assert.True(Printed("TreasureChestsOpened"));
 
 		// the shovel order: bare hands can't dig
-		Run("click ENGINE SelectGeneralCommand command_shovel", "mouse 300 300 0", "wait 0.5");
+		Run("click command_shovel", "mouse 300 300 0", "wait 0.5");
 		Assert.True(Printed("Can't dig with me bare hands matey!"));
 		// with a shovel, on the spot of a treasure map's mark, a chest comes up; opening it gives the map's loot
 		captain.STATS.EQUIP1 = Engine.instance.Equips.GenerateWeapon(true, 1, 0, Engine.instance.Equips.Weapons.FindIndex(w => w.TAG == "Shovel"));
 		STATE.instance.TreasureLocations.Add(new TreasureLocation(town.X, town.Y, captain.prefab.transform.position));
 		gold = Ship.GOLD;
-		Run("click ENGINE SelectGeneralCommand command_shovel", "mouse 300 300 0", "wait 0.5");
+		Run("click command_shovel", "mouse 300 300 0", "wait 0.5");
 		Assert.Empty(STATE.instance.TreasureLocations);
 		Assert.Single(GameObject.FindGameObjectsWithTag("treasureMapChest"));
 		Run("key E", "wait 2");
 		Assert.Empty(GameObject.FindGameObjectsWithTag("treasureMapChest"));
 		Assert.True(Ship.GOLD > gold);
 		// the shovel needs a rest before digging again
-		Run("click ENGINE SelectGeneralCommand command_shovel", "mouse 300 300 0", "wait 0.5");
+		Run("click command_shovel", "mouse 300 300 0", "wait 0.5");
 		Assert.Contains(new[] { "I be tired of digging!", "Yo Ho NOPE!", "Won't dig right now, no sir!", "Can't lift me shovelin' arm ONE BIT!", "Need ta rest before diggin' again!" }, Printed);
 	}
 

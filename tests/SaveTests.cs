@@ -17,10 +17,11 @@ public class SaveTests : GameTest
 		Run("click STORY/2", "wait 10");
 	}
 
-	/// <summary>Our crew (name, level, group, weapon) and the ship's blocks (tile, place), sorted.</summary>
+	/// <summary>Our crew (name, level, group, weapon, grapple and cannon toggles) and the ship's blocks (tile, place), sorted.</summary>
 	static string[] CrewAndShip()
 	{
-		var crew = Ship.Crew.Cast<Pirate>().Where(p => p.STATS.TEAM == 0).Select(p => p.name + " age" + p.STATS.AGE + " group" + p.STATS.GROUP + " weapon" + p.STATS.EQUIP1);
+		var crew = Ship.Crew.Cast<Pirate>().Where(p => p.STATS.TEAM == 0).Select(p => p.name + " age" + p.STATS.AGE + " group" + p.STATS.GROUP + " weapon" + p.STATS.EQUIP1
+			+ " grapple" + p.STATS.AI_GRAPPLE + " cannon" + p.STATS.AI_CANNON);
 		var blocks = Ship.ShipItems.Where(b => b != null).Select(b => b.TILE_INDEX + "@" + Vector3.Scale(b.transform.position, new Vector3(1, 1, 0)));
 		return crew.Concat(blocks).OrderBy(s => s).ToArray();
 	}
@@ -37,6 +38,10 @@ public class SaveTests : GameTest
 	{
 		NewGameIn(2);
 		Run("wait 5");
+		// a crewman's card: grapple and cannon off
+		int c = Ship.Crew.ToList().FindIndex(p => p.STATS.TEAM == 0 && p != Ship.Captain);
+		Run("key Space", "wait 0.5", "click PIRATE CREW", "wait 0.5", "click PAUSE/POINT/" + c, "wait 0.5", "click GRAPPLE", "click CANNON", "click PIRATE CREW", "key Space", "wait 0.5");
+		Assert.Equal((0, 0), (Ship.Crew[c].STATS.AI_GRAPPLE, Ship.Crew[c].STATS.AI_CANNON));
 		string[] before = CrewAndShip();
 		int gold = Ship.GOLD, played = (int)(STATE.instance.played_time + Time.time - STATE.instance.this_session_played_time);
 		Assert.True(Ship.ShipItems.Length > 10 && before.Length > Ship.ShipItems.Length + 1);
@@ -145,6 +150,12 @@ public class TutorialTests : GameTest
 		Assert.Equal(TutorialMarker.TutSet.Empty, t.CurrentTutSet);
 		Assert.False(t.IsFirstTime());
 		Assert.True(PlayerPrefs.GetInt("tutorial") >= 1000);
+
+		// the tutorial command opens the tutorial window at the next left click, and closes it at the one after
+		Run("click command_tutorial", "mouse 300 300 0", "wait 0.5");
+		Assert.Equal(Vector3.zero, Engine.instance.Tutorial.transform.localPosition);
+		Run("click command_tutorial", "mouse 300 300 0", "wait 0.5");
+		Assert.NotEqual(Vector3.zero, Engine.instance.Tutorial.transform.localPosition);
 	}
 
 	[Fact]

@@ -40,6 +40,7 @@ public class NewGameTests : GameTest
 		Assert.True(Printed("New game started!"));
 		ShipData ship = Engine.instance.OurShipDATA;
 		Assert.True(ship.Crew.size >= 2);
+		Assert.False(AchievementTracker.instance.MightyPirate);   // the main menu's showcase crew, on its way out, are no crewmates
 		Assert.Equal("Captain Blackbeard", ship.Captain.name);
 		Assert.True(ship.ShipItems.Length > 0);
 		Assert.True(STATE.instance.SHIPS.size > 0 || IslandGenerator.instance.CurrentIsland != null);

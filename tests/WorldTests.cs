@@ -25,7 +25,7 @@ public class WorldTests : GameTest
 	public void ClockTurnsDayIntoNightWithMoonNightSoundsAndANewYear()
 	{
 		NewGame();
-		EnviromentSystem env = EnviromentSystem.instance;
+		GameObject sun = Sim.Sun.gameObject, moon = Sim.Moon.gameObject;   // the scene's sun and moon
 		int before = Sim.hour * 60 + Sim.minute;
 		Run("wait 3");
 		int now = Sim.hour * 60 + Sim.minute;
@@ -36,7 +36,7 @@ public class WorldTests : GameTest
 		Sim.hour = 20; Sim.minute = 58;
 		Run("wait 2");
 		Assert.Equal(EnviromentSystem.CurrentTime.Night, EnviromentSystem.CURRENT);
-		Assert.True(env.Moon.activeSelf && !env.Sun.activeSelf);
+		Assert.True(moon.activeSelf && !sun.activeSelf);
 		Assert.True(Sim.Night.activeSelf && Sim.Stars.isPlaying && !Sim.SunLight.gameObject.activeSelf);   // the scene's night lights
 		Assert.True(MusicPlayer.instance.IsPlaying("night_1"));
 
@@ -50,12 +50,12 @@ public class WorldTests : GameTest
 		Sim.hour = 4; Sim.minute = 59;
 		Run("wait 1");
 		Assert.Equal(EnviromentSystem.CurrentTime.Morning, EnviromentSystem.CURRENT);
-		Assert.True(env.Sun.activeSelf && !env.Moon.activeSelf);
+		Assert.True(sun.activeSelf && !moon.activeSelf);
 		Assert.True(Sim.SunLight.gameObject.activeSelf && !Sim.Night.activeSelf && !Sim.Stars.isPlaying);
 		Assert.Equal(Engine.instance.WeatherSystem.CurrentSunColor, Sim.SunLight.LightColor);   // the day's light in the weather's sun colour
 		Engine.instance.WeatherSystem.SetWeather(Weather.WeatherTypes.Storm, 30f);
 		Run("wait 1");
-		Assert.True(!env.Sun.activeSelf && !env.Moon.activeSelf);
+		Assert.True(!sun.activeSelf && !moon.activeSelf);
 		Assert.True(MusicPlayer.instance.IsPlaying("storm"));
 	}
 

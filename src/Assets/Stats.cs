@@ -32,10 +32,10 @@ internal List<string>	ABILITIES = new List<string>();
 	internal float DRINK;
 	internal float DRINK_MAX;
 
-	internal int AI_GRAPPLE = 1;
-	internal int AI_MOVE	= 1;
+	[SaveDefaultValues] internal int AI_GRAPPLE = 1;
+	[SaveDefaultValues] internal int AI_MOVE	= 1;
 	internal int AI_RETREAT	= 0;
-	internal int AI_CANNON = 1;
+	[SaveDefaultValues] internal int AI_CANNON = 1;
 	[SaveDefaultValues] internal int AI_GROUP	= 2;
 
 	internal int BIO_PAST;

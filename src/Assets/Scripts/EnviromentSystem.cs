@@ -24,8 +24,8 @@ public class EnviromentSystem : MonoBehaviour
 	void Start()
 	{
 		sky = (Simulation)FindObjectOfType(typeof(Simulation));
-		if (Sun == null) Sun = sky.Sun.gameObject;
-		if (Moon == null) Moon = sky.Moon.gameObject;
+		Sun = sky.Sun.gameObject;	//the scene's sun and moon are Simulation's
+		Moon = sky.Moon.gameObject;
 		sky.defaultdaycolor = Engine.instance.WeatherSystem.CurrentSunColor = sky.SunLight.LightColor;	//the day's light until the weather turns it
 		UpdateSky(true);
 	}

@@ -561,7 +561,7 @@ public class Engine : MonoBehaviour
                 }
             }
 
-            if(cr.Team == Pirate.Teams.Crew)
+            if(cr.Team == Pirate.Teams.Crew && !cr._remove)
             {
                 ShipCrewCount++;
             }
