@@ -332,4 +332,21 @@ public class IslandTests : GameTest
 		Assert.True(Printed("Captain movement - no collider under clicked position"));
 		Assert.Equal(before, x());
 	}
+
+	[Fact]
+	public void CrewChattingAsTheShipLeavesTheTownCanGoAshoreOnTheNextIsland()
+	{
+		NewGame();
+		// the captain and his mate pair up to chat: their talk targets are indices into the crew, where the town's people stand first
+		Assert.True(game.WaitFor(() => Ship.Captain.STATS.talk_target != -1, 30f), "no chat");
+		IslandData wild = IslandGenerator.instance.Islands.Where(i => i.IslandType == IslandData.IslandTypes.RandomWild)
+			.OrderBy(i => Mathf.Abs(i.X - Simulation.instance.X) + Mathf.Abs(i.Y - Simulation.instance.Y)).First();
+		ArriveAt(wild.X / 16, wild.Y / 16);
+		Assert.True(Engine.instance.OnGoingBattle, "its beasts begin a battle (when the crew's friendships rest)");
+		// leaving the town moved the crew down the list; the captain shoots his hook over at the first order
+		int before = game.Lines.Count;
+		Run("mouse world 6 -4 0", "wait 3");
+		Assert.Contains(game.Lines.Skip(before), l => l.Contains("Shooting hook at island!"));
+		Assert.DoesNotContain(game.Lines.Skip(before), l => l.Contains("Exception"));
+	}
 }

@@ -289,6 +289,11 @@ public partial class IslandGenerator : MonoBehaviour
 	}	
 
 	public void ResetFriendTalk() {
+		for(int i = 0; i < Engine.instance.OurShipDATA.Crew.size; i++)
+		{
+			if(Engine.instance.OurShipDATA.Crew[i] != null)
+				Engine.instance.OurShipDATA.Crew[i].STATS.talk_target = -1;
+		}
 	}
 
 	public void ClearSceneFromEnemies()
