@@ -251,11 +251,14 @@ public class ShipTests : GameTest
 		Run("key Escape", "wait 0.5", "click SHIP SYSTEM", "wait 0.5", "click ENGINE ShipCategorySet special", "click 5/button", "mouse world -17 -6 0",
 			"click 15/button", "mouse world -19 -6 0", "key Escape", "wait 1");
 		TileAt("-17_-6_0").GetComponent<ShipItemData>().DATA1 = 1;   // loaded
+		TileAt("-19_-6_0").GetComponent<ShipItemData>().DATA1 = 40;   // bombs to last until a block of theirs breaks
 
 		PickOnWorldMap(t => Hostile(t) && Cells(t) == PauseMenu.instance.MapLocations.Where(Hostile).Min(Cells));
 		Run("click SAIL");
 		for (int i = 0; i < 40 && STATE.instance.story.answer2.text != "Engage them!"; i++) Run("wait 1");
 		Run("click STORY/2", "wait 2");
+		ShipLibrary.instance.GrappleHookBlockTimeEnd = Time.time + 200f;   // a cannon duel that lasts: nobody boards, nobody dies
+		foreach (Pirate p in Ship.Crew.ToArray().Where(p => p != null)) p.STATS.LIFE = p.STATS.LIFE_MAX = 100000;
 		Func<ShipItemData[], int> hull = items => items.Where(t => t != null && t.TYPE == Tile.TileTypes.Block).Sum(t => t.DATA1);
 		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY), ours = hull(Ship.ShipItems);
 		for (int i = 0; i < 30 && (hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs || hull(Ship.ShipItems) == ours); i++) Run("wait 1");
