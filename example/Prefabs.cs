@@ -128,7 +128,7 @@ namespace Example
 			t.SetPixel(4, 0, Floor); t.SetPixel(3, 0, Floor); t.SetPixel(4 + length, 0, Floor);
 			int mast = 4 + length / 2;
 			for (int y = 2; y < 6; y++) t.SetPixel(mast, y, Mast);
-			t.SetPixel(6, 1, Lamp); t.SetPixel(mast - 1, 1, Chest); t.SetPixel(5, 1, Bombs);
+			t.SetPixel(6, 1, Lamp); t.SetPixel(mast - 1 - length / 2 % 2, 1, Chest); t.SetPixel(5, 1, Bombs);
 			for (int i = 0; i < crew; i++) t.SetPixel(8 + (i * 2) % (length - 6), 1, Spawn);
 			if (boss != null) t.SetPixel(4 + length - 2, 1, boss.Value);
 			return t;
