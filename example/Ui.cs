@@ -12,7 +12,7 @@ namespace Example
 		static T C<T>(GameObject parent, string name, string spec = "") where T : Component
 		{
 			GameObject g = Tree(Obj(name, parent.transform), spec);
-			T c = g.GetComponent<T>() ?? g.AddComponent<T>();
+			T c = g.GetComponent<T>(); if (c == null) c = g.AddComponent<T>();
 			if (c is UITweener t) t.enabled = false;
 			return c;
 		}
