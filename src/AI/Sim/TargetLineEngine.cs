@@ -8,7 +8,7 @@ public class TargetLineHandler {
 
 		if(brain.pirate.STATS.OnHook != null){
 			if(targetline!=null){
-				Object.Destroy(targetline);
+				Object.Destroy(targetline.gameObject);
 			}
 			return;
 		}
@@ -23,7 +23,7 @@ public class TargetLineHandler {
 			}
 			else{
 				if(targetline!=null){
-					Object.Destroy(targetline);
+					Object.Destroy(targetline.gameObject);
 				}
 			}
 		}
@@ -60,7 +60,7 @@ public class TargetLineHandler {
 		}
 		else{
 			if(targetline!=null){
-				Object.Destroy(targetline);
+				Object.Destroy(targetline.gameObject);
 			}
 		}
 
