@@ -7,7 +7,7 @@ public class ChickenNest {
 	
 	internal void Update(Brain brain){
 
-		if(!Engine.instance.Pirates[brain.pirate.prefab_index].animal) return;
+		if(!Engine.instance.Pirates[brain.pirate.prefab_index].animal && brain.pirate.STATS.AI_GROUP != 2) return;
 		if(brain.pirate.DragObject != null || !brain.AllowShipObjectInteraction() || brain.pirate.STATS.FISHING) return;
 		
 		
