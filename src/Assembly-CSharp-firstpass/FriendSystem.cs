@@ -565,7 +565,7 @@ public class FriendSystem : object
 			{
 				for (int q = 0; q < Engine.instance.OurShipDATA.Crew.size; q++)
 				{
-					if (Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2 == "Tavern")
+					if (Engine.instance.OurShipDATA.Crew[q] != null && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2 == "Tavern")
 					{
 						if (Mathf.Abs(Engine.instance.OurShipDATA.Crew[q].prefab.transform.position.x - crew.prefab.transform.position.x) < 6.0f)
 						{
@@ -587,7 +587,7 @@ public class FriendSystem : object
 			{
 				for (int q = 0; q < Engine.instance.OurShipDATA.Crew.size; q++)
 				{
-					if (Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2 == "Tavern")
+					if (Engine.instance.OurShipDATA.Crew[q] != null && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2 == "Tavern")
 					{
 						if (Mathf.Abs(Engine.instance.OurShipDATA.Crew[q].prefab.transform.position.x - crew.prefab.transform.position.x) < 6.0f)
 						{
@@ -632,7 +632,7 @@ public class FriendSystem : object
 			{
 				for (int q = 0; q < Engine.instance.OurShipDATA.Crew.size; q++)
 				{
-					if (Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY1 == "Merchant" && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2.StartsWith("Weapon"))
+					if (Engine.instance.OurShipDATA.Crew[q] != null && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY1 == "Merchant" && Engine.instance.OurShipDATA.Crew[q].STATS.ABILITY2.StartsWith("Weapon"))
 					{
 						if (Mathf.Abs(Engine.instance.OurShipDATA.Crew[q].prefab.transform.position.x - crew.prefab.transform.position.x) < 3.0f)
 						{
