@@ -1617,8 +1617,8 @@ public class STATE : MonoBehaviour {
     {CONDITIONS=CONDITIONS+pi.STATS.CONDITION[i]+"_";}
     for(int i=0;i<pi.STATS.CONDITION_DATA.Count;i++)
     {CONDITIONS_DATA=CONDITIONS_DATA+pi.STATS.CONDITION_DATA[i]+"_";}    
-		blueprint = blueprint + parser + CONDITIONS.Remove(CONDITIONS.Length - 1);
-		blueprint = blueprint + parser + CONDITIONS_DATA.Remove(CONDITIONS_DATA.Length - 1); 	
+		blueprint = blueprint + parser + (CONDITIONS.Length > 0 ? CONDITIONS.Remove(CONDITIONS.Length - 1) : "_");
+		blueprint = blueprint + parser + (CONDITIONS_DATA.Length > 0 ? CONDITIONS_DATA.Remove(CONDITIONS_DATA.Length - 1) : "_"); 	
     blueprint = blueprint + parser + pi.STATS.DRINK;
 	blueprint = blueprint + parser + pi.STATS.DRINK_MAX;
 	   string friendship = string.Empty;string friendship_DATA=string.Empty;
@@ -1626,8 +1626,8 @@ public class STATE : MonoBehaviour {
     {friendship=friendship+pi.STATS.FRIENDSHIP[i]+"_";}
     for(int i=0;i<pi.STATS.FRIENDSHIP_DATA.Count;i++)
     {friendship_DATA=friendship_DATA+pi.STATS.FRIENDSHIP_DATA[i]+"_";}
-		blueprint = blueprint + parser + friendship.Remove(friendship.Length - 1);
-		blueprint = blueprint + parser + friendship_DATA.Remove(friendship_DATA.Length - 1); 	
+		blueprint = blueprint + parser + (friendship.Length > 0 ? friendship.Remove(friendship.Length - 1) : "_");
+		blueprint = blueprint + parser + (friendship_DATA.Length > 0 ? friendship_DATA.Remove(friendship_DATA.Length - 1) : "_"); 	
 		blueprint = blueprint + parser + pi.STATS.TP;
 		blueprint = blueprint + parser + pi.STATS.BIO_BUILD;
 		blueprint = blueprint + parser + pi.STATS.BIO_PAST;
@@ -1639,9 +1639,9 @@ public class STATE : MonoBehaviour {
     {ABILITIES_LV=ABILITIES_LV+pi.STATS.ABILITIES_LV[i]+"_";}
     for(int i=0;i<pi.STATS.ABILITIES_XP.Count;i++)
     {ABILITIES_XP=ABILITIES_XP+pi.STATS.ABILITIES_XP[i]+"_";}
-		blueprint = blueprint + parser + ABILITIES.Remove(ABILITIES.Length - 1);
-		blueprint = blueprint + parser + ABILITIES_LV.Remove(ABILITIES_LV.Length - 1); 
-		blueprint = blueprint + parser + ABILITIES_XP.Remove(ABILITIES_XP.Length - 1); 
+		blueprint = blueprint + parser + (ABILITIES.Length > 0 ? ABILITIES.Remove(ABILITIES.Length - 1) : "_");
+		blueprint = blueprint + parser + (ABILITIES_LV.Length > 0 ? ABILITIES_LV.Remove(ABILITIES_LV.Length - 1) : "_"); 
+		blueprint = blueprint + parser + (ABILITIES_XP.Length > 0 ? ABILITIES_XP.Remove(ABILITIES_XP.Length - 1) : "_"); 
 		blueprint = blueprint + parser + pi.STATS.TOTAL_MONEY;
 		blueprint = blueprint + parser + pi.STATS.AI_CANNON;
 		blueprint = blueprint + parser + pi.STATS.AI_GROUP;
