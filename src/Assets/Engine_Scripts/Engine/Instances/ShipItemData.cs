@@ -114,7 +114,7 @@ public class ShipItemData : MonoBehaviour {
 		{
 			return false;
 		}
-		if (this.lasttimeused < Time.time)
+		if (this.lasttimeused < Time.time && !(restrict_master && pi != Engine.instance.OurShipDATA.Captain) && !(restrict_crew && pi == Engine.instance.OurShipDATA.Captain))
 		{
 			return true;
 		}
@@ -134,7 +134,7 @@ public class ShipItemData : MonoBehaviour {
             restrict_master = this.DATA4.Contains("captain_only");
             restrict_crew = this.DATA4.Contains("crew_only");
         }
-		if (this.lasttimeused < Time.time)
+		if (this.lasttimeused < Time.time && !(restrict_master && pi != Engine.instance.OurShipDATA.Captain) && !(restrict_crew && pi == Engine.instance.OurShipDATA.Captain))
 		{
 			return true;
 		}
