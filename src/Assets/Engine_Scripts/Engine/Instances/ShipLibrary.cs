@@ -509,7 +509,7 @@ public class ShipLibrary : MonoBehaviour {
 		}
 		if ((dificulty - 1) >= ShipTemplates.Count)
 		{
-			dificulty = ShipTemplates.Count - 1;
+			dificulty = ShipTemplates.Count;
 		}
 		int nop = dificulty * UnityEngine.Random.Range(2, 3);
 		if (dificulty == 1 && Simulation.instance.day <= 2)
