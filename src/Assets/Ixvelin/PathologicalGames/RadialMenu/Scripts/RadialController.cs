@@ -697,10 +697,7 @@ public class RadialController : MonoBehaviour
 			{
 				Engine.instance.OurShipDATA.SpawnCannon(list2[num5], Vector3.zero, false, 1, 4.5f);
 			}
-			if (list2.Count > 0)
-			{
-				Engine.instance.OurShipDATA.GOLD += num2;
-			}
+			Engine.instance.OurShipDATA.GOLD += num2;
 			GameObject[] array = GameObject.FindGameObjectsWithTag("chest");
 			for (int i2 = 0; i2 < array.Length; i2++)
 			{
