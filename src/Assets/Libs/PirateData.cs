@@ -477,7 +477,7 @@ public class PirateData
         XP = pirateStats.XP;
         voice = pirateStats.voice;
         voice_pitch = pirateStats.voice_pitch;
-        BASE_GROUP = pirateStats.GROUP;
+        BASE_GROUP = pirateStats.BASE_GROUP;
         crap = pirateStats.crap;
         base_crap = pirateStats.base_crap;
         shacklepos = pirateStats.shacklepos;
@@ -587,7 +587,7 @@ public class PirateData
         pi.STATS.voice_pitch = voice_pitch;
         pi.Init();
 
-        pi.STATS.BASE_GROUP = GROUP;
+        pi.STATS.BASE_GROUP = BASE_GROUP;
         pi.STATS.crap = crap;
         pi.STATS.base_crap = base_crap;
 
