@@ -113,10 +113,14 @@ public class PatchNotesWindow : MonoBehaviour
 		int num4 = text.IndexOf("[*]");
 		while (num4 != -1)
 		{
-			int num5 = text.IndexOf(Environment.NewLine, num4);
+			int num5 = text.IndexOf('\n', num4);
+			if (num5 == -1)
+			{
+				num5 = text.Length;
+			}
 			string text2 = text.Substring(num4, num5 - num4);
 			text = text.Replace(text2, string.Empty);
-			text2 = text2.Replace("[*]", string.Empty);
+			text2 = text2.Replace("[*]", string.Empty).TrimEnd('\r');
 			list.Add(text2);
 			num4 = text.IndexOf("[*]");
 		}
