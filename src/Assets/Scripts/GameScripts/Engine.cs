@@ -2867,7 +2867,7 @@ public class Engine : MonoBehaviour
     {
         Pirate pi = instance.OurShipDATA.Captain;
 
-        if (!instance.Equips.ITEMS[instance.OurShipDATA.Captain.STATS.EQUIP1].WEAPON_NAME.Equals("Shovel"))
+        if (instance.OurShipDATA.Captain.STATS.EQUIP1 < 0 || !instance.Equips.ITEMS[instance.OurShipDATA.Captain.STATS.EQUIP1].WEAPON_NAME.Equals("Shovel"))
         {
             pi.Talk("Can't dig with me bare hands matey!", 15f, 30f);
             return;
