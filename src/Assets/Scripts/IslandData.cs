@@ -164,14 +164,14 @@ public class IslandData
 	///<summary>Avearge age among all pirates on island</summary>
 	public int GetAverageCharacterLevel()
 	{
-		int numChars = 1;
+		int numChars = 0;
 		float sumLevel = 0.0f;
 		foreach (PirateData pirateData in IslandCharacters)
 		{
 			sumLevel += pirateData.AGE;
 			numChars++;
 		}
-		int avgLevel = Mathf.FloorToInt(sumLevel / numChars);
+		int avgLevel = numChars == 0 ? 0 : Mathf.FloorToInt(sumLevel / numChars);
 		
 		return avgLevel == 0 ? 1 : avgLevel;
 	}
@@ -310,6 +310,14 @@ public class IslandData
 				tile.Despawn();
 			}
 		}		
+		
+		foreach (GameObject instantiatedTile in InstantiatedTiles)
+		{
+			if (instantiatedTile != null)
+			{
+				UnityEngine.Object.Destroy(instantiatedTile);
+			}
+		}
 		
 		InstantiatedTiles.Clear();
 		
