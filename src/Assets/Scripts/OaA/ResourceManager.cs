@@ -260,7 +260,7 @@ public class ResourceManager : MonoBehaviour
         if (rootElement != null)
         {
             AdvancedLootTable advancedLootTable = new AdvancedLootTable();
-            QDUtilities.FromXmlElement(advancedLootTable, (XmlElement)rootElement.ChildNodes[0]);
+            QDUtilities.FromXmlElement(advancedLootTable, rootElement.ChildNodes.OfType<XmlElement>().First());
             Engine.instance.GeneralLootTable = advancedLootTable;
         }
     }
@@ -277,7 +277,7 @@ public class ResourceManager : MonoBehaviour
         if (rootElement != null)
         {
             List<PirateTemplate> pirates = new List<PirateTemplate>();
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 PirateTemplate p = new PirateTemplate();
                 QDUtilities.FromXmlElement(p, child);
@@ -309,7 +309,7 @@ public class ResourceManager : MonoBehaviour
         {
             Engine.instance.Equips.Weapons.Clear();
             
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 WeaponTemplate w = new WeaponTemplate();
                 QDUtilities.FromXmlElement(w, child);
@@ -331,7 +331,7 @@ public class ResourceManager : MonoBehaviour
         {
             Engine.instance.Equips.RangedWeapons.Clear();
             
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 WeaponTemplate w = new WeaponTemplate();
                 QDUtilities.FromXmlElement(w, child);
@@ -352,7 +352,7 @@ public class ResourceManager : MonoBehaviour
         if (rootElement != null)
         {
             Engine.instance.Equips.PassiveItems.Clear();
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 PassiveTemplate p = new PassiveTemplate();
                 QDUtilities.FromXmlElement(p, child);
@@ -373,7 +373,7 @@ public class ResourceManager : MonoBehaviour
         if (rootElement != null)
         {
             List<ShopProgressionData> shopProgressionDatas = new List<ShopProgressionData>();
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 ShopProgressionData s = new ShopProgressionData();
                 QDUtilities.FromXmlElement(s, child);
@@ -395,7 +395,7 @@ public class ResourceManager : MonoBehaviour
         if (rootElement != null)
         {
             List<Tile> tiles = new List<Tile>();
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 Tile t = new Tile();
                 QDUtilities.FromXmlElement(t, child);
@@ -416,7 +416,7 @@ public class ResourceManager : MonoBehaviour
         XmlElement rootElement = doc.DocumentElement;
         if (rootElement != null)
         {
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 // The basic structure of this file is each chest has an element with its name.
                 if (child.Name == "Regular")
@@ -453,7 +453,7 @@ public class ResourceManager : MonoBehaviour
         if (rootElement != null)
         {
             List<IslandSpawnData> islandSpawns = new List<IslandSpawnData>();
-            foreach (XmlElement child in rootElement.ChildNodes)
+            foreach (XmlElement child in rootElement.ChildNodes.OfType<XmlElement>())
             {
                 IslandSpawnData isd = new IslandSpawnData();
                 QDUtilities.FromXmlElement(isd, child);
