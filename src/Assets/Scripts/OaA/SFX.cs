@@ -130,6 +130,7 @@ public class SFX : MonoBehaviour
 
     private IEnumerator FadeOut(AudioSource sourc)
     {
+        sourc.name = "-";
         while (sourc.volume > 0)
         {
             sourc.volume -= 0.01f;
@@ -209,7 +210,7 @@ public class SFX : MonoBehaviour
                 }
                 sources.pitch = UnityEngine.Random.Range(0.85f, 1.15f);
                 this.pitch[reff] = sources.pitch;
-                this.vol[reff] = sources.volume;
+                this.vol[reff] = loop ? CLIP[i].Volume : sources.volume;
                 sources.Play();
                 return;
             }
@@ -274,7 +275,7 @@ public class SFX : MonoBehaviour
                 }
                 sources.pitch = _pitch;
                 this.pitch[reff] = sources.pitch;
-                this.vol[reff] = sources.volume;
+                this.vol[reff] = loop ? CLIP[i].Volume : sources.volume;
                 sources.Play();
                 return;
             }
