@@ -396,16 +396,16 @@ public class Pirate {
 	
 	internal void ConditionUpdate(bool decrease) {
 		
+		if (decrease && prefab.transform.parent == Engine.instance.OurShipDATA.transform && STATS.HasAbility("Seasick")) {
+			STATS.LIFE -= Random.Range(1, 3);
+			if (Random.Range(1, 4) == 1) {
+				Talk("I am seasick...", 30, 60);
+			}
+		}
+		
 		for (int i=0;i<STATS.CONDITION_DATA.Count;i++) {
 			
 			if (decrease) {
-				if (prefab.transform.parent == Engine.instance.OurShipDATA.transform && STATS.HasAbility("Seasick")) {
-					STATS.LIFE -= Random.Range(1, 3);
-					if (Random.Range(1, 4) == 1) {
-						Talk("I am seasick...", 30, 60);
-					}
-				}
-				
 				STATS.CONDITION_DATA[i]--;
 				if (STATS.CONDITION_DATA[i] < 0) {
 					STATS.CONDITION_DATA[i] = 0;
@@ -538,6 +538,7 @@ public class Pirate {
 		if (prefab == null) return;
 		if (STATS.TARGET.prefab == null) return;
 		
+		if (STATS.EQUIP1 == -1) return;
 		float rng = (Engine.instance.Equips.ITEMS[STATS.EQUIP1].RANGE) - 0.25f;
 		
 		if (Mathf.Abs(prefab.transform.position.x - STATS.TARGET.prefab.transform.position.x) < rng) {
@@ -1145,8 +1146,10 @@ public class Pirate {
 		item.amount = amount;
 		Engine.instance.OurShipDATA.ITEMS.Add( item );
 		
-		int weaponSkin = (int)Engine.instance.Equips.ITEMS[STATS.EQUIP1].SKIN;
-		Weapon.GetComponent<Renderer>().material.SetTexture ( "_MainTex", Engine.instance.Equips.WeaponSkins[weaponSkin] );
+		if (STATS.EQUIP1 != -1) {
+			int weaponSkin = (int)Engine.instance.Equips.ITEMS[STATS.EQUIP1].SKIN;
+			Weapon.GetComponent<Renderer>().material.SetTexture ( "_MainTex", Engine.instance.Equips.WeaponSkins[weaponSkin] );
+		}
 		STATS.Ranged = false;
 	}
 	
@@ -1298,12 +1301,12 @@ public class Pirate {
 	}
 	
 	public void TakeWeaponBack() {
-		int weaponSkin = Engine.instance.Equips.ITEMS[STATS.EQUIP1].SKIN;
+		int weaponSkin = STATS.EQUIP1 != -1 ? Engine.instance.Equips.ITEMS[STATS.EQUIP1].SKIN : -1;
 		if (Weapon == null) Weapon = prefab.transform.FindChild("Weapon").gameObject;
 		
 		if (Weapon != null) {
 			Material mata = Weapon.GetComponent<Renderer>().material;
-			mata.SetTexture ( "_MainTex", Engine.instance.Equips.WeaponSkins[weaponSkin] );
+			if (weaponSkin != -1) mata.SetTexture ( "_MainTex", Engine.instance.Equips.WeaponSkins[weaponSkin] );
 			STATS.Ranged = false;
 		}
 	}
