@@ -1436,9 +1436,9 @@ public class UICommands : MonoBehaviour
                     if (Engine.instance.Equips.ITEMS[index].upgradelevel < 6 && UnityEngine.Random.Range(0, 101) <= 80 - (Engine.instance.Equips.ITEMS[index].upgradelevel - 1))
                     {
                         Engine.instance.Equips.ITEMS[index].upgradelevel++;
-                        for (int j = 0; j < Engine.instance.Equips.Weapons.Count; j++)
+                        for (int j = 0; j < Engine.instance.Equips.RangedWeapons.Count; j++)
                         {
-                            if (Engine.instance.Equips.ITEMS[index].WEAPON_NAME == Engine.instance.Equips.Weapons[j].TAG)
+                            if (Engine.instance.Equips.ITEMS[index].WEAPON_NAME == Engine.instance.Equips.RangedWeapons[j].TAG)
                             {
                                 NGUITools.PlaySound(upgrade_clip, (0.7f * PlayerPrefs.GetFloat("options_sfx")), UnityEngine.Random.Range(0.5f, 0.9f));
 
@@ -1450,9 +1450,9 @@ public class UICommands : MonoBehaviour
                                 if (bos >= 0)
                                     Engine.instance.OurShipDATA.Crew[equip_pi_index].STATS.LUCK += 10;
 
-                                Engine.instance.Equips.ITEMS[index].DAMAGE = Mathf.Lerp(Engine.instance.Equips.Weapons[j].DAMAGE,Engine.instance.Equips.Weapons[j].DAMAGE*1.5f,Engine.instance.Equips.ITEMS[index].upgradelevel/7.0f);
-                                Engine.instance.Equips.ITEMS[index].DELAY = Mathf.Lerp(Engine.instance.Equips.Weapons[j].DELAY, Engine.instance.Equips.Weapons[j].DELAY * 0.5f, Engine.instance.Equips.ITEMS[index].upgradelevel / 7.0f);
-                                Engine.instance.Equips.ITEMS[index].RANGE = Mathf.Lerp(Engine.instance.Equips.Weapons[j].RANGE,Engine.instance.Equips.Weapons[j].RANGE*2.0f, Engine.instance.Equips.ITEMS[index].upgradelevel/7.0f);
+                                Engine.instance.Equips.ITEMS[index].DAMAGE = Mathf.Lerp(Engine.instance.Equips.RangedWeapons[j].DAMAGE,Engine.instance.Equips.RangedWeapons[j].DAMAGE*1.5f,Engine.instance.Equips.ITEMS[index].upgradelevel/7.0f);
+                                Engine.instance.Equips.ITEMS[index].DELAY = Mathf.Lerp(Engine.instance.Equips.RangedWeapons[j].DELAY, Engine.instance.Equips.RangedWeapons[j].DELAY * 0.5f, Engine.instance.Equips.ITEMS[index].upgradelevel / 7.0f);
+                                Engine.instance.Equips.ITEMS[index].RANGE = Mathf.Lerp(Engine.instance.Equips.RangedWeapons[j].RANGE,Engine.instance.Equips.RangedWeapons[j].RANGE*2.0f, Engine.instance.Equips.ITEMS[index].upgradelevel/7.0f);
                                 break;
                             }
                         }
