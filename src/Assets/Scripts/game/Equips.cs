@@ -119,7 +119,8 @@ public class Equips
 
                    
                 }
-                lootRoll = items[UnityEngine.Random.Range(0, items.Count)];
+                if (items.Count > 0)
+                    lootRoll = items[UnityEngine.Random.Range(0, items.Count)];
                
             }
 
@@ -177,7 +178,8 @@ public class Equips
                     lootRoll = 27;
             }
             
-            n_Item.SKIN = Engine.instance.Equips.Weapons[lootRoll].textures[UnityEngine.Random.Range(0, Engine.instance.Equips.Weapons[lootRoll].textures.Length)];
+            if (Engine.instance.Equips.Weapons[lootRoll].textures.Length > 0)
+                n_Item.SKIN = Engine.instance.Equips.Weapons[lootRoll].textures[UnityEngine.Random.Range(0, Engine.instance.Equips.Weapons[lootRoll].textures.Length)];
             n_Item.WEAPON_NAME = Engine.instance.Equips.Weapons[lootRoll].TAG;
 
             n_Item.DELAY = Engine.instance.Equips.Weapons[lootRoll].DELAY;
@@ -258,7 +260,8 @@ public class Equips
                 
             }
           
-            n_Item.SKIN = Engine.instance.Equips.RangedWeapons[lootRoll].textures[UnityEngine.Random.Range(0, Engine.instance.Equips.RangedWeapons[lootRoll].textures.Length)];
+            if (Engine.instance.Equips.RangedWeapons[lootRoll].textures.Length > 0)
+                n_Item.SKIN = Engine.instance.Equips.RangedWeapons[lootRoll].textures[UnityEngine.Random.Range(0, Engine.instance.Equips.RangedWeapons[lootRoll].textures.Length)];
             n_Item.WEAPON_NAME = Engine.instance.Equips.RangedWeapons[lootRoll].TAG;
 
             n_Item.DELAY = Engine.instance.Equips.RangedWeapons[lootRoll].DELAY;
