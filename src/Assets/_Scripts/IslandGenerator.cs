@@ -219,9 +219,10 @@ public partial class IslandGenerator : MonoBehaviour
 								if(ob.GetComponent<TweenPosition>() != null)					
 								{					
 									TweenPosition pos_tween = ob.GetComponent<TweenPosition>();
-									pos_tween.from = STATE.instance.ConvertStringToV3(temp[13]);
-									pos_tween.to = STATE.instance.ConvertStringToV3(temp[14]);
-									pos_tween.duration = float.Parse(temp[15]);									
+									int p = ob.GetComponent<TweenRotation>() != null ? 13 : 11;
+									pos_tween.from = STATE.instance.ConvertStringToV3(temp[p]);
+									pos_tween.to = STATE.instance.ConvertStringToV3(temp[p + 1]);
+									pos_tween.duration = float.Parse(temp[p + 2]);									
 								}
 								LoadedTiles.Add(ob);
 							}
