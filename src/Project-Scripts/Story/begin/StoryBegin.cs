@@ -2126,7 +2126,8 @@ public class StoryWriter : MonoBehaviour
 		
 		for (int i = 0; i < Engine.instance.OurShipDATA.ShipItems.Length; i++)
 		{
-			Destroy(Engine.instance.OurShipDATA.ShipItems[i].gameObject);
+			if (Engine.instance.OurShipDATA.ShipItems[i] != null)
+				Destroy(Engine.instance.OurShipDATA.ShipItems[i].gameObject);
 		}
 		
 		Engine.instance.OurShipDATA.ShipItems = new ShipItemData[0];
