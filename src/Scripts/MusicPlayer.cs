@@ -115,6 +115,7 @@ public class MusicPlayer : MonoBehaviour {
     }
 
     IEnumerator FadeOut(AudioSource sourc) {
+        sourc.name = "-";
         while(sourc.volume > 0.0f) {
             sourc.volume -= 0.01f;
             yield return new WaitForSeconds(0.01f);
@@ -241,7 +242,7 @@ public class MusicPlayer : MonoBehaviour {
         s.loop = loop;
         s.volume = soundFile.Volume * overrideVolume;
 
-        vol[r] = s.volume;
+        vol[r] = soundFile.Volume;
         s.Play();
     }
 
@@ -321,7 +322,7 @@ public class MusicPlayer : MonoBehaviour {
             }
 
             if(Simulation.instance.menu || UpdateMusicVolumeNow) {
-                float musicvol = PlayerPrefs.GetFloat("options_music");
+                float musicvol = PlayerPrefs.GetFloat("options_music", 1f);
                 if(!Simulation.instance.pause) {
                     for(int i = 0; i < sources.Count; i++) {
                         if(sources[i].loop && sources[i].name != "-") {
