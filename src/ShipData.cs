@@ -404,7 +404,9 @@ public class ShipData : MonoBehaviour {
 				}
 			}
 			
-			for(int i=(int)ob.STATS.AGE-1;i>0;i--){
+			int levelsToGain = (int)ob.STATS.AGE-1;
+			ob.STATS.AGE = 1;
+			for(int i=levelsToGain;i>0;i--){
 				LevelUp(ob, RC, true);
 			}
 
@@ -1291,7 +1293,7 @@ public class ShipData : MonoBehaviour {
 						} else
 						if(pi.GrappleTargetLocation==Engine.Locations.EnemyShip){
 							pi.prefab.transform.parent = null;
-							pi.GOTO(GetPositionOnIsland(Random.Range(0.1f, 0.3f)) + new Vector3(0,1f,0));
+							pi.GOTO(GetPositionOnIsland(0f) + new Vector3(0,1f,0));
 						}
 						pi.ResetHook();	
 						TakeOffAnimal(pi);
