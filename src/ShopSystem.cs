@@ -301,7 +301,7 @@ public class ShopSystem : MonoBehaviour
         {
             for (int i = 0; i < Engine.instance.Equips.Weapons.Count; i++)
             {
-                if (Engine.instance.Equips.Weapons[i].TAG == item)
+                if (Language.GetTranslation(Engine.instance.Equips.Weapons[i].TAG) == item)
                 {
                     if (Engine.instance.OurShipDATA.SIM_LOGIC.GetFinalShopPrice(Engine.instance.Equips.Weapons[i].COST) <= Engine.instance.OurShipDATA.GOLD)
                     {
@@ -327,9 +327,9 @@ public class ShopSystem : MonoBehaviour
 
             for (int i = 0; i < Engine.instance.Equips.RangedWeapons.Count; i++)
             {
-                if (Engine.instance.Equips.RangedWeapons[i].TAG == item)
+                if (Language.GetTranslation(Engine.instance.Equips.RangedWeapons[i].TAG) == item)
                 {
-                    if (Engine.instance.Equips.RangedWeapons[i].COST <= Engine.instance.OurShipDATA.GOLD)
+                    if (Engine.instance.OurShipDATA.SIM_LOGIC.GetFinalShopPrice(Engine.instance.Equips.RangedWeapons[i].COST) <= Engine.instance.OurShipDATA.GOLD)
                     {
                         Engine.instance.Equips.GenerateWeapon(false, 1, 0, i);
                         Engine.instance.Equips.ITEMS[Engine.instance.Equips.ITEMS.Count - 1].PRICE = Engine.instance.OurShipDATA.SIM_LOGIC.GetFinalShopPrice(Engine.instance.Equips.RangedWeapons[i].COST);
@@ -338,7 +338,7 @@ public class ShopSystem : MonoBehaviour
                         new_item.category = "r wep";
                         new_item.amount = 1;
                         Engine.instance.OurShipDATA.ITEMS.Add(new_item);
-                        Engine.instance.OurShipDATA.GOLD -= Engine.instance.Equips.RangedWeapons[i].COST;
+                        Engine.instance.OurShipDATA.GOLD -= Engine.instance.OurShipDATA.SIM_LOGIC.GetFinalShopPrice(Engine.instance.Equips.RangedWeapons[i].COST);
 
                         OWN_GOLD.GetComponent<TweenScale>().Reset();
                         OWN_GOLD.GetComponent<TweenScale>().Play(true);
