@@ -10,7 +10,7 @@ public class CowBucket
 
 	internal void Update(Brain brain)
 	{
-		if (!Engine.instance.Pirates[brain.pirate.prefab_index].animal || brain.pirate.DragObject != null || !brain.AllowShipObjectInteraction() || brain.pirate.STATS.FISHING)
+		if ((!Engine.instance.Pirates[brain.pirate.prefab_index].animal && brain.pirate.STATS.AI_GROUP != 2) || brain.pirate.DragObject != null || !brain.AllowShipObjectInteraction() || brain.pirate.STATS.FISHING)
 		{
 			return;
 		}
