@@ -49,7 +49,7 @@ public partial class IslandGenerator : MonoBehaviour
         }
         if (origType == 1 || origType == 999)
         {
-            header = Random.Range(8, 16);
+            header = Random.Range(8, 17);
             if (origType == 999)
             {                
                 if (!RawIslandData[_index][6].Contains("tavern"))
