@@ -3,6 +3,7 @@ using System.Reflection;
 using System.IO;
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 [AttributeUsage(AttributeTargets.Field)]
@@ -114,6 +115,11 @@ public class QDUtilities
 
                 foreach (object listObj in (fieldValue as IList))
                 {
+                    if (listObj == null)
+                    {
+                        continue;
+                    }
+
                     Type listObjType = listObj.GetType();
 
                     if (IsSimpleStringSerializable(listObjType))
@@ -249,6 +255,8 @@ public class QDUtilities
     {
         Type type = obj.GetType();
         FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+
+        ArrayList usedFields = new ArrayList();
 
         foreach (XmlElement fieldElement in element.ChildNodes)
         {
@@ -422,9 +430,9 @@ public class QDUtilities
 
                 foreach (FieldInfo field in fields)
                 {
-                    string fieldName = field.FieldType.ToString();
+                    string fieldName = field.FieldType.Name;
 
-                    if (fieldName.Equals(nodeName))
+                    if (fieldName.Equals(nodeName) && !usedFields.Contains(field))
                     {
                         foundField = field;
                         break;
@@ -438,6 +446,7 @@ public class QDUtilities
                     FromXmlElement(refToField, fieldElement);
 
                     foundField.SetValue(obj, refToField); // Assign this field.
+                    usedFields.Add(foundField);
                 }
             }
         }
@@ -561,9 +570,9 @@ public class QDUtilities
 
         string[] sArray = parsedString.Split(',');
 
-        float x = float.Parse(sArray[0]);
-        float y = float.Parse(sArray[1]);
-        float z = float.Parse(sArray[2]);
+        float x = float.Parse(sArray[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(sArray[1], CultureInfo.InvariantCulture);
+        float z = float.Parse(sArray[2], CultureInfo.InvariantCulture);
 
         Vector3 vector = new Vector3(x, y, z);
 
@@ -576,8 +585,8 @@ public class QDUtilities
 
         string[] sArray = parsedString.Split(',');
 
-        float x = float.Parse(sArray[0]);
-        float y = float.Parse(sArray[1]);
+        float x = float.Parse(sArray[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(sArray[1], CultureInfo.InvariantCulture);
 
         Vector2 vector = new Vector2(x, y);
 
@@ -590,10 +599,10 @@ public class QDUtilities
 
         string[] sArray = parsedString.Split(',');
 
-        float r = float.Parse(sArray[0]);
-        float g = float.Parse(sArray[1]);
-        float b = float.Parse(sArray[2]);
-        float a = float.Parse(sArray[3]);
+        float r = float.Parse(sArray[0], CultureInfo.InvariantCulture);
+        float g = float.Parse(sArray[1], CultureInfo.InvariantCulture);
+        float b = float.Parse(sArray[2], CultureInfo.InvariantCulture);
+        float a = float.Parse(sArray[3], CultureInfo.InvariantCulture);
 
         Color color = new Color(r, g, b, a);
 
@@ -635,11 +644,17 @@ public class QDUtilities
             }
             else if (typeof(IList).IsAssignableFrom(field.FieldType)) // Array or list
             {
-                Type elementType = field.FieldType.GetGenericArguments()[0];
+                Type elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 
                 if (elementType.IsPrimitive || elementType.IsValueType || elementType.IsEnum)
                 {
                     IList list = (field.GetValue(other) as IList);
+
+                    if (field.FieldType.IsArray)
+                    {
+                        field.SetValue(result, ((Array)list).Clone());
+                        continue;
+                    }
 
                     IList listCopy = (Activator.CreateInstance(field.FieldType) as IList);
 
