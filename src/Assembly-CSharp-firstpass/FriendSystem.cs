@@ -614,7 +614,7 @@ public class FriendSystem : object
 		
 		if (crew.STATS.ABILITY1 == "Merchant" || crew.STATS.ABILITY1 == "Citizen"
 			|| crew.STATS.TOTAL_MONEY < 100
-			|| Engine.instance.Equips.ITEMS[crew.STATS.EQUIP1].upgradelevel >= 6)
+			|| crew.STATS.EQUIP1 == -1 || Engine.instance.Equips.ITEMS[crew.STATS.EQUIP1].upgradelevel >= 6)
 		{
 			return false;
 		}

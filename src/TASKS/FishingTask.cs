@@ -36,7 +36,7 @@ public class FishingTask
 		{
 			return;
 		}
-		if (Engine.instance.Equips.ITEMS[brain.pirate.STATS.EQUIP1].WEAPON_NAME.Contains("Rod"))
+		if (brain.pirate.STATS.EQUIP1 != -1 && Engine.instance.Equips.ITEMS[brain.pirate.STATS.EQUIP1].WEAPON_NAME.Contains("Rod"))
 		{
 			brain.pirate.blocksimulation = Time.time + 2f;
 			RaycastHit raycastHit = new RaycastHit();

@@ -418,7 +418,7 @@ public class UICommands : MonoBehaviour
                                     }
                                     else if (_v == "shovel")
                                     {
-                                        bool _hasShovel = Engine.instance.Equips.ITEMS[Engine.instance.OurShipDATA.Captain.STATS.EQUIP1].WEAPON_NAME.Equals("Shovel");
+                                        bool _hasShovel = Engine.instance.OurShipDATA.Captain.STATS.EQUIP1 >= 0 && Engine.instance.Equips.ITEMS[Engine.instance.OurShipDATA.Captain.STATS.EQUIP1].WEAPON_NAME.Equals("Shovel");
 
                                         if (_hasShovel)
                                         {
