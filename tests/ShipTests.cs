@@ -258,7 +258,7 @@ public class ShipTests : GameTest
 		for (int i = 0; i < 40 && STATE.instance.story.answer2.text != "Engage them!"; i++) Run("wait 1");
 		Run("click STORY/2", "wait 2");
 		ShipLibrary.instance.GrappleHookBlockTimeEnd = Time.time + 200f;   // a cannon duel that lasts: nobody boards, nobody dies
-		foreach (Pirate p in Ship.Crew.ToArray().Where(p => p != null)) p.STATS.LIFE = p.STATS.LIFE_MAX = 100000;
+		foreach (Pirate p in Ship.Crew.ToArray().Where(p => p != null)) { p.STATS.LIFE = p.STATS.LIFE_MAX = 100000; p.STATS.EQUIP3 = 122; }   // Thor's undies: no cannon damage
 		Func<ShipItemData[], int> hull = items => items.Where(t => t != null && t.TYPE == Tile.TileTypes.Block).Sum(t => t.DATA1);
 		int theirs = hull(ShipLibrary.instance.ITEMS_ARRAY), ours = hull(Ship.ShipItems);
 		for (int i = 0; i < 30 && (hull(ShipLibrary.instance.ITEMS_ARRAY) == theirs || hull(Ship.ShipItems) == ours); i++) Run("wait 1");
