@@ -186,6 +186,9 @@ public class ShipTests : GameTest
 		Assert.NotEmpty(enemies);
 		Assert.All(enemies, p => Assert.Equal(Engine.Locations.EnemyShip, p.CurrentLocation));
 		Assert.Single(enemies, p => p.name.StartsWith("Captain "));
+		// each at the level the library drew for him (printed as it spawns him)
+		int[] levels = game.Lines.Where(l => l.StartsWith("Spawning Pirate with Level (")).Select(l => int.Parse(l.Split('(', ')')[1])).ToArray();
+		Assert.Equal(levels.OrderBy(l => l), enemies.Select(p => (int)p.STATS.AGE).OrderBy(l => l));
 		string foe = enemies[0].prefab.transform.position.x.ToString(CultureInfo.InvariantCulture) + " -5 0";
 
 		// no grappling over during the boarding phase; after it the captain boards and wins
