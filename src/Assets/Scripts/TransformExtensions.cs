@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using QPathways;
+using Pathfinding;
 
 public static class TransformExtensions
 {

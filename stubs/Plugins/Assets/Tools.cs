@@ -1,5 +1,5 @@
 // Stand-ins for small helpers: UniPasteBoard (clipboard), OpenInFileBrowser (opens a folder in the OS browser),
-// the community script LayerMaskHelper, and namespace QPathways.
+// and the community script LayerMaskHelper.
 using UnityEngine;
 
 public static class UniPasteBoard
@@ -23,11 +23,4 @@ public static class LayerMaskHelper
 		foreach (int l in layers) mask |= 1 << l;
 		return mask;
 	}
-}
-
-// QPathways: a namespace that nine of the game's files import (`using QPathways;`) but take nothing from; its plugin
-// is not here. This type only gives the namespace a member so that the imports compile.
-namespace QPathways
-{
-	public static class QPathwaysInfo { public const string Note = "stand-in namespace; the game uses none of its members"; }
 }

@@ -1,5 +1,5 @@
 using System;
-using QPathways;
+using Pathfinding;
 
 public class SE_BabyOil : StatusEffect
 {

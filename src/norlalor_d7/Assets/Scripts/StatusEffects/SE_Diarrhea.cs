@@ -1,5 +1,5 @@
 using System;
-using QPathways;
+using Pathfinding;
 
 /// <summary>
 /// SE that causes Pirates to be extra hungry and poop a log

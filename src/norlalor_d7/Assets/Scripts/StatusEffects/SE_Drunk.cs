@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using QPathways;
+using Pathfinding;
 
 /// <summary>
 /// SE that makes Pirates drunk, modifying their stats by the number of stacks

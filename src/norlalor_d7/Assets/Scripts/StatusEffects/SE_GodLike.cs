@@ -1,5 +1,5 @@
 using System;
-using QPathways;
+using Pathfinding;
 
 /// <summary>
 /// SE that greatly boosts all stats of Pirates

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using QPathways;
+using Pathfinding;
 
 /// <summary>
 /// SE that causes Pirates to take damage over time.  
