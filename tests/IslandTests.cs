@@ -1,4 +1,4 @@
-// Islands (job 9), shops and tavern (11), crew screens (12), story events and quests (13), played through the start.
+// Islands, shops and tavern, crew screens, story events and quests, played through the start.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 3 (save, continue and load from slots), 17 (tutorial) and 18 (achievements).
+// Save, continue and load from slots; the tutorial; achievements.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 7 (ship building, and the yes/no box through the builder's "clear all"), 8 (world map and sailing) and 10 (enemy ships).
+// Ship building (and the yes/no box through the builder's "clear all"), world map and sailing, and enemy ships.
 using System;
 using System.Globalization;
 using System.Linq;

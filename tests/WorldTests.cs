@@ -1,4 +1,4 @@
-// Jobs 14 (weather, day and night, music and sound), 15 (settings and language), 16 (dev console and cheats).
+// Weather, day and night, music and sound; settings and language; the dev console and cheats.
 using System;
 using System.IO;
 using System.Linq;
