@@ -64,6 +64,13 @@ public class IslandTests : GameTest
 	}
 
 	[Fact]
+	public void AClonedIslandKeepsItsNameAndNumbers()
+	{
+		IslandData copy = QDUtilities.Clone(new IslandData { Name = "Tortuga", X = 3 });
+		Assert.Equal("Tortuga 3", copy.Name + " " + copy.X);
+	}
+
+	[Fact]
 	public void ChestsGiveLootAndTheShovelDigsUpBuriedTreasure()
 	{
 		NewGame();

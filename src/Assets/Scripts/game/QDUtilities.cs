@@ -646,7 +646,7 @@ public class QDUtilities
             {
                 Type elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 
-                if (elementType.IsPrimitive || elementType.IsValueType || elementType.IsEnum)
+                if (elementType.IsPrimitive || elementType.IsValueType || elementType.IsEnum || elementType == typeof(string))
                 {
                     IList list = (field.GetValue(other) as IList);
 
@@ -665,6 +665,10 @@ public class QDUtilities
 
                     field.SetValue(result, listCopy);
                 }
+            }
+            else // String or other reference
+            {
+                field.SetValue(result, fieldValue);
             }
         }
 
